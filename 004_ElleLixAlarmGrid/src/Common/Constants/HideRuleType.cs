@@ -1,0 +1,14 @@
+namespace ElleLix.AlarmGrid.Common.Constants
+{
+    /// <summary>
+    /// The first three names match SelectRuleType with the same values 0 to 2. Record is added at
+    /// 3.
+    /// </summary>
+    public enum HideRuleType
+    {
+        Group,
+        Priority,
+        Tag,
+        Record
+    }
+}

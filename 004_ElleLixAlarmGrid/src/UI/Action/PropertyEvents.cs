@@ -1,0 +1,9 @@
+using System;
+
+namespace ElleLix.AlarmGrid.UI.Action
+{
+    /// <summary>
+    /// Property changed event handler.
+    /// </summary>
+    public delegate void PropertyEventHandler();
+}
