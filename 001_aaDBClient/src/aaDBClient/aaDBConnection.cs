@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using ElleLix.Database.ConnectionManager;
 using ElleLix.Diagnostics;
+using aaDBIntegration;
 
 namespace aaDBClient
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using ElleLix.Database.ConnectionManager;
-using ElleLix.Diagnostics;
 
 namespace aaDBClient
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 
 using ElleLix.Diagnostics;
-using ElleLix;
 
 using aaDBClient;
 using ElleLix.Database.ConnectionManager;

@@ -1,0 +1,19 @@
+#!/bin/bash
+# Builds and starts one example: ./run-example.sh NAME [ARGS]; with no NAME it lists them.
+source "$(dirname "$0")/.ci/setup.sh"
+declare -A EXAMPLES=(
+)
+if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
+    echo "usage: $0 NAME [ARGS]"
+    echo "examples:"
+    for name in "${!EXAMPLES[@]}"; do echo "  $name"; done | sort
+    exit 2
+fi
+name=$1; shift
+install_missing
+build_solution || exit 1
+start_pg
+trap stop_pg EXIT
+display=""
+[ -z "$DISPLAY" ] && display="xvfb-run -a"
+$display mono ${EXAMPLES[$name]} "$@"
