@@ -1,0 +1,59 @@
+// Does the graphics host's part for one control: creates the control named by the mode, initializes
+// it with a run-time site, shows it docked in a Form, and sends it the run-time events on show and
+// close.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using ElleLix.Visualization.GraphicLibraryPublic;
+using ElleLix.Visualization.Hosting;
+
+namespace ElleLixHost
+{
+    /// <summary>The host program.</summary>
+    public static class Program
+    {
+        /// <summary>The modes: a control name and how to create the control.</summary>
+        private static readonly Dictionary<string, Func<Control>> s_modes =
+            new Dictionary<string, Func<Control>>(StringComparer.OrdinalIgnoreCase)
+            {
+            };
+
+        /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            Func<Control> create;
+            if (args.Length < 1 || !s_modes.TryGetValue(args[0], out create))
+            {
+                Console.WriteLine("usage: ElleLixHost.exe MODE");
+                Console.WriteLine("modes: " + (s_modes.Count == 0 ? "(none)" : string.Join(", ", s_modes.Keys)));
+                return 2;
+            }
+
+            Application.EnableVisualStyles();
+            Control control = create();
+            ((IWellKnownClientControl)control).Initialize(new GraphicSite(false, "ElleLixHost." + args[0]));
+            IRuntimeEvents events = control as IRuntimeEvents;
+
+            using (Form form = new Form())
+            {
+                form.Text = "ElleLixHost - " + args[0];
+                form.Width = 1024;
+                form.Height = 700;
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                if (events != null)
+                {
+                    form.Shown += delegate
+                    {
+                        events.OnStartup();
+                        events.OnShow();
+                    };
+                    form.FormClosed += delegate { events.OnShutDown(); };
+                }
+                Application.Run(form);
+            }
+            return 0;
+        }
+    }
+}
