@@ -2,6 +2,7 @@
 # Builds and starts one example: ./run-example.sh NAME [ARGS]; with no NAME it lists them.
 source "$(dirname "$0")/.ci/setup.sh"
 declare -A EXAMPLES=(
+    [dbclient]="$ROOT/examples/aaDBClientExample/bin/Debug/aaDBClientExample.exe \"\$ELLELIX_PG\""
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"
@@ -16,4 +17,4 @@ start_pg
 trap stop_pg EXIT
 display=""
 [ -z "$DISPLAY" ] && display="xvfb-run -a"
-$display mono ${EXAMPLES[$name]} "$@"
+eval $display mono ${EXAMPLES[$name]} '"$@"'
