@@ -362,4 +362,11 @@ namespace ElleLix.Visualization.GraphicLibraryPublic
         /// <summary>The host's name of the property.</summary>
         public string Name { get; }
     }
+
+    /// <summary>The kind of application a control or dialog belongs to.</summary>
+    public enum ApplicationType
+    {
+        /// <summary>The trend control.</summary>
+        aaTrendControl
+    }
 }

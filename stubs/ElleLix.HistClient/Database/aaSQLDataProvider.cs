@@ -1,0 +1,139 @@
+// Stand-in for the historian client library's SQL data provider (ElleLix.HistClient.Database):
+// ISQLDataProvider / aaSQLDataProvider run the alarm grid's given T-SQL, translated, on the
+// PostgreSQL database "historian" named by ELLELIX_PG, whatever server and database names are set.
+// A SQL login (IntegratedSecurity false) is checked by PostgreSQL; integrated security, with or
+// without impersonation, uses ELLELIX_PG's user.
+using System;
+using System.Data;
+using System.Security;
+using Npgsql;
+
+namespace ElleLix.HistClient.Database
+{
+    /// <summary>Runs SQL on a historian database.</summary>
+    public interface ISQLDataProvider : IDisposable
+    {
+        /// <summary>Log on timeout in seconds.</summary>
+        int LoginTimeout { get; set; }
+
+        /// <summary>Query timeout in seconds.</summary>
+        int QueryTimeout { get; set; }
+
+        /// <summary>Server name.</summary>
+        string ServerName { get; set; }
+
+        /// <summary>Database name.</summary>
+        string DBName { get; set; }
+
+        /// <summary>True to use the account of the process.</summary>
+        bool IntegratedSecurity { get; set; }
+
+        /// <summary>SQL login name.</summary>
+        string UserName { get; set; }
+
+        /// <summary>SQL login password.</summary>
+        SecureString Password { get; set; }
+
+        /// <summary>Domain of the account to impersonate.</summary>
+        string ImpersonateDomainName { get; set; }
+
+        /// <summary>Account to impersonate.</summary>
+        string ImpersonateUserName { get; set; }
+
+        /// <summary>Password of the account to impersonate.</summary>
+        SecureString ImpersonatePassword { get; set; }
+
+        /// <summary>Connects once; false with an error code when that fails.</summary>
+        bool TestConnection(out int errorCode);
+
+        /// <summary>Runs a (T-SQL) query and returns its rows in the data set's first table.</summary>
+        DataSet GetSQLDataSet(string sql);
+    }
+
+    /// <summary>Runs SQL on the historian database named by ELLELIX_PG.</summary>
+    public class aaSQLDataProvider : ISQLDataProvider
+    {
+        // Error code of a refused log on.
+        private const int LogonFailure = 1326;
+
+        /// <summary>Log on timeout in seconds.</summary>
+        public int LoginTimeout { get; set; }
+
+        /// <summary>Query timeout in seconds.</summary>
+        public int QueryTimeout { get; set; }
+
+        /// <summary>Server name (every name maps to ELLELIX_PG).</summary>
+        public string ServerName { get; set; }
+
+        /// <summary>Database name (every name maps to the database "historian").</summary>
+        public string DBName { get; set; }
+
+        /// <summary>True to use ELLELIX_PG's user.</summary>
+        public bool IntegratedSecurity { get; set; }
+
+        /// <summary>SQL login name.</summary>
+        public string UserName { get; set; }
+
+        /// <summary>SQL login password.</summary>
+        public SecureString Password { get; set; }
+
+        /// <summary>Domain of the account to impersonate.</summary>
+        public string ImpersonateDomainName { get; set; }
+
+        /// <summary>Account to impersonate.</summary>
+        public string ImpersonateUserName { get; set; }
+
+        /// <summary>Password of the account to impersonate.</summary>
+        public SecureString ImpersonatePassword { get; set; }
+
+        /// <summary>
+        /// Connects once. Returns false with LogonFailure when PostgreSQL refuses the login, or
+        /// with -1 for any other failure.
+        /// </summary>
+        public bool TestConnection(out int errorCode)
+        {
+            errorCode = 0;
+            try
+            {
+                using (Open())
+                {
+                    return true;
+                }
+            }
+            catch (PostgresException ex)
+            {
+                ElleLix.Diagnostics.Logger.LogWarning("Historian connection test failed: " + ex.Message);
+                errorCode = ex.SqlState.StartsWith("28") ? LogonFailure : -1;
+                return false;
+            }
+            catch (Exception ex)
+            {
+                ElleLix.Diagnostics.Logger.LogWarning("Historian connection test failed: " + ex.Message);
+                errorCode = -1;
+                return false;
+            }
+        }
+
+        /// <summary>Runs a (T-SQL) query, translated, and returns its rows in the data set's first table.</summary>
+        public DataSet GetSQLDataSet(string sql)
+        {
+            using (NpgsqlConnection connection = Open())
+            using (NpgsqlCommand command = HistorianDb.Command(connection, HistorianDb.Translate(sql)))
+            {
+                DataSet dataSet = new DataSet();
+                dataSet.Tables.Add(HistorianDb.Fill(command, "Table"));
+                return dataSet;
+            }
+        }
+
+        /// <summary>Nothing to release: every call opens and closes its own connection.</summary>
+        public void Dispose()
+        {
+        }
+
+        private NpgsqlConnection Open()
+        {
+            return HistorianDb.Open(HistorianDb.ConnectionString(IntegratedSecurity ? null : (UserName ?? ""), Password, LoginTimeout, QueryTimeout));
+        }
+    }
+}

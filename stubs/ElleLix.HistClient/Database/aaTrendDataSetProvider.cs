@@ -1,0 +1,342 @@
+// Stand-in for the historian client library's trend data retrieval (ElleLix.HistClient.Database):
+// the retrieval enums, aaRetrievalOptions, ITrendDataSetProvider / ITrendAlarmDataSetProvider and
+// aaTrendDataSetProvider, which reads the History table and the alarm history view of the
+// PostgreSQL database "historian" on a worker thread and raises the completed events.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Threading;
+using Npgsql;
+
+namespace ElleLix.HistClient.Database
+{
+    /// <summary>How values are retrieved.</summary>
+    public enum aaRetrievalMode
+    {
+        /// <summary>One value per resolution slot: the last stored value at or before the slot start.</summary>
+        Cyclic = 0,
+        /// <summary>The first mode.</summary>
+        First = 0,
+        /// <summary>The stored values that differ from the one before.</summary>
+        Delta = 1,
+        /// <summary>Every stored value.</summary>
+        Full = 2,
+        /// <summary>Every stored value.</summary>
+        Volume = 3,
+        /// <summary>The last stored value within each resolution slot.</summary>
+        LastOfSlot = 4,
+    }
+
+    /// <summary>Interpolation between stored values.</summary>
+    public enum aaInterpolationType
+    {
+        /// <summary>Hold the last value.</summary>
+        aaInterpolationTypeStairStep = 0,
+        /// <summary>Straight line between values.</summary>
+        aaInterpolationTypeLinear = 1,
+    }
+
+    /// <summary>Which end of a slot a value is stamped with.</summary>
+    public enum aaTimeStampRules
+    {
+        /// <summary>The slot start.</summary>
+        aaTimeStampRulesStart = 0,
+        /// <summary>The slot end.</summary>
+        aaTimeStampRulesEnd = 1,
+        /// <summary>The server's default.</summary>
+        aaTimeStampRulesNone = 2,
+    }
+
+    /// <summary>How quality is taken into account.</summary>
+    public enum aaQualityRules
+    {
+        /// <summary>Extended test.</summary>
+        aaQualityRulesExtendedTest = 0,
+        /// <summary>Interpolated test.</summary>
+        aaQualityRulesInterpolatedTest = 1,
+        /// <summary>Simple test.</summary>
+        aaQualityRulesSimpleTest = 2,
+        /// <summary>Interpolated.</summary>
+        aaQualityRulesInterpolated = 3,
+        /// <summary>Simple.</summary>
+        aaQualityRulesSimple = 4,
+    }
+
+    /// <summary>State calculation of state summaries.</summary>
+    public enum aaStateCalculation
+    {
+        /// <summary>Time in state.</summary>
+        Time = 0,
+        /// <summary>No calculation.</summary>
+        None = 4,
+    }
+
+    /// <summary>Which version of stored values is read.</summary>
+    public enum aaRetrievalVersion
+    {
+        /// <summary>The latest version.</summary>
+        InSQL = 0,
+        /// <summary>The original version.</summary>
+        InSCADA = 1,
+    }
+
+    /// <summary>Where values come from.</summary>
+    public enum aaRetrievalSource
+    {
+        /// <summary>The server decides.</summary>
+        Auto = 0,
+        /// <summary>Manually stored values.</summary>
+        ManualStorage = 1,
+        /// <summary>History attribute extension.</summary>
+        HistAttributeExtension = 2,
+        /// <summary>History attribute extension and manual values.</summary>
+        HistAttributeExtensionAndManual = 3,
+    }
+
+    /// <summary>How a trend draws a tag.</summary>
+    public enum aaTrendType
+    {
+        /// <summary>The values as retrieved.</summary>
+        Raw = 0,
+        /// <summary>Delta values.</summary>
+        ValueDelta = 1,
+        /// <summary>Extended values.</summary>
+        ExtendedValue = 2,
+        /// <summary>Bars of the values.</summary>
+        BarChartRaw = 3,
+        /// <summary>States.</summary>
+        State = 4,
+    }
+
+    /// <summary>What a trend data request retrieves.</summary>
+    public class aaRetrievalOptions
+    {
+        /// <summary>Retrieval mode.</summary>
+        public aaRetrievalMode RetrievalMode { get; set; }
+
+        /// <summary>Slot length in milliseconds for Cyclic and LastOfSlot (0: from Cycles).</summary>
+        public long Resolution { get; set; }
+
+        /// <summary>Number of slots over the time range when Resolution is 0 (0: 100).</summary>
+        public int Cycles { get; set; }
+    }
+
+    /// <summary>Arguments of a completed trend data request.</summary>
+    public class HistorianDataSetCompletedEventArgs : EventArgs
+    {
+        /// <summary>Creates the arguments.</summary>
+        public HistorianDataSetCompletedEventArgs(int requestId, DataSet dataSet, Exception error)
+        {
+            RequestId = requestId;
+            DataSet = dataSet;
+            Error = error;
+        }
+
+        /// <summary>The id the request was made with.</summary>
+        public int RequestId { get; private set; }
+
+        /// <summary>Table "History": DateTime, TagName, Value, vValue, Quality (null on error).</summary>
+        public DataSet DataSet { get; private set; }
+
+        /// <summary>The error, or null.</summary>
+        public Exception Error { get; private set; }
+    }
+
+    /// <summary>Arguments of a completed alarm data request.</summary>
+    public class HistorianAlarmDataSetCompletedEventArgs : EventArgs
+    {
+        /// <summary>Creates the arguments.</summary>
+        public HistorianAlarmDataSetCompletedEventArgs(int requestId, DataSet alarmDataSet, Exception error)
+        {
+            RequestId = requestId;
+            AlarmDataSet = alarmDataSet;
+            Error = error;
+        }
+
+        /// <summary>The id the request was made with.</summary>
+        public int RequestId { get; private set; }
+
+        /// <summary>Table "Alarms": the rows of v_NewAlarmEventHistoryInternal (null on error).</summary>
+        public DataSet AlarmDataSet { get; private set; }
+
+        /// <summary>The error, or null.</summary>
+        public Exception Error { get; private set; }
+    }
+
+    /// <summary>Handles a completed trend data request.</summary>
+    public delegate void HistorianDataSetCompletedEventHandler(object sender, HistorianDataSetCompletedEventArgs e);
+
+    /// <summary>Handles a completed alarm data request.</summary>
+    public delegate void HistorianAlarmDataSetCompletedEventHandler(object sender, HistorianAlarmDataSetCompletedEventArgs e);
+
+    /// <summary>Handles the trend's notice that its requested data sets are fetched.</summary>
+    public delegate void DataSetForTrendFetchedEventHandler(object sender, EventArgs e);
+
+    /// <summary>Retrieves trend data asynchronously.</summary>
+    public interface ITrendDataSetProvider
+    {
+        /// <summary>Raised on a worker thread when a request completes.</summary>
+        event HistorianDataSetCompletedEventHandler HistorianDataSetCompleted;
+
+        /// <summary>Starts retrieving the tags' values over the time range with the options.</summary>
+        void GetHistorianDataSet(int requestId, IServerInterface server, aaRetrievalOptions options, aaTag[] tags, DateTime startTime, DateTime endTime);
+
+        /// <summary>Starts running a user query (T-SQL) on the server.</summary>
+        void GetHistorianDataSet(int requestId, IServerInterface server, string query, aaTag[] tags, DateTime startTime, DateTime endTime);
+    }
+
+    /// <summary>Retrieves alarm history asynchronously.</summary>
+    public interface ITrendAlarmDataSetProvider
+    {
+        /// <summary>Raised on a worker thread when a request completes.</summary>
+        event HistorianAlarmDataSetCompletedEventHandler HistorianAlarmDataSetCompleted;
+
+        /// <summary>Starts retrieving the tags' alarms and events over the time range.</summary>
+        void GetHistorianAlarmDataSet(int requestId, IServerInterface server, aaTag[] tags, DateTime startTime, DateTime endTime);
+    }
+
+    /// <summary>
+    /// Reads trend values from History and alarms from v_NewAlarmEventHistoryInternal on a
+    /// connection of its own per request, on a worker thread. Times are local; the alarm view
+    /// is in UTC.
+    /// </summary>
+    public class aaTrendDataSetProvider : ITrendDataSetProvider, ITrendAlarmDataSetProvider
+    {
+        private const string Columns = "h.DateTime, h.TagName, h.Value, h.vValue, h.Quality";
+
+        /// <summary>Raised on a worker thread when a trend data request completes.</summary>
+        public event HistorianDataSetCompletedEventHandler HistorianDataSetCompleted;
+
+        /// <summary>Raised on a worker thread when an alarm data request completes.</summary>
+        public event HistorianAlarmDataSetCompletedEventHandler HistorianAlarmDataSetCompleted;
+
+        /// <summary>Starts retrieving the tags' values over the time range with the options.</summary>
+        public void GetHistorianDataSet(int requestId, IServerInterface server, aaRetrievalOptions options, aaTag[] tags, DateTime startTime, DateTime endTime)
+        {
+            string[] names = TagNames(tags);
+            aaRetrievalMode mode = options == null ? aaRetrievalMode.Full : options.RetrievalMode;
+            double slotMs = SlotMilliseconds(options, startTime, endTime);
+            string sql;
+            if (mode == aaRetrievalMode.Cyclic)
+            {
+                sql = "select s.ts as DateTime, n.TagName, h.Value, h.vValue, h.Quality"
+                    + " from generate_series(@p1::timestamp, @p2::timestamp, @p3 * interval '1 millisecond') s(ts)"
+                    + " cross join unnest(@p0::varchar[]) n(TagName)"
+                    + " left join lateral (select Value, vValue, Quality from History x where x.TagName = n.TagName and x.DateTime <= s.ts"
+                    + " order by x.DateTime desc limit 1) h on true order by n.TagName, s.ts";
+            }
+            else if (mode == aaRetrievalMode.LastOfSlot)
+            {
+                sql = "select DateTime, TagName, Value, vValue, Quality from (select distinct on (h.TagName, slot) " + Columns
+                    + ", floor(extract(epoch from h.DateTime - @p1::timestamp) * 1000 / @p3) as slot"
+                    + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2"
+                    + " order by h.TagName, slot, h.DateTime desc) d order by TagName, DateTime";
+            }
+            else if (mode == aaRetrievalMode.Delta)
+            {
+                sql = "select DateTime, TagName, Value, vValue, Quality from (select " + Columns
+                    + ", lag(h.Value) over w as PrevValue, lag(h.vValue) over w as PrevText, row_number() over w as n"
+                    + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2"
+                    + " window w as (partition by h.TagName order by h.DateTime)) d"
+                    + " where n = 1 or Value is distinct from PrevValue or vValue is distinct from PrevText order by TagName, DateTime";
+            }
+            else
+            {
+                sql = "select " + Columns + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2"
+                    + " order by h.TagName, h.DateTime";
+            }
+            sql = "select DateTime as \"DateTime\", TagName as \"TagName\", Value as \"Value\", vValue as \"vValue\","
+                + " Quality as \"Quality\" from (" + sql + ") v order by 2, 1";
+            Start(requestId, server, sql, "History", false, names, startTime, endTime, slotMs);
+        }
+
+        /// <summary>Starts running a user query (T-SQL) on the server; tags and times are for the query to name.</summary>
+        public void GetHistorianDataSet(int requestId, IServerInterface server, string query, aaTag[] tags, DateTime startTime, DateTime endTime)
+        {
+            Start(requestId, server, HistorianDb.Translate(query), "History", false);
+        }
+
+        /// <summary>Starts retrieving the tags' alarms and events over the time range.</summary>
+        public void GetHistorianAlarmDataSet(int requestId, IServerInterface server, aaTag[] tags, DateTime startTime, DateTime endTime)
+        {
+            Start(requestId, server,
+                "select * from v_NewAlarmEventHistoryInternal where TagName = any(@p0) and UTCTime >= @p1 and UTCTime <= @p2 order by UTCTime",
+                "Alarms", true, TagNames(tags), ToUtc(startTime), ToUtc(endTime));
+        }
+
+        private void Start(int requestId, IServerInterface server, string sql, string tableName, bool alarms, params object[] values)
+        {
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                DataSet dataSet = null;
+                Exception error = null;
+                try
+                {
+                    aaServer historian = server as aaServer;
+                    if (historian == null)
+                    {
+                        throw new ArgumentException("The server does not come from a historian server list.", "server");
+                    }
+                    using (NpgsqlConnection connection = historian.OpenSeparateConnection())
+                    using (NpgsqlCommand command = HistorianDb.Command(connection, sql, values))
+                    {
+                        dataSet = new DataSet();
+                        dataSet.Tables.Add(HistorianDb.Fill(command, tableName));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ElleLix.Diagnostics.Logger.LogError("Historian data request " + requestId + " failed: " + ex.Message);
+                    dataSet = null;
+                    error = ex;
+                }
+                if (alarms)
+                {
+                    HistorianAlarmDataSetCompletedEventHandler handler = HistorianAlarmDataSetCompleted;
+                    if (handler != null)
+                    {
+                        handler(this, new HistorianAlarmDataSetCompletedEventArgs(requestId, dataSet, error));
+                    }
+                }
+                else
+                {
+                    HistorianDataSetCompletedEventHandler handler = HistorianDataSetCompleted;
+                    if (handler != null)
+                    {
+                        handler(this, new HistorianDataSetCompletedEventArgs(requestId, dataSet, error));
+                    }
+                }
+            });
+        }
+
+        private static string[] TagNames(aaTag[] tags)
+        {
+            List<string> names = new List<string>();
+            foreach (aaTag tag in tags ?? new aaTag[0])
+            {
+                if (tag != null && !tag.IsExpression)
+                {
+                    names.Add(tag.Name);
+                }
+            }
+            return names.ToArray();
+        }
+
+        private static double SlotMilliseconds(aaRetrievalOptions options, DateTime startTime, DateTime endTime)
+        {
+            if (options != null && options.Resolution > 0)
+            {
+                return options.Resolution;
+            }
+            int cycles = (options != null && options.Cycles > 0) ? options.Cycles : 100;
+            return Math.Max(1d, (endTime - startTime).TotalMilliseconds / cycles);
+        }
+
+        // The alarm view holds UTC times without a zone, so the value goes as a plain timestamp.
+        private static DateTime ToUtc(DateTime time)
+        {
+            DateTime utc = time.Kind == DateTimeKind.Utc ? time : DateTime.SpecifyKind(time, DateTimeKind.Local).ToUniversalTime();
+            return DateTime.SpecifyKind(utc, DateTimeKind.Unspecified);
+        }
+    }
+}
