@@ -3,6 +3,8 @@
 source "$(dirname "$0")/.ci/setup.sh"
 declare -A EXAMPLES=(
     [dbclient]="$ROOT/examples/aaDBClientExample/bin/Debug/aaDBClientExample.exe \"\$ELLELIX_PG\""
+    [tagpicker]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpicker"
+    [tagpickerform]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpickerform"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"

@@ -15,13 +15,10 @@ using System.Security.Permissions;
 
 using ElleLix;
 using ElleLix.Diagnostics;
-using ElleLix.GenericHistClient.Exceptions;
 using ElleLix.HistClient.Database;
 using ElleLix.HistClient.UI;
 using ElleLix.HistClient.Util.UI;
 using ElleLix.HistClient.Util;
-using HistorianUtilities;
-using Scripting;
 
 #endregion
 
@@ -114,7 +111,7 @@ namespace ElleLix.HistClient.UI
                   compositeTag.MinEU = 0d;
                   compositeTag.IsAutoScaleCallNeeded = true;
                   compositeTag.AutoScaleCallCount = 0;
-                  compositeTag.TypeAsTagType = aaTagType.aaTagType_Analog;
+                  compositeTag.TypeAsTagType = aaTagType.Analog;
                   compositeTag.OriginalUnits = "N/A";
                   compositeTag.Units = "N/A";
 
@@ -520,19 +517,19 @@ namespace ElleLix.HistClient.UI
          {
             int value = 0;
             if (this.tabControlTags.TabPages.Contains(this.tabAllTagsPage))
-               value |= (int)aaTagPickerTabs.AllTab;
+               value |= (int)aaTagPickerTabsEnumeration.AllTab;
             if (this.tabControlTags.TabPages.Contains(this.tabAnalogTagsPage))
-               value |= (int)aaTagPickerTabs.AnalogTab;
+               value |= (int)aaTagPickerTabsEnumeration.AnalogTab;
             if (this.tabControlTags.TabPages.Contains(this.tabDiscreteTagsPage))
-               value |= (int)aaTagPickerTabs.DiscreteTab;
+               value |= (int)aaTagPickerTabsEnumeration.DiscreteTab;
             if (this.tabControlTags.TabPages.Contains(this.tabEventTagsPage))
-               value |= (int)aaTagPickerTabs.EventTab;
+               value |= (int)aaTagPickerTabsEnumeration.EventTab;
             if (this.tabControlTags.TabPages.Contains(this.tabStringTagsPage))
-               value |= (int)aaTagPickerTabs.StringTab;
+               value |= (int)aaTagPickerTabsEnumeration.StringTab;
             if (this.tabControlTags.TabPages.Contains(this.tabAnalogSummaryTagsPage))
-               value |= (int)aaTagPickerTabs.AnalogSummaryTab;
+               value |= (int)aaTagPickerTabsEnumeration.AnalogSummaryTab;
             if (this.tabControlTags.TabPages.Contains(this.tabStateSummaryTagsPage))
-               value |= (int)aaTagPickerTabs.StateSummaryTab;
+               value |= (int)aaTagPickerTabsEnumeration.StateSummaryTab;
             return value;
          }
          [UIPermissionAttribute(SecurityAction.Assert, Unrestricted = true)]
@@ -545,19 +542,19 @@ namespace ElleLix.HistClient.UI
             // Update the controls
             this.tabControlTags.SelectedIndexChanged -= new System.EventHandler(this.tabControlTags_SelectedIndexChanged);
             this.tabControlTags.TabPages.Clear();
-            if ((value & (int)aaTagPickerTabs.AllTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.AllTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabAllTagsPage);
-            if ((value & (int)aaTagPickerTabs.AnalogTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.AnalogTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabAnalogTagsPage);
-            if ((value & (int)aaTagPickerTabs.DiscreteTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.DiscreteTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabDiscreteTagsPage);
-            if ((value & (int)aaTagPickerTabs.StringTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.StringTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabStringTagsPage);
-            if ((value & (int)aaTagPickerTabs.EventTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.EventTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabEventTagsPage);
-            if ((value & (int)aaTagPickerTabs.AnalogSummaryTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.AnalogSummaryTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabAnalogSummaryTagsPage);
-            if ((value & (int)aaTagPickerTabs.StateSummaryTab) != 0)
+            if ((value & (int)aaTagPickerTabsEnumeration.StateSummaryTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabStateSummaryTagsPage);
 
             // If the list view's current page survived the rebuild, it stays selected and no
@@ -611,8 +608,8 @@ namespace ElleLix.HistClient.UI
          }
          set
          {
-            if (((value & (int)aaTagPickerTabs.AnalogSummaryTab) != 0) &&
-               ((value & (int)aaTagPickerTabs.StateSummaryTab) == 0))
+            if (((value & (int)aaTagPickerTabsEnumeration.AnalogSummaryTab) != 0) &&
+               ((value & (int)aaTagPickerTabsEnumeration.StateSummaryTab) == 0))
             {
                this.tabControlTags.TabPages.Add(this.tabAnalogSummaryTagsPage);
                this.tabControlTags.TabPages.Add(this.tabStateSummaryTagsPage);
@@ -966,7 +963,7 @@ namespace ElleLix.HistClient.UI
                   if (server.IsVersion10Pt2OrHigher)
                   {
                       // Both summary tabs are added with OR, so the tabs already visible are kept.
-                      TabsVisibility |= (int)(aaTagPickerTabs.AnalogSummaryTab | aaTagPickerTabs.StateSummaryTab);
+                      TabsVisibility |= (int)(aaTagPickerTabsEnumeration.AnalogSummaryTab | aaTagPickerTabsEnumeration.StateSummaryTab);
                       AddHistorian10Columns();
                   }
                   else

@@ -11,18 +11,11 @@ using System.Security.Permissions;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using ElleLix.CloudHistorian.Client.AFSupport;
-using ElleLix.Client.CloudHistorian.Util;
-using ElleLix.CloudHistorian.Client.Metadata;
 using ElleLix.Diagnostics;
-using ElleLix.Framework;
 using ElleLix.HistClient.Database;
-using ElleLix.HistClient.Expr.AlarmParser;
 using ElleLix.HistClient.Util;
 using ElleLix.HistClient.Util.ObjectSafety;
 using ElleLix.HistClient.Util.UI;
-using aaHistClientTagPicker;
-using ElleLix.AlarmClientExpressionParser;
 
 namespace ElleLix.HistClient.UI
 {

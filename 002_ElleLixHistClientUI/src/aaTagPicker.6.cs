@@ -2,10 +2,7 @@ using System.Xml.Serialization;
 
 namespace ElleLix.HistClient.UI
 {
-    using ElleLix.HistClient.CommonTypes;
     using ElleLix.HistClient.Database;
-    using ElleLix.HistClient.Expression;
-    using ElleLix.HistClient.UI.Resources;
     using ElleLix.HistClient.Util;
     using ElleLix.HistClient.Util.ObjectSafety;
     using ElleLix.HistClient.Util.UI;
@@ -33,7 +30,7 @@ namespace ElleLix.HistClient.UI
                 int selectedIndex = lvTags.SelectedIndices[0];
                 aaTag selectedTag = tagRequest.GetTag(selectedIndex);
 
-                if ((selectedTag != null) && (selectedTag.TagCategory == Replication.SourceTag))
+                if ((selectedTag != null) && (selectedTag.TagCategory == Replication.Target))
                 {
                     //SourceTag, it has one or more destination tags
                     menuItemReplicationAdd.MenuItems.Clear();
@@ -236,7 +233,9 @@ namespace ElleLix.HistClient.UI
                         clientCacheMutex.ReleaseMutex();
                     }
                 }
+                clientCacheMutex.ReleaseMutex();
             }
+            clientCacheMutex.Close();
         }
 
         private static int ListViewColumnDisplayIndexComparer(ListViewColumn firstColumn, ListViewColumn secondColumn)

@@ -11,7 +11,6 @@ namespace ElleLix.HistClient.UI
    using System.Windows.Forms;
 
    using ElleLix.Diagnostics;
-   using ElleLix.HistClient.UI.Properties;
    using ElleLix.HistClient.Util;
    using ElleLix.HistClient.Util.ObjectSafety;
    using ElleLix.HistClient.Util.UI;

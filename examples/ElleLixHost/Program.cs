@@ -16,6 +16,8 @@ namespace ElleLixHost
         private static readonly Dictionary<string, Func<Control>> s_modes =
             new Dictionary<string, Func<Control>>(StringComparer.OrdinalIgnoreCase)
             {
+                { "tagpicker", TagPickerModes.CreateTagPicker },
+                { "tagpickerform", TagPickerModes.ShowTagPickerForm },
             };
 
         /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>
@@ -32,7 +34,15 @@ namespace ElleLixHost
 
             Application.EnableVisualStyles();
             Control control = create();
-            ((IWellKnownClientControl)control).Initialize(new GraphicSite(false, "ElleLixHost." + args[0]));
+            if (control == null)
+            {
+                return 0;
+            }
+            IWellKnownClientControl client = control as IWellKnownClientControl;
+            if (client != null)
+            {
+                client.Initialize(new GraphicSite(false, "ElleLixHost." + args[0]));
+            }
             IRuntimeEvents events = control as IRuntimeEvents;
 
             using (Form form = new Form())

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using ElleLix.AlarmGrid.Common.Exception;
 using ElleLix.AlarmGrid.Common.Constants;
 
-namespace ElleLix.AlarmGrid.Common
+namespace ElleLix.AlarmGrid.Common.Util
 {
     /// <summary>
     /// Splits a filter expression into LexicalResult tokens. The reader is closed once its end is
@@ -80,10 +80,10 @@ namespace ElleLix.AlarmGrid.Common
                             m_rowpos = 0;
                             m_rownum ++;
                         }
-                        else if (m_currentChar == '~')
+                        else if (m_currentChar == (char)65535)
                         {
-                            // '~' is what NextChar returns at end of input, so scanning stops
-                            // here.
+                            // (char)65535 is what NextChar returns at end of input, so scanning
+                            // stops here.
                             return;
                         }
                         else
@@ -295,12 +295,11 @@ namespace ElleLix.AlarmGrid.Common
                             s = m_preChar.ToString();
                             while (m_currentChar != '\'')
                             {
-                                // If input ends before the closing quote, scanning stops and no
-                                // token is installed for the partial string.
-                                if (m_currentChar == '~')
+                                // If input ends before the closing quote, the partial string
+                                // fails with LexicalWrongStringExceptions.
+                                if (m_currentChar == (char)65535)
                                 {
-                                    work = false;
-                                    break;
+                                    throw new LexicalWrongStringExceptions(s);
                                 }
                                 else
                                 {
@@ -368,7 +367,7 @@ namespace ElleLix.AlarmGrid.Common
 
         /// <summary>
         /// The column advances before reading, so the first character sits at column 1. At end of
-        /// input the reader is closed and '~' is returned.
+        /// input the reader is closed and (char)65535 is returned.
         /// </summary>
         char NextChar()
         {
@@ -376,7 +375,7 @@ namespace ElleLix.AlarmGrid.Common
             if (m_inputReader.Peek() == -1)
             {
                 m_inputReader.Close();
-                return '~';
+                return (char)65535;
             }
             else
             {
@@ -397,7 +396,7 @@ namespace ElleLix.AlarmGrid.Common
         bool IsLetter(char checkChar)
         {
             int i = (int)checkChar;
-            if ((i >= 'a' && i <= 'z') || (i >= 'A' && i <= 'z') || (i == '+') || (i == '-') || (i == '/') || (i == '*') || (i == '}') || (i == '{') || (i == ';') || (i == '"') || (i == '.') || (i == '#') || (i == '\\') || (i == '&'))
+            if ((i >= 'a' && i <= 'z') || (i >= 'A' && i <= 'Z') || (i == '_') || (i == '+') || (i == '-') || (i == '/') || (i == '*') || (i == '}') || (i == '{') || (i == ';') || (i == '"') || (i == '.') || (i == '#') || (i == '\\') || (i == '&'))
             {
                 return true;
             }

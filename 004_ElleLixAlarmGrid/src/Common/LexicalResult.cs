@@ -1,6 +1,6 @@
 using ElleLix.AlarmGrid.Common.Constants;
 
-namespace ElleLix.AlarmGrid.Common
+namespace ElleLix.AlarmGrid.Common.Util
 {
     /// <summary>
     /// Holds one token: its kind and its scanned text, or the merged text "Not Like" or "Is Null".

@@ -34,6 +34,8 @@ namespace ElleLix.HistClient.Database
         aaAvantiHistorian = 1,
         /// <summary>A replication server.</summary>
         Replication = 2,
+        /// <summary>A process historian server with security, groups and replication.</summary>
+        aaHistorian = 3,
     }
 
     /// <summary>Notices a server list passes to the user interface.</summary>
@@ -506,10 +508,10 @@ namespace ElleLix.HistClient.Database
             get { return false; }
         }
 
-        /// <summary>aaServerType_UNK until logged on, then a historian.</summary>
+        /// <summary>aaServerType_UNK until logged on, then a process historian.</summary>
         public aaServerType ServerType
         {
-            get { return LoggedOn ? aaServerType.aaAvantiHistorian : aaServerType.aaServerType_UNK; }
+            get { return LoggedOn ? aaServerType.aaHistorian : aaServerType.aaServerType_UNK; }
         }
 
         /// <summary>True when the picker shows only the restricted group.</summary>

@@ -66,7 +66,7 @@ namespace ElleLix.HistClient.Util
             using (Bitmap strip = new Bitmap(stream))
             {
                 imageList.ImageSize = new Size(strip.Height, strip.Height);
-                imageList.Images.AddStrip(strip);
+                imageList.Images.AddStrip(new Bitmap(strip));
             }
             return imageList;
         }

@@ -1,7 +1,4 @@
 using System;
-using ElleLix.AlarmGrid.ServiceProxy;
-using ElleLix.AlarmGrid.ColorArrangement;
-using ElleLix.AlarmGrid.QueryFilter;
 using System.Runtime.InteropServices;
 
 

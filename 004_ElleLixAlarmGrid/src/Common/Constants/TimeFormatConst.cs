@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using ElleLix.AlarmGrid.ClientDataTransferObjects;
-using AlarmGrid = ElleLix.AlarmGrid;
 
 namespace ElleLix.AlarmGrid.Common.Constants
 {

@@ -91,7 +91,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
                         ID = (uint)m_TypeID[name];
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 ID = 0;
                 Logger.GetLog().Trace("AlarmUniqueID.Find: " + e.ToString());

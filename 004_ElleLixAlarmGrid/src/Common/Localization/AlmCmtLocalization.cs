@@ -68,7 +68,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
                         m_DefaultLangID = NativeMethods.GetPrivateProfileInt("InTouch", "LanguageBaseID", 0, InTouchAppPath + "\\InTouch.ini");
                     }
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     m_DefaultLangID = 0;
                     Logger.GetLog().Trace("Error occurs when get DefaultLanguageID: " + ex.ToString());
@@ -101,7 +101,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
                         m_CurrentLanguageID = NativeMethods.GetPrivateProfileInt("InTouch", "SelectedLangID", 0, InTouchAppPath + "\\InTouch.ini");
                     }
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     m_CurrentLanguageID = 0;
                     Logger.GetLog().Trace("Error occurs when get CurrentLanguageID: " + ex.ToString());
@@ -137,7 +137,6 @@ namespace ElleLix.AlarmGrid.Common.Localization
 
                 string strAppPath = string.Empty;
 
-                SE.Utilities.SafeLoadModule.AIFolderPath.GetApplicationFolder(SE.Utilities.SafeLoadModule.AIFolderPath.AALLFolders.AALLF_PFINTOUCH, out strAppPath);
                 if (string.IsNullOrEmpty(strAppPath))
                 {
                     return string.Empty;
@@ -151,14 +150,14 @@ namespace ElleLix.AlarmGrid.Common.Localization
                     NativeMethods.LoadLibraryFlags.LOAD_WITH_ALTERED_SEARCH_PATH);
 
                 if(hDLL == IntPtr.Zero)
-                    throw new Exception("intspt.dll cannot be found!");
+                    throw new System.Exception("intspt.dll cannot be found!");
         
                 IntPtr pFunc = NativeMethods.GetProcAddress(hDLL, "GetAppDir");
 
                 if (pFunc == IntPtr.Zero)
                 {
                     NativeMethods.FreeLibrary(hDLL);
-                    throw new Exception("No GetAppDir function in intspt.dll!");
+                    throw new System.Exception("No GetAppDir function in intspt.dll!");
                 }
         
                 // Create and allocate memory for our string
@@ -218,7 +217,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
 
                     return localeFiles[0].Substring(localeFiles[0].LastIndexOf('\\') + 1, 2);
                 }
-                catch (Exception)
+                catch (System.Exception)
                 {
                     return "";
                 }
@@ -238,7 +237,6 @@ namespace ElleLix.AlarmGrid.Common.Localization
 
             string strAppPath = string.Empty;
 
-            SE.Utilities.SafeLoadModule.AIFolderPath.GetApplicationFolder(SE.Utilities.SafeLoadModule.AIFolderPath.AALLFolders.AALLF_PFINTOUCH, out strAppPath);
             if (string.IsNullOrEmpty(strAppPath))
             {
                 return string.Empty;
@@ -323,7 +321,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
                     return true;
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Logger.GetLog().Trace("GetAlmCommentTranslation error: " + ex.ToString());
             }
@@ -366,7 +364,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
 
                 Logger.GetLog().Trace(string.Format("Failed to get AlarmComment-Translation for AlarmID:{0} Provider:{1} Group:{2}", UniqueID, ProviderName, GroupName));
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Logger.GetLog().Trace("GetGalaxyAlmCommentTranslation error: " + ex.ToString());
             }
@@ -502,7 +500,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
                 }
                 ElleLix.Diagnostics.Logger.LogTrace(string.Format("Failed to get AlarmDefaultComment-Translation for AlarmComment:{0} Provider:{1} Group:{2}", strDefaultComment, ProviderName, GroupName));
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 ElleLix.Diagnostics.Logger.LogTrace("GetGalaxyAlmDefaultCommentTranslation error: " + ex.ToString());
             }

@@ -93,6 +93,8 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public static string[] GetProviderStrs(string sectionstr, string AlmgrpPath)
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return new string[100];
             int temp = 1;
             string[] returnstr = new string[100];
             string[] str = new string[100];
@@ -149,6 +151,8 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// <returns></returns>
         public static bool IsAlrmgrpFileExist(ref string AlmgrpPath)
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return false;
             // Builds the almgrp.ini path from the InTouch ApplicationDirectory setting and reports
             // whether that file exists. AlmgrpPath is overwritten even when the file is absent. It
             // stays empty, and false is returned, when no directory is configured.
@@ -456,6 +460,8 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// <returns></returns>
         public static string GetDomainName()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return Environment.UserDomainName;
             // Session 0 returns the process's own Environment.UserDomainName. Any other session
             // asks Remote Desktop Services for that session's domain. Returns an empty string when
             // the session id cannot be read or the query fails.
@@ -489,6 +495,8 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// <returns></returns>
         public static string GetMachineName()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return Environment.MachineName;
             // When the process runs in the active console session, the local machine name is
             // returned. In any other session, such as a remote desktop login, the connecting
             // client's name is returned instead. Returns an empty string on failure.

@@ -2,13 +2,10 @@ using System;
 using System.Drawing;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.AlarmGrid.UI.Grid;
-using ElleLix.AlarmGrid.UI.Grid.GridDataSource;
 using ElleLix.AlarmGrid.Common;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.Common.Constants;
 
-using Infragistics.Win.UltraWinDataSource;
-using ElleLix.Visualization.GraphicLibraryPublic;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration
 {

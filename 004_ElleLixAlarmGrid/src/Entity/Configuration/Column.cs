@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.Common.Constants;
-using ElleLix.AlarmGrid.UI.Grid.GridManager;
-using ElleLix.AlarmGrid.UI.Grid.Language;
 
-using ElleLix.Visualization.GraphicLibraryPublic;
 using System.Windows.Forms;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration

@@ -8,13 +8,8 @@ using System.Windows.Forms;
 using ElleLix.AlarmGrid.Entity.Configuration;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.UI.Grid.Language;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
-using ElleLix.AlarmGrid.UI.Grid.GridDataSource;
-using ElleLix.AlarmGrid.Common.Helper;
-using ElleLix.AlarmGrid.UI.Grid.Comm;
 
-using ElleLix.Visualization.GraphicLibraryPublic;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration
 {

@@ -1,4 +1,3 @@
-using ElleLix.AlarmGrid.Common.Helper;
 using ElleLix.AlarmGrid.Common.Util;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration

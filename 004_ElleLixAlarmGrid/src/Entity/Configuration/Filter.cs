@@ -7,12 +7,9 @@ using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Entity.Filter;
 using System.Xml;
 using ElleLix.AlarmGrid.Common;
-using ElleLix.AlarmGrid.Common.Helper;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.UI.Grid;
-using ElleLix.AlarmGrid.UI.Grid.GridDataSource;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
-using ElleLix.AlarmGrid.UI.Grid.Language;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.Visualization.GraphicLibraryPublic;
 

@@ -4,8 +4,8 @@ using System.IO;
 using System.Xml;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.AlarmGrid.Entity.Filter;
-using ElleLix.AlarmGrid.Entity.Columns;
 using ElleLix.AlarmGrid.Common;
+using Constants = ElleLix.AlarmGrid.Common.Constants;
 using System.Xml.Serialization;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration
@@ -82,7 +82,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
 
         public Filter GetDefaultFilter()
         {
-            return GetFilterByName(Constants.DefaultFilterName);
+            return GetFilterByName(Constants.ConstValues.DEFAULT_FILTER_NAME);
         }
 
         public bool AddFilter(Filter newfilter)

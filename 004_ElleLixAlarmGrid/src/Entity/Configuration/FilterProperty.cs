@@ -8,9 +8,9 @@ using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using Filter = ElleLix.AlarmGrid.Entity.Configuration.Filter;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.Entity.Columns;
 using System.Linq;
 using ElleLix.AlarmGrid.Common.Log;
+using Constants = ElleLix.AlarmGrid.Common.Constants;
 using Wonderware.DirectoryIO;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration
@@ -38,7 +38,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                 if (m_defaultfilter == null)
                 {
                     m_defaultfilter = new Filter();
-                    m_defaultfilter.FilterName = Constants.DefaultFilterName;
+                    m_defaultfilter.FilterName = Constants.ConstValues.DEFAULT_FILTER_NAME;
                     m_defaultfilter.FilterCriteria = "\\InTouch!$System";
                     m_defaultfilter.IsSelected = true;
                     m_defaultfilter.m_IsFilter = false;
@@ -114,7 +114,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
             FavoriteFilters.ReadXml(reader, false);
         }
 
-        public void SetColumns(List<ElleLix.AlarmGrid.Entity.Columns.Column> columns)
+        public void SetColumns(List<ElleLix.AlarmGrid.Entity.Configuration.Column> columns)
         {
             m_columns = columns;
             if (DefaultFilter != null)
@@ -135,7 +135,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
             m_columns = columns;
             // The criteria here differ in form from the ones created by the lazy getter. Which
             // form is used depends on the constructor called.
-            DefaultFilter = new Filter(Constants.DefaultFilterName, "(Provider = 'InTouch' AND Group = '$System')", m_columns, false, false);
+            DefaultFilter = new Filter(Constants.ConstValues.DEFAULT_FILTER_NAME, "(Provider = 'InTouch' AND Group = '$System')", m_columns, false, false);
             DefaultFilter.IsSelected = true;
             FavoriteFilters = new FilterList(columns);
         }
@@ -159,7 +159,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
             if(list.Count==0)
             {
                 Filter defaultFilter = (Filter) m_defaultfilter.Clone();
-                defaultFilter.FilterName = Constants.DefaultFilterName;
+                defaultFilter.FilterName = Constants.ConstValues.DEFAULT_FILTER_NAME;
                 defaultFilter.m_IsFilter = false;
                 defaultFilter.IsSelected = true;
                 list.Add(defaultFilter);
@@ -227,7 +227,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
         {
             // Any case of the default name resolves to the default filter field, not to a
             // favorites entry with that name.
-            if (string.Compare(FilterName, Constants.DefaultFilterName, true) == 0)
+            if (string.Compare(FilterName, Constants.ConstValues.DEFAULT_FILTER_NAME, true) == 0)
                 return m_defaultfilter;
             else
             {
@@ -269,7 +269,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                 {
                     // Only filter-type entries are removed, so the default query itself survives.
                     return filter.IsFilter &&
-                           string.Equals(Constants.DefaultFilterName, filter.FilterName,
+                           string.Equals(Constants.ConstValues.DEFAULT_FILTER_NAME, filter.FilterName,
                                StringComparison.OrdinalIgnoreCase);
                 });
 
@@ -314,7 +314,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                     tempFilter = m_favoritefilters.GetFilterByName(filter.FilterName);
                     // An incoming default replaces DefaultFilter even when it is not added to the
                     // favorites afterwards.
-                    if (string.Equals(filter.FilterName, Constants.DefaultFilterName, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(filter.FilterName, Constants.ConstValues.DEFAULT_FILTER_NAME, StringComparison.OrdinalIgnoreCase))
                     {
                         DefaultFilter = filter;
                     }
@@ -344,7 +344,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                             //default filter has special care
                             //as default filter name is localized for display name,
                             //internal name is always  "Default" for default filter
-                            if (filter.DisplayName.Equals(Constants.DefaultFilterName, StringComparison.OrdinalIgnoreCase))
+                            if (filter.DisplayName.Equals(Constants.ConstValues.DEFAULT_FILTER_NAME, StringComparison.OrdinalIgnoreCase))
                             {
                                 // The default is kept at the front of the list.
                                 m_favoritefilters.Insert(0, filter);
@@ -595,7 +595,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
             // When DefaultFilter is null, a new default is set on this instance rather than on the
             // clone. The clone keeps the default from its constructor.
             if (DefaultFilter == null)
-                DefaultFilter = new Filter(Constants.DefaultFilterName, "", m_columns, false, false);
+                DefaultFilter = new Filter(Constants.ConstValues.DEFAULT_FILTER_NAME, "", m_columns, false, false);
             else
                 cloned.DefaultFilter = (Filter)DefaultFilter.Clone();
 
@@ -625,7 +625,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                 tempFilter.SetColumns(m_columns);
                 tempFilter.Load(nodeChild);
                 m_favoritefilters.Add(tempFilter);
-                if (string.Compare(tempFilter.FilterName, Constants.DefaultFilterName, true, System.Globalization.CultureInfo.CurrentCulture) == 0)
+                if (string.Compare(tempFilter.FilterName, Constants.ConstValues.DEFAULT_FILTER_NAME, true, System.Globalization.CultureInfo.CurrentCulture) == 0)
                 {
                     m_defaultfilter = tempFilter;
                 }
@@ -643,7 +643,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
             m_defaultfilter.Save(doc, nodeIn);
             foreach (Filter tempFilter in m_favoritefilters)
             {
-                if (string.Compare(tempFilter.FilterName, Constants.DefaultFilterName, true, System.Globalization.CultureInfo.CurrentCulture) != 0)
+                if (string.Compare(tempFilter.FilterName, Constants.ConstValues.DEFAULT_FILTER_NAME, true, System.Globalization.CultureInfo.CurrentCulture) != 0)
                 {
                     tempFilter.Save(doc, nodeIn);
                 }

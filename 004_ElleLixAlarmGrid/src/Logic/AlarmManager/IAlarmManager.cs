@@ -1,6 +1,5 @@
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Entity.Alarm;
-using AlarmMgrDataProviderCOM;
 
 
 namespace ElleLix.AlarmGrid.Logic.AlarmManager

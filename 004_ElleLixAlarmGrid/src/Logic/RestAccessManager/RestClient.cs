@@ -16,7 +16,6 @@ using System.Collections.ObjectModel;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
 using ElleLix.AlarmGrid.UI;
-using ElleLix.Visualization.Services.Client;
 
 namespace ElleLix.AlarmGrid.Logic.RestAccessManager
 {

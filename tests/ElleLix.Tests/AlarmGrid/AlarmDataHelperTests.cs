@@ -1,0 +1,77 @@
+// Tests of the conversion of the alarm manager's records into the grid's alarms, as the grid
+// does it for each row it shows.
+using System;
+using AlarmMgrDataProviderCOM;
+using ElleLix.AlarmGrid.Logic.AlarmManager;
+using Xunit;
+using Alarm = ElleLix.AlarmGrid.Entity.Alarm.Alarm;
+
+namespace ElleLix.Tests.AlarmGrid
+{
+    /// <summary>AlarmRecord to Alarm.</summary>
+    public class AlarmDataHelperTests
+    {
+        private static AlarmRecord NewRecord(AlmSTATE state, string alarmClass)
+        {
+            AlarmRecord record = new AlarmRecord();
+            record.ar_State = state;
+            record.ar_Class = alarmClass;
+            record.ar_Type = "HiHi";
+            record.ar_wPri = 250;
+            record.ar_AlarmID = Guid.NewGuid();
+            record.AlarmName = "Pump1.Temp";
+            record.ProviderName = @"\\NODE1\Plant";
+            record.GroupName = "Pumps";
+            record.ar_OrigTime = new DateTime(2026, 3, 1, 10, 0, 0);
+            record.ar_Time = new DateTime(2026, 3, 1, 10, 0, 5);
+            record.ar_SubTime = new DateTime(2026, 3, 1, 10, 0, 5);
+            record.ar_AckTime = new DateTime(2026, 3, 1, 10, 1, 30);
+            record.OperatorName = "raiser";
+            record.AckOperatorName = "acker";
+            record.AlarmDuration = 90000;
+            return record;
+        }
+
+        [Fact]
+        public void ConvertAlarmRecordToAlarm_AckedAlarmTakesAckTimeAndAckOperator()
+        {
+            AlarmRecord record = NewRecord(AlmSTATE.ACK_ALM, "VALUE");
+
+            Alarm alarm = AlarmDataHelper.ConvertAlarmRecordToAlarm(record);
+
+            Assert.Equal("ACK", alarm.State);
+            Assert.Equal(record.ar_OrigTime, alarm.Time);
+            Assert.Equal(record.ar_AckTime, alarm.LastChangedTime);
+            Assert.Equal("NODE1", alarm.Node);
+            Assert.Equal("Plant", alarm.Provider);
+            Assert.Equal("acker", alarm.Operator);
+            Assert.Equal(250, alarm.Priority);
+            Assert.Equal(record.ar_AlarmID.ToString(), alarm.AlarmID);
+            Assert.Equal("000 00:01:30 000", alarm.AlarmDuration);
+        }
+
+        [Fact]
+        public void ConvertAlarmRecordToAlarm_UnackedAlarmKeepsItsTimeAndRaisingOperator()
+        {
+            AlarmRecord record = NewRecord(AlmSTATE.UNACK_ALM, "VALUE");
+
+            Alarm alarm = AlarmDataHelper.ConvertAlarmRecordToAlarm(record);
+
+            Assert.Equal("UNACK", alarm.State);
+            Assert.Equal(record.ar_Time, alarm.Time);
+            Assert.Equal(record.ar_SubTime, alarm.LastChangedTime);
+            Assert.Equal("raiser", alarm.Operator);
+        }
+
+        [Fact]
+        public void ConvertAlarmRecordToAlarm_EventHasNoState()
+        {
+            AlarmRecord record = NewRecord(AlmSTATE.UNACK_ALM, "Event");
+
+            Alarm alarm = AlarmDataHelper.ConvertAlarmRecordToAlarm(record);
+
+            Assert.Equal("", alarm.State);
+            Assert.Equal("raiser", alarm.Operator);
+        }
+    }
+}
