@@ -40,7 +40,8 @@ CREATE TABLE ReplicationTagEntity (
 CREATE TABLE PrivateGroup (
     GroupID  serial PRIMARY KEY,
     ParentID integer REFERENCES PrivateGroup (GroupID) ON DELETE CASCADE,
-    Name     varchar(256) NOT NULL
+    Name     varchar(256) NOT NULL,
+    UNIQUE (ParentID, Name)
 );
 
 CREATE TABLE PrivateGroupTag (

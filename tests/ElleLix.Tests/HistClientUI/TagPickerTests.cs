@@ -240,6 +240,12 @@ namespace ElleLix.Tests.HistClientUI
             Call(m_picker, "tvServers_AfterLabelEdit", tree, new NodeLabelEditEventArgs(node, name));
             node.Text = name;
             Assert.NotNull(((IGroupManage)parent.Tag).FindGroup(name));
+            NodeLabelEditEventArgs duplicate = new NodeLabelEditEventArgs(second, name);
+            using (Answer(DialogResult.OK))
+            {
+                Call(m_picker, "tvServers_AfterLabelEdit", tree, duplicate);
+            }
+            Assert.True(duplicate.CancelEdit);
 
             // Drag two tags from the discrete tags and drop them on the new group.
             m_picker.OpenAndSelectGroup("HISTORIAN1.All Discrete Tags");
