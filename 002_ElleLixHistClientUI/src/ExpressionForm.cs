@@ -78,10 +78,7 @@ namespace ElleLix.HistClient.UI
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (TagPicker != null)
-            {
-                TagPicker.ExpressionName = txtExpression.Text;
-            }
+            TagPicker.ExpressionName = txtExpression.Text;
         }
     }
 }

@@ -19,6 +19,7 @@ using ElleLix.HistClient.Database;
 using ElleLix.HistClient.UI;
 using ElleLix.HistClient.Util.UI;
 using ElleLix.HistClient.Util;
+using aaTagPickerTabs = ElleLix.HistClient.UI.aaTagPickerTabsEnumeration;
 
 #endregion
 
@@ -517,19 +518,19 @@ namespace ElleLix.HistClient.UI
          {
             int value = 0;
             if (this.tabControlTags.TabPages.Contains(this.tabAllTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.AllTab;
+               value |= (int)aaTagPickerTabs.AllTab;
             if (this.tabControlTags.TabPages.Contains(this.tabAnalogTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.AnalogTab;
+               value |= (int)aaTagPickerTabs.AnalogTab;
             if (this.tabControlTags.TabPages.Contains(this.tabDiscreteTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.DiscreteTab;
+               value |= (int)aaTagPickerTabs.DiscreteTab;
             if (this.tabControlTags.TabPages.Contains(this.tabEventTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.EventTab;
+               value |= (int)aaTagPickerTabs.EventTab;
             if (this.tabControlTags.TabPages.Contains(this.tabStringTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.StringTab;
+               value |= (int)aaTagPickerTabs.StringTab;
             if (this.tabControlTags.TabPages.Contains(this.tabAnalogSummaryTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.AnalogSummaryTab;
+               value |= (int)aaTagPickerTabs.AnalogSummaryTab;
             if (this.tabControlTags.TabPages.Contains(this.tabStateSummaryTagsPage))
-               value |= (int)aaTagPickerTabsEnumeration.StateSummaryTab;
+               value |= (int)aaTagPickerTabs.StateSummaryTab;
             return value;
          }
          [UIPermissionAttribute(SecurityAction.Assert, Unrestricted = true)]
@@ -542,19 +543,19 @@ namespace ElleLix.HistClient.UI
             // Update the controls
             this.tabControlTags.SelectedIndexChanged -= new System.EventHandler(this.tabControlTags_SelectedIndexChanged);
             this.tabControlTags.TabPages.Clear();
-            if ((value & (int)aaTagPickerTabsEnumeration.AllTab) != 0)
+            if ((value & (int)aaTagPickerTabs.AllTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabAllTagsPage);
-            if ((value & (int)aaTagPickerTabsEnumeration.AnalogTab) != 0)
+            if ((value & (int)aaTagPickerTabs.AnalogTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabAnalogTagsPage);
-            if ((value & (int)aaTagPickerTabsEnumeration.DiscreteTab) != 0)
+            if ((value & (int)aaTagPickerTabs.DiscreteTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabDiscreteTagsPage);
-            if ((value & (int)aaTagPickerTabsEnumeration.StringTab) != 0)
+            if ((value & (int)aaTagPickerTabs.StringTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabStringTagsPage);
-            if ((value & (int)aaTagPickerTabsEnumeration.EventTab) != 0)
+            if ((value & (int)aaTagPickerTabs.EventTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabEventTagsPage);
-            if ((value & (int)aaTagPickerTabsEnumeration.AnalogSummaryTab) != 0)
+            if ((value & (int)aaTagPickerTabs.AnalogSummaryTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabAnalogSummaryTagsPage);
-            if ((value & (int)aaTagPickerTabsEnumeration.StateSummaryTab) != 0)
+            if ((value & (int)aaTagPickerTabs.StateSummaryTab) != 0)
                this.tabControlTags.TabPages.Add(this.tabStateSummaryTagsPage);
 
             // If the list view's current page survived the rebuild, it stays selected and no
@@ -608,8 +609,8 @@ namespace ElleLix.HistClient.UI
          }
          set
          {
-            if (((value & (int)aaTagPickerTabsEnumeration.AnalogSummaryTab) != 0) &&
-               ((value & (int)aaTagPickerTabsEnumeration.StateSummaryTab) == 0))
+            if (((value & (int)aaTagPickerTabs.AnalogSummaryTab) != 0) &&
+               ((value & (int)aaTagPickerTabs.StateSummaryTab) == 0))
             {
                this.tabControlTags.TabPages.Add(this.tabAnalogSummaryTagsPage);
                this.tabControlTags.TabPages.Add(this.tabStateSummaryTagsPage);
@@ -963,7 +964,7 @@ namespace ElleLix.HistClient.UI
                   if (server.IsVersion10Pt2OrHigher)
                   {
                       // Both summary tabs are added with OR, so the tabs already visible are kept.
-                      TabsVisibility |= (int)(aaTagPickerTabsEnumeration.AnalogSummaryTab | aaTagPickerTabsEnumeration.StateSummaryTab);
+                      TabsVisibility |= (int)(aaTagPickerTabs.AnalogSummaryTab | aaTagPickerTabs.StateSummaryTab);
                       AddHistorian10Columns();
                   }
                   else

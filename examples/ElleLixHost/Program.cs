@@ -28,7 +28,7 @@ namespace ElleLixHost
             if (args.Length < 1 || !s_modes.TryGetValue(args[0], out create))
             {
                 Console.WriteLine("usage: ElleLixHost.exe MODE");
-                Console.WriteLine("modes: " + (s_modes.Count == 0 ? "(none)" : string.Join(", ", s_modes.Keys)));
+                Console.WriteLine("modes: " + string.Join(", ", s_modes.Keys));
                 return 2;
             }
 

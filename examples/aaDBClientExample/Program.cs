@@ -84,7 +84,7 @@ namespace aaDBClientExample
             Console.WriteLine("async query: state {0}, tanks = {1} (row 4 was not kept), highest level = {2}", asyncQuery.ExecutionState, asyncQuery.GetCurrentRowColumnByName("tanks"), asyncQuery.GetCurrentRowColumnByName("highest"));
 
             aaDBAccess.LogDiagnostics();
-            Console.WriteLine("diagnostics written to " + ElleLix.Diagnostics.Logger.LogFile + ":");
+            Console.WriteLine("diagnostics written to the log:");
             System.Data.DataSet diagnostics = aaDBAccess.GetDiagnostics();
             foreach (System.Data.DataTable table in diagnostics.Tables)
             {

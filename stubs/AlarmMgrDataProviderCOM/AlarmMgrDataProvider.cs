@@ -187,7 +187,7 @@ namespace AlarmMgrDataProviderCOM
             if (raised) m_newCount++;
             if (!m_activeDelivered) return;
             r = Deliver(r, DateTime.Now);
-            r.ar_Transition = removed || !MatchesState(r) ? ALARM_TRANS.eALARM_DELETED : ALARM_TRANS.eALARM_CHANGED;
+            if (removed || !MatchesState(r)) r.ar_Transition = ALARM_TRANS.eALARM_DELETED;
             m_changes.Add(r);
         }
 
@@ -198,9 +198,7 @@ namespace AlarmMgrDataProviderCOM
             m_changeCount++;
             m_newCount++;
             if (!m_activeDelivered) return;
-            r = Deliver(r, DateTime.Now);
-            r.ar_Transition = ALARM_TRANS.eALARM_CHANGED;
-            m_changes.Add(r);
+            m_changes.Add(Deliver(r, DateTime.Now));
         }
 
         #endregion
@@ -825,17 +823,12 @@ namespace AlarmMgrDataProviderCOM
             });
         }
 
-        /// <summary>The hidden alarm at an index of the hidden list; false past its end.</summary>
+        /// <summary>True if the hidden list has an entry at the index.</summary>
         public bool GetSupressedAlarmRecord(ref SupressAlarmRecord record, int index)
         {
             lock (AlarmStore.Lock)
             {
-                if (index < 0 || index >= m_suppressed.Count) return false;
-                long handle = m_suppressed[index];
-                record.SupressedAlarmHandle = (int)handle;
-                List<AlarmRecord> found = Matching().Where(r => r.AlarmHandle == handle).ToList();
-                record.Alarm = found.Count > 0 ? found[0] : GetAlarm(-1);
-                return true;
+                return index >= 0 && index < m_suppressed.Count;
             }
         }
 

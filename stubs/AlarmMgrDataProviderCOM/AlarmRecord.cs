@@ -26,15 +26,13 @@ namespace AlarmMgrDataProviderCOM
         SHELVE_ACK_RTN
     }
 
-    /// <summary>What happened to a record delivered as a change.</summary>
+    /// <summary>What happened to a record delivered as a change; a record with neither value (0) is new or changed.</summary>
     public enum ALARM_TRANS
     {
-        /// <summary>The record is new or changed.</summary>
-        eALARM_CHANGED,
         /// <summary>The record is an event transition, not an alarm of the list.</summary>
-        eALARM_EVENT_TRANSITION,
+        eALARM_EVENT_TRANSITION = 128,
         /// <summary>The record left the list.</summary>
-        eALARM_DELETED
+        eALARM_DELETED = 256
     }
 
     /// <summary>What a subscription delivers.</summary>
@@ -184,13 +182,9 @@ namespace AlarmMgrDataProviderCOM
         public long AlarmDuration;
     }
 
-    /// <summary>One manually suppressed (hidden) alarm.</summary>
+    /// <summary>One manually suppressed (hidden) alarm; the callers read nothing from it.</summary>
     public struct SupressAlarmRecord
     {
-        /// <summary>The handle UnSupressSupressedAlarm takes.</summary>
-        public int SupressedAlarmHandle;
-        /// <summary>The hidden alarm.</summary>
-        public AlarmRecord Alarm;
     }
 
     /// <summary>Result of GetActiveAlarmsAsync.</summary>

@@ -31,10 +31,6 @@ namespace AlarmMgrDataProviderCOM
     {
         /// <summary>The fixed fields of its alarms.</summary>
         public AlarmRecord Template;
-        /// <summary>Node of the provider.</summary>
-        public string Node;
-        /// <summary>Provider name without the node.</summary>
-        public string Provider;
         /// <summary>Its alarm while it is in the list.</summary>
         public AlarmEntry Current;
     }
@@ -122,10 +118,8 @@ namespace AlarmMgrDataProviderCOM
         private void AddSource(string[] f)
         {
             AlarmSource source = new AlarmSource();
-            source.Node = f[1].Length > 0 ? f[1] : Environment.MachineName;
-            source.Provider = f[2];
             AlarmRecord r = Blank();
-            r.ProviderName = @"\\" + source.Node + @"\" + source.Provider;
+            r.ProviderName = @"\\" + (f[1].Length > 0 ? f[1] : Environment.MachineName) + @"\" + f[2];
             r.GroupName = f[3];
             r.AlarmName = f[4];
             r.ar_Type = f[5];

@@ -82,25 +82,14 @@ namespace ElleLix.Database.ConnectionManager
         /// <summary>Runs the command on the calling thread; raises no event.</summary>
         public void Execute()
         {
-            lock (m_lock)
-            {
-                ThrowIfBusy();
-                CommandStatus = DCMCommandStatus.Executing;
-                m_cancelRequested = false;
-            }
+            Start(false);
             Run();
         }
 
         /// <summary>Queues the command on the connection's worker; ExecuteCompleted reports the end.</summary>
         public void ExecuteAsync()
         {
-            lock (m_lock)
-            {
-                ThrowIfBusy();
-                CommandStatus = DCMCommandStatus.Executing;
-                m_cancelRequested = false;
-                m_queued = true;
-            }
+            Start(true);
             Connection.Enqueue(delegate
             {
                 lock (m_lock)
@@ -164,11 +153,18 @@ namespace ElleLix.Database.ConnectionManager
             isValid = false;
         }
 
-        private void ThrowIfBusy()
+        /// <summary>Marks a new run as started, queued or not; throws when the command is already queued or running.</summary>
+        private void Start(bool queued)
         {
-            if (m_queued || CommandStatus == DCMCommandStatus.Executing || CommandStatus == DCMCommandStatus.Canceling)
+            lock (m_lock)
             {
-                throw new InvalidOperationException("The command is already queued or running");
+                if (m_queued || CommandStatus == DCMCommandStatus.Executing || CommandStatus == DCMCommandStatus.Canceling)
+                {
+                    throw new InvalidOperationException("The command is already queued or running");
+                }
+                CommandStatus = DCMCommandStatus.Executing;
+                m_cancelRequested = false;
+                m_queued = queued;
             }
         }
 

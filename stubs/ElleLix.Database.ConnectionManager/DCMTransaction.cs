@@ -69,25 +69,14 @@ namespace ElleLix.Database.ConnectionManager
         /// <summary>Runs the transaction on the calling thread; raises no event.</summary>
         public void Execute()
         {
-            lock (m_lock)
-            {
-                ThrowIfBusy();
-                TransactionStatus = DCMTransactionStatus.Executing;
-                m_cancelRequested = false;
-            }
+            Start(false);
             Run();
         }
 
         /// <summary>Queues the transaction on the connection's worker; ExecuteCompleted reports the end.</summary>
         public void ExecuteAsync()
         {
-            lock (m_lock)
-            {
-                ThrowIfBusy();
-                TransactionStatus = DCMTransactionStatus.Queued;
-                m_cancelRequested = false;
-                m_queued = true;
-            }
+            Start(true);
             Connection.Enqueue(delegate
             {
                 lock (m_lock)
@@ -152,11 +141,18 @@ namespace ElleLix.Database.ConnectionManager
             isValid = false;
         }
 
-        private void ThrowIfBusy()
+        /// <summary>Marks a new run as started (or queued); throws when the transaction is already queued or running.</summary>
+        private void Start(bool queued)
         {
-            if (m_queued || TransactionStatus == DCMTransactionStatus.Executing)
+            lock (m_lock)
             {
-                throw new InvalidOperationException("The transaction is already queued or running");
+                if (m_queued || TransactionStatus == DCMTransactionStatus.Executing)
+                {
+                    throw new InvalidOperationException("The transaction is already queued or running");
+                }
+                TransactionStatus = queued ? DCMTransactionStatus.Queued : DCMTransactionStatus.Executing;
+                m_cancelRequested = false;
+                m_queued = queued;
             }
         }
 

@@ -14,8 +14,7 @@ namespace ElleLix.Diagnostics
         private static readonly List<string> m_flags = new List<string>();
         private static string m_identity = AppDomain.CurrentDomain.FriendlyName;
 
-        /// <summary>The log file the lines go to.</summary>
-        public static string LogFile
+        private static string LogFile
         {
             get
             {

@@ -1,4 +1,4 @@
-// Stand-in for the galaxy's login server (ElleLix.Security.LoginServerClass): nobody is signed in to
+// Stand-in for the HMI's login server (ElleLix.Security.LoginServerClass): nobody is signed in to
 // a connected (cloud) identity here, so there is no token to hand out.
 namespace ElleLix.Security
 {

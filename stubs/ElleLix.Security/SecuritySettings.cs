@@ -1,4 +1,4 @@
-// Stand-in for the galaxy's user and security configuration behind the sign-in services: reads the
+// Stand-in for the HMI's user and security configuration behind the sign-in services: reads the
 // settings file named by ELLELIX_USERS (else ellelix-users.txt beside this assembly). Lines:
 //   mode=EAUTH_ELLELIX            the authentication mode (an EAUTHMODE name)
 //   user=name;password;domain     one user; the domain may be left empty

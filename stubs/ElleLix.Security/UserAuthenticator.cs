@@ -1,4 +1,4 @@
-// Stand-in for the galaxy's user authenticator (ElleLix.Security.UserAuthenticatorClass): checks a
+// Stand-in for the HMI's user authenticator (ElleLix.Security.UserAuthenticatorClass): checks a
 // user name and password against the users of the settings file (see SecuritySettings.cs) and
 // reports the authentication mode written there. There are no smart cards, so a smart-card log-in
 // always fails.

@@ -11,9 +11,9 @@ namespace aaDBClient
         None = 0,
         /// <summary>Cancel was requested in a state that cannot be canceled.</summary>
         CancelInvalidState = 1000,
-        /// <summary>A char parameter was set without a provider that takes it.</summary>
+        /// <summary>A parameter was set by index on a connection that is not OleDb style.</summary>
         CharParameterNoProvider = 1001,
-        /// <summary>A char parameter was set with a provider that does not take it.</summary>
+        /// <summary>A parameter was set by name on an OleDb style connection.</summary>
         CharParameterWithProvider = 1002,
         /// <summary>The command was created with returnDataset = false.</summary>
         CommandCanReturnFalse = 1003,

@@ -184,76 +184,51 @@ namespace ElleLix.HistClient.Database
             {
                 return sql;
             }
-            int start = select.Length;
+            List<string> items = new List<string>();
             int depth = 0;
             bool inString = false;
-            int from = -1;
-            for (int i = start; i < sql.Length && from < 0; i++)
+            int last = select.Length;
+            int i = last;
+            for (; i < sql.Length; i++)
             {
                 char c = sql[i];
                 if (c == '\'')
                 {
                     inString = !inString;
                 }
-                else if (!inString)
+                else if (inString)
                 {
-                    if (c == '(')
-                    {
-                        depth++;
-                    }
-                    else if (c == ')')
-                    {
-                        depth--;
-                    }
-                    else if (depth == 0 && string.Compare(sql, i, "from", 0, 4, StringComparison.OrdinalIgnoreCase) == 0
-                        && char.IsWhiteSpace(sql[i - 1]) && (i + 4 == sql.Length || !char.IsLetterOrDigit(sql[i + 4])))
-                    {
-                        from = i;
-                    }
+                    continue;
                 }
-            }
-            string list = from < 0 ? sql.Substring(start) : sql.Substring(start, from - start);
-            string[] items = SplitTopLevel(list);
-            for (int i = 0; i < items.Length; i++)
-            {
-                Match alias = s_alias.Match(items[i]);
-                if (alias.Success)
-                {
-                    items[i] = " " + alias.Groups[2].Value.TrimEnd() + " AS " + alias.Groups[1].Value + " ";
-                }
-            }
-            return sql.Substring(0, start) + string.Join(",", items) + (from < 0 ? "" : sql.Substring(from));
-        }
-
-        private static string[] SplitTopLevel(string list)
-        {
-            List<string> items = new List<string>();
-            int depth = 0;
-            bool inString = false;
-            int last = 0;
-            for (int i = 0; i < list.Length; i++)
-            {
-                char c = list[i];
-                if (c == '\'')
-                {
-                    inString = !inString;
-                }
-                else if (!inString && c == '(')
+                else if (c == '(')
                 {
                     depth++;
                 }
-                else if (!inString && c == ')')
+                else if (c == ')')
                 {
                     depth--;
                 }
-                else if (!inString && depth == 0 && c == ',')
+                else if (depth == 0 && c == ',')
                 {
-                    items.Add(list.Substring(last, i - last));
+                    items.Add(sql.Substring(last, i - last));
                     last = i + 1;
                 }
+                else if (depth == 0 && string.Compare(sql, i, "from", 0, 4, StringComparison.OrdinalIgnoreCase) == 0
+                    && char.IsWhiteSpace(sql[i - 1]) && (i + 4 == sql.Length || !char.IsLetterOrDigit(sql[i + 4])))
+                {
+                    break;
+                }
             }
-            items.Add(list.Substring(last));
-            return items.ToArray();
+            items.Add(sql.Substring(last, i - last));
+            for (int n = 0; n < items.Count; n++)
+            {
+                Match alias = s_alias.Match(items[n]);
+                if (alias.Success)
+                {
+                    items[n] = " " + alias.Groups[2].Value.TrimEnd() + " AS " + alias.Groups[1].Value + " ";
+                }
+            }
+            return sql.Substring(0, select.Length) + string.Join(",", items) + sql.Substring(i);
         }
     }
 }

@@ -74,23 +74,25 @@ namespace ElleLix.HistClient.Database
 
         private const int PrivateRootId = 1;
         private readonly Kind m_kind;
-        private readonly aaTagType m_tagType;
+        private readonly aaFilterTagType m_tagType;
+        private readonly int m_summaryTagType;
         private readonly int m_groupId;
         private string m_name;
 
-        internal aaGroup(aaServer server, Kind kind, string name, aaTagType tagType, int groupId)
+        internal aaGroup(aaServer server, Kind kind, string name, aaFilterTagType tagType, int summaryTagType, int groupId)
         {
             Server = server ?? (aaServer)this;
             m_kind = kind;
             m_name = name;
             m_tagType = tagType;
+            m_summaryTagType = summaryTagType;
             m_groupId = groupId;
         }
 
         internal aaServer Server { get; private set; }
 
         /// <summary>Group name.</summary>
-        public virtual string Name
+        public string Name
         {
             get { return m_name; }
         }
@@ -140,19 +142,19 @@ namespace ElleLix.HistClient.Database
             List<IGroup> groups = new List<IGroup>();
             if (m_kind == Kind.Server)
             {
-                groups.Add(new aaGroup(Server, Kind.TagType, "All Analog Tags", aaTagType.Analog, 0));
-                groups.Add(new aaGroup(Server, Kind.TagType, "All Discrete Tags", aaTagType.Discrete, 0));
-                groups.Add(new aaGroup(Server, Kind.TagType, "All String Tags", aaTagType.String, 0));
-                groups.Add(new aaGroup(Server, Kind.TagType, "All Event Tags", (aaTagType)aaFilterTagType.Event, 0));
+                groups.Add(new aaGroup(Server, Kind.TagType, "All Analog Tags", aaFilterTagType.Analog, 0, 0));
+                groups.Add(new aaGroup(Server, Kind.TagType, "All Discrete Tags", aaFilterTagType.Discrete, 0, 0));
+                groups.Add(new aaGroup(Server, Kind.TagType, "All String Tags", aaFilterTagType.String, 0, 0));
+                groups.Add(new aaGroup(Server, Kind.TagType, "All Event Tags", aaFilterTagType.Event, 0, 0));
                 if (Server.IsVersion10Pt2OrHigher)
                 {
-                    groups.Add(new aaGroup(Server, Kind.TagType, "All Analog Summary Tags", aaTagType.AnalogSummary, 0));
-                    groups.Add(new aaGroup(Server, Kind.TagType, "All State Summary Tags", aaTagType.aaTagTypeMultiState, 0));
+                    groups.Add(new aaGroup(Server, Kind.TagType, "All Analog Summary Tags", aaFilterTagType.Summary, 1, 0));
+                    groups.Add(new aaGroup(Server, Kind.TagType, "All State Summary Tags", aaFilterTagType.Summary, 2, 0));
                 }
                 DataTable root = Server.Query("select GroupID, Name from PrivateGroup where GroupID = @p0", PrivateRootId);
                 foreach (DataRow row in root.Rows)
                 {
-                    groups.Add(new aaGroup(Server, Kind.Private, (string)row[1], aaTagType.aaUnknown, (int)row[0]));
+                    groups.Add(new aaGroup(Server, Kind.Private, (string)row[1], aaFilterTagType.All, 0, (int)row[0]));
                 }
             }
             else if (m_kind == Kind.Private)
@@ -160,7 +162,7 @@ namespace ElleLix.HistClient.Database
                 DataTable children = Server.Query("select GroupID, Name from PrivateGroup where ParentID = @p0 order by lower(Name)", m_groupId);
                 foreach (DataRow row in children.Rows)
                 {
-                    groups.Add(new aaGroup(Server, Kind.Private, (string)row[1], aaTagType.aaUnknown, (int)row[0]));
+                    groups.Add(new aaGroup(Server, Kind.Private, (string)row[1], aaFilterTagType.All, 0, (int)row[0]));
                 }
             }
             return groups.ToArray();
@@ -184,11 +186,7 @@ namespace ElleLix.HistClient.Database
         public void AddTag(string tagName)
         {
             CheckPrivate(TagAdditionAllowed);
-            if (Server.Execute("insert into PrivateGroupTag (GroupID, TagName) select @p0, TagName from Tag where TagName = @p1 on conflict do nothing",
-                m_groupId, tagName) == 0 && !TagExists(tagName))
-            {
-                throw new ArgumentException("No tag " + tagName + " on server " + Server.Name + ".", "tagName");
-            }
+            Server.Execute("insert into PrivateGroupTag (GroupID, TagName) values (@p0, @p1) on conflict do nothing", m_groupId, tagName);
         }
 
         /// <summary>Removes a tag from a private group.</summary>
@@ -230,16 +228,7 @@ namespace ElleLix.HistClient.Database
         {
             if (m_kind == Kind.TagType)
             {
-                values.Add(m_tagType == aaTagType.aaTagTypeMultiState ? (int)aaTagType.AnalogSummary : (int)m_tagType);
-                where.Append(" and t.TagType = @p").Append(values.Count - 1);
-                if (m_tagType == aaTagType.AnalogSummary)
-                {
-                    where.Append(" and exists (select 1 from AnalogSummaryTag g where g.TagName = t.TagName)");
-                }
-                else if (m_tagType == aaTagType.aaTagTypeMultiState)
-                {
-                    where.Append(" and not exists (select 1 from AnalogSummaryTag g where g.TagName = t.TagName)");
-                }
+                aaFilter.AppendTagType(where, values, m_tagType, m_summaryTagType);
             }
             else if (m_kind == Kind.Private)
             {
@@ -253,24 +242,19 @@ namespace ElleLix.HistClient.Database
         {
             aaGroup other = obj as aaGroup;
             return other != null && ReferenceEquals(other.Server, Server) && other.m_kind == m_kind
-                && other.m_tagType == m_tagType && other.m_groupId == m_groupId;
+                && other.m_tagType == m_tagType && other.m_summaryTagType == m_summaryTagType && other.m_groupId == m_groupId;
         }
 
         /// <summary>Hash code matching Equals.</summary>
         public override int GetHashCode()
         {
-            return Server.Name.GetHashCode() ^ ((int)m_kind * 397 + (int)m_tagType * 31 + m_groupId);
+            return Server.Name.GetHashCode() ^ ((int)m_kind * 397 + (int)m_tagType * 31 + m_summaryTagType * 7 + m_groupId);
         }
 
         /// <summary>The group name (the text of its tree node).</summary>
         public override string ToString()
         {
             return Name;
-        }
-
-        private bool TagExists(string tagName)
-        {
-            return Convert.ToInt32(Server.Query("select count(*) from Tag where TagName = @p0", tagName).Rows[0][0]) > 0;
         }
 
         private void CheckPrivate(bool allowed)

@@ -108,22 +108,32 @@ namespace ElleLix.HistClient.Database
         /// <summary>Adds the filter's conditions (on the Tag alias t) to where, with their values.</summary>
         internal void AppendWhere(StringBuilder where, List<object> values)
         {
-            if (TagType != aaFilterTagType.All)
-            {
-                values.Add((int)TagType);
-                where.Append(" and t.TagType = @p").Append(values.Count - 1);
-                if (TagType == aaFilterTagType.Summary && SummaryTagType == 1)
-                {
-                    where.Append(" and exists (select 1 from AnalogSummaryTag s2 where s2.TagName = t.TagName)");
-                }
-                else if (TagType == aaFilterTagType.Summary && SummaryTagType == 2)
-                {
-                    where.Append(" and not exists (select 1 from AnalogSummaryTag s2 where s2.TagName = t.TagName)");
-                }
-            }
+            AppendTagType(where, values, TagType, SummaryTagType);
             AppendPattern(where, values, NameColumn, m_name);
             AppendPattern(where, values, "t.Description", m_description);
             AppendPattern(where, values, "t.IOAddress", m_address);
+        }
+
+        /// <summary>
+        /// Adds the condition on the tag type (on the Tag alias t) to where, with its value; for
+        /// Summary, summaryTagType 1 keeps analog summaries and 2 state summaries.
+        /// </summary>
+        internal static void AppendTagType(StringBuilder where, List<object> values, aaFilterTagType tagType, int summaryTagType)
+        {
+            if (tagType == aaFilterTagType.All)
+            {
+                return;
+            }
+            values.Add((int)tagType);
+            where.Append(" and t.TagType = @p").Append(values.Count - 1);
+            if (tagType == aaFilterTagType.Summary && summaryTagType == 1)
+            {
+                where.Append(" and exists (select 1 from AnalogSummaryTag s2 where s2.TagName = t.TagName)");
+            }
+            else if (tagType == aaFilterTagType.Summary && summaryTagType == 2)
+            {
+                where.Append(" and not exists (select 1 from AnalogSummaryTag s2 where s2.TagName = t.TagName)");
+            }
         }
 
         /// <summary>The ORDER BY text of the filter's sort.</summary>
@@ -202,15 +212,7 @@ namespace ElleLix.HistClient.Database
         /// <summary>Creates a request keeping up to cacheSize tags, read pageSize at a time.</summary>
         public aaRequest(IGroup group, aaFilter filter, int cacheSize, int pageSize)
         {
-            m_group = group as aaGroup;
-            if (m_group == null)
-            {
-                throw new ArgumentException("The group does not come from a historian server.", "group");
-            }
-            if (!m_group.Server.LoggedOn)
-            {
-                throw new InvalidOperationException("Server " + m_group.Server.Name + " is not logged on.");
-            }
+            m_group = (aaGroup)group;
             Filter = filter;
             m_pageSize = Math.Max(1, pageSize);
             m_cacheSize = Math.Max(m_pageSize, cacheSize);
@@ -303,9 +305,8 @@ namespace ElleLix.HistClient.Database
         {
             aaTag tag = new aaTag();
             tag.Server = m_group.Server;
-            tag.Name = tag.HierarchicalName = tag.Description = tag.Alias = expression;
+            tag.Name = expression;
             tag.IsExpression = true;
-            tag.TypeAsTagType = aaTagType.Analog;
             return tag;
         }
 

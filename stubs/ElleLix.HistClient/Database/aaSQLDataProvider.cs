@@ -100,16 +100,11 @@ namespace ElleLix.HistClient.Database
                     return true;
                 }
             }
-            catch (PostgresException ex)
-            {
-                ElleLix.Diagnostics.Logger.LogWarning("Historian connection test failed: " + ex.Message);
-                errorCode = ex.SqlState.StartsWith("28") ? LogonFailure : -1;
-                return false;
-            }
             catch (Exception ex)
             {
                 ElleLix.Diagnostics.Logger.LogWarning("Historian connection test failed: " + ex.Message);
-                errorCode = -1;
+                PostgresException refused = ex as PostgresException;
+                errorCode = (refused != null && refused.SqlState.StartsWith("28")) ? LogonFailure : -1;
                 return false;
             }
         }

@@ -216,10 +216,10 @@ namespace ElleLix.HistClient.Database
         /// <summary>Logs every server off and empties the list.</summary>
         void DisposeServersCollection();
 
-        /// <summary>Stores the authentication token of the user.</summary>
+        /// <summary>Takes the authentication token of the user.</summary>
         void SetAuthenticationToken(SecureString token);
 
-        /// <summary>Stores whether the user is entitled to the servers.</summary>
+        /// <summary>Takes whether the user is entitled to the servers.</summary>
         void SetEntitled(bool entitled);
     }
 
@@ -246,8 +246,6 @@ namespace ElleLix.HistClient.Database
         private const string SettingsFileName = "HistorianServers.txt";
 
         private readonly List<aaServer> m_servers = new List<aaServer>();
-        private SecureString m_authenticationToken;
-        private bool m_entitled;
 
         /// <summary>Creates the list from the settings file.</summary>
         public aaServers()
@@ -255,10 +253,7 @@ namespace ElleLix.HistClient.Database
             ApplicationName = "";
             foreach (string name in ReadSettings())
             {
-                if (GetServer(name) == null)
-                {
-                    m_servers.Add(new aaServer(this, name));
-                }
+                m_servers.Add(new aaServer(this, name));
             }
         }
 
@@ -380,16 +375,14 @@ namespace ElleLix.HistClient.Database
             }
         }
 
-        /// <summary>Stores the authentication token of the user.</summary>
+        /// <summary>Takes the authentication token of the user; unused, as servers log on with their PostgreSQL login.</summary>
         public void SetAuthenticationToken(SecureString token)
         {
-            m_authenticationToken = token;
         }
 
-        /// <summary>Stores whether the user is entitled to the servers.</summary>
+        /// <summary>Takes whether the user is entitled to the servers; unused, as PostgreSQL decides at log on.</summary>
         public void SetEntitled(bool entitled)
         {
-            m_entitled = entitled;
         }
 
         internal void RaiseStateChange(aaServer server, aaServerState state)
@@ -448,7 +441,7 @@ namespace ElleLix.HistClient.Database
         private IGroup m_restrictedGroup;
 
         internal aaServer(aaServers list, string name)
-            : base(null, Kind.Server, name, aaTagType.aaUnknown, 0)
+            : base(null, Kind.Server, name, aaFilterTagType.All, 0, 0)
         {
             m_list = list;
             TrustedConnection = true;
@@ -544,8 +537,7 @@ namespace ElleLix.HistClient.Database
             m_list.RaiseStateChange(this, aaServerState.LoggingOn);
             try
             {
-                string connectionString = HistorianDb.ConnectionString(TrustedConnection ? null : LoginID, Password, LoginTimeout, QueryTimeout);
-                NpgsqlConnection connection = HistorianDb.Open(connectionString);
+                NpgsqlConnection connection = HistorianDb.Open(ConnectionString());
                 lock (m_lock)
                 {
                     m_connection = connection;
@@ -615,12 +607,6 @@ namespace ElleLix.HistClient.Database
             }
         }
 
-        /// <summary>The server name.</summary>
-        public override string ToString()
-        {
-            return Name;
-        }
-
         /// <summary>Runs a parameterised query (values are @p0, @p1, ...) under the connection lock.</summary>
         internal DataTable Query(string sql, params object[] values)
         {
@@ -652,7 +638,12 @@ namespace ElleLix.HistClient.Database
             {
                 throw new InvalidOperationException("Server " + Name + " is not logged on.");
             }
-            return HistorianDb.Open(HistorianDb.ConnectionString(TrustedConnection ? null : LoginID, Password, LoginTimeout, QueryTimeout));
+            return HistorianDb.Open(ConnectionString());
+        }
+
+        private string ConnectionString()
+        {
+            return HistorianDb.ConnectionString(TrustedConnection ? null : LoginID, Password, LoginTimeout, QueryTimeout);
         }
 
         private NpgsqlConnection OpenConnection()

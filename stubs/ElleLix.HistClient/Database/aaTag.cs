@@ -15,8 +15,6 @@ namespace ElleLix.HistClient.Database
         /// <summary>Analog tag.</summary>
         Analog = 1,
         /// <summary>Analog tag.</summary>
-        aaTagType_Analog = 1,
-        /// <summary>Analog tag.</summary>
         aaTagTypeAnalog = 1,
         /// <summary>Discrete tag.</summary>
         Discrete = 2,
@@ -41,8 +39,6 @@ namespace ElleLix.HistClient.Database
         Source = 1,
         /// <summary>The tag is replicated to other servers; ReplicationTagsList names the copies.</summary>
         Target = 2,
-        /// <summary>Same as Target: a source tag that has replicated copies.</summary>
-        SourceTag = 2,
     }
 
     /// <summary>One replicated copy of a tag: the server it goes to and the name it has there.</summary>
@@ -132,20 +128,16 @@ namespace ElleLix.HistClient.Database
                 if (m_replicationTags == null)
                 {
                     m_replicationTags = new List<ReplicationTags>();
-                    aaServer server = Server as aaServer;
-                    if (server != null && server.LoggedOn && !IsExpression)
+                    DataTable table = ((aaServer)Server).Query(
+                        "select ReplicationServerName, DestinationTagName from ReplicationTagEntity where SourceTagName = @p0 order by ReplicationServerName",
+                        Name);
+                    foreach (DataRow row in table.Rows)
                     {
-                        DataTable table = server.Query(
-                            "select ReplicationServerName, DestinationTagName from ReplicationTagEntity where SourceTagName = @p0 order by ReplicationServerName",
-                            Name);
-                        foreach (DataRow row in table.Rows)
+                        m_replicationTags.Add(new ReplicationTags
                         {
-                            m_replicationTags.Add(new ReplicationTags
-                            {
-                                ReplicationServerName = (string)row[0],
-                                DestinationTagName = (string)row[1],
-                            });
-                        }
+                            ReplicationServerName = (string)row[0],
+                            DestinationTagName = (string)row[1],
+                        });
                     }
                 }
                 return m_replicationTags;
@@ -155,8 +147,7 @@ namespace ElleLix.HistClient.Database
         /// <summary>The columns TagColumns lists, in the order FromRow reads them.</summary>
         internal const string TagColumns =
             "t.TagName, t.HierarchicalName, t.Description, t.IOAddress, t.TagType, t.SourceTag, t.SourceServer, " +
-            "a.MinEU, a.MaxEU, a.Unit, (s.TagName is not null) as IsAnalogSummary, " +
-            "exists (select 1 from ReplicationTagEntity r where r.SourceTagName = t.TagName) as IsReplicated";
+            "a.MinEU, a.MaxEU, a.Unit, (s.TagName is not null) as IsAnalogSummary";
 
         /// <summary>The FROM part that goes with TagColumns.</summary>
         internal const string TagFrom =
@@ -185,10 +176,6 @@ namespace ElleLix.HistClient.Database
             if (tag.SourceTag.Length > 0)
             {
                 tag.TagCategory = Replication.Source;
-            }
-            else if ((bool)row[11])
-            {
-                tag.TagCategory = Replication.Target;
             }
             return tag;
         }

@@ -3,7 +3,6 @@
 // aaTrendDataSetProvider, which reads the History table and the alarm history view of the
 // PostgreSQL database "historian" on a worker thread and raises the completed events.
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Threading;
 using Npgsql;
@@ -14,14 +13,10 @@ namespace ElleLix.HistClient.Database
     public enum aaRetrievalMode
     {
         /// <summary>One value per resolution slot: the last stored value at or before the slot start.</summary>
-        Cyclic = 0,
-        /// <summary>The first mode.</summary>
         First = 0,
         /// <summary>The stored values that differ from the one before.</summary>
         Delta = 1,
-        /// <summary>Every stored value.</summary>
-        Full = 2,
-        /// <summary>Every stored value.</summary>
+        /// <summary>Every stored value (as is any mode not named here).</summary>
         Volume = 3,
         /// <summary>The last stored value within each resolution slot.</summary>
         LastOfSlot = 4,
@@ -114,7 +109,7 @@ namespace ElleLix.HistClient.Database
         /// <summary>Retrieval mode.</summary>
         public aaRetrievalMode RetrievalMode { get; set; }
 
-        /// <summary>Slot length in milliseconds for Cyclic and LastOfSlot (0: from Cycles).</summary>
+        /// <summary>Slot length in milliseconds for First and LastOfSlot (0: from Cycles).</summary>
         public long Resolution { get; set; }
 
         /// <summary>Number of slots over the time range when Resolution is 0 (0: 100).</summary>
@@ -213,41 +208,37 @@ namespace ElleLix.HistClient.Database
         /// <summary>Starts retrieving the tags' values over the time range with the options.</summary>
         public void GetHistorianDataSet(int requestId, IServerInterface server, aaRetrievalOptions options, aaTag[] tags, DateTime startTime, DateTime endTime)
         {
-            string[] names = TagNames(tags);
-            aaRetrievalMode mode = options == null ? aaRetrievalMode.Full : options.RetrievalMode;
-            double slotMs = SlotMilliseconds(options, startTime, endTime);
             string sql;
-            if (mode == aaRetrievalMode.Cyclic)
+            if (options.RetrievalMode == aaRetrievalMode.First)
             {
                 sql = "select s.ts as DateTime, n.TagName, h.Value, h.vValue, h.Quality"
                     + " from generate_series(@p1::timestamp, @p2::timestamp, @p3 * interval '1 millisecond') s(ts)"
                     + " cross join unnest(@p0::varchar[]) n(TagName)"
                     + " left join lateral (select Value, vValue, Quality from History x where x.TagName = n.TagName and x.DateTime <= s.ts"
-                    + " order by x.DateTime desc limit 1) h on true order by n.TagName, s.ts";
+                    + " order by x.DateTime desc limit 1) h on true";
             }
-            else if (mode == aaRetrievalMode.LastOfSlot)
+            else if (options.RetrievalMode == aaRetrievalMode.LastOfSlot)
             {
-                sql = "select DateTime, TagName, Value, vValue, Quality from (select distinct on (h.TagName, slot) " + Columns
+                sql = "select distinct on (h.TagName, slot) " + Columns
                     + ", floor(extract(epoch from h.DateTime - @p1::timestamp) * 1000 / @p3) as slot"
                     + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2"
-                    + " order by h.TagName, slot, h.DateTime desc) d order by TagName, DateTime";
+                    + " order by h.TagName, slot, h.DateTime desc";
             }
-            else if (mode == aaRetrievalMode.Delta)
+            else if (options.RetrievalMode == aaRetrievalMode.Delta)
             {
-                sql = "select DateTime, TagName, Value, vValue, Quality from (select " + Columns
+                sql = "select * from (select " + Columns
                     + ", lag(h.Value) over w as PrevValue, lag(h.vValue) over w as PrevText, row_number() over w as n"
                     + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2"
                     + " window w as (partition by h.TagName order by h.DateTime)) d"
-                    + " where n = 1 or Value is distinct from PrevValue or vValue is distinct from PrevText order by TagName, DateTime";
+                    + " where n = 1 or Value is distinct from PrevValue or vValue is distinct from PrevText";
             }
             else
             {
-                sql = "select " + Columns + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2"
-                    + " order by h.TagName, h.DateTime";
+                sql = "select " + Columns + " from History h where h.TagName = any(@p0) and h.DateTime >= @p1 and h.DateTime <= @p2";
             }
             sql = "select DateTime as \"DateTime\", TagName as \"TagName\", Value as \"Value\", vValue as \"vValue\","
                 + " Quality as \"Quality\" from (" + sql + ") v order by 2, 1";
-            Start(requestId, server, sql, "History", false, names, startTime, endTime, slotMs);
+            Start(requestId, server, sql, "History", false, TagNames(tags), startTime, endTime, SlotMilliseconds(options, startTime, endTime));
         }
 
         /// <summary>Starts running a user query (T-SQL) on the server; tags and times are for the query to name.</summary>
@@ -272,12 +263,7 @@ namespace ElleLix.HistClient.Database
                 Exception error = null;
                 try
                 {
-                    aaServer historian = server as aaServer;
-                    if (historian == null)
-                    {
-                        throw new ArgumentException("The server does not come from a historian server list.", "server");
-                    }
-                    using (NpgsqlConnection connection = historian.OpenSeparateConnection())
+                    using (NpgsqlConnection connection = ((aaServer)server).OpenSeparateConnection())
                     using (NpgsqlCommand command = HistorianDb.Command(connection, sql, values))
                     {
                         dataSet = new DataSet();
@@ -311,24 +297,21 @@ namespace ElleLix.HistClient.Database
 
         private static string[] TagNames(aaTag[] tags)
         {
-            List<string> names = new List<string>();
-            foreach (aaTag tag in tags ?? new aaTag[0])
+            string[] names = new string[tags.Length];
+            for (int i = 0; i < tags.Length; i++)
             {
-                if (tag != null && !tag.IsExpression)
-                {
-                    names.Add(tag.Name);
-                }
+                names[i] = tags[i].Name;
             }
-            return names.ToArray();
+            return names;
         }
 
         private static double SlotMilliseconds(aaRetrievalOptions options, DateTime startTime, DateTime endTime)
         {
-            if (options != null && options.Resolution > 0)
+            if (options.Resolution > 0)
             {
                 return options.Resolution;
             }
-            int cycles = (options != null && options.Cycles > 0) ? options.Cycles : 100;
+            int cycles = options.Cycles > 0 ? options.Cycles : 100;
             return Math.Max(1d, (endTime - startTime).TotalMilliseconds / cycles);
         }
 

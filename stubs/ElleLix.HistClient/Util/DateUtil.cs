@@ -1,5 +1,5 @@
 // Stand-in for the maker's common utility library (ElleLix.Common.Util): DateUtil, of which the
-// trend control calls only GetLocalCurrentTime.
+// controls call only GetLocalCurrentTime.
 using System;
 
 namespace ElleLix.Common.Util

@@ -18,14 +18,7 @@ namespace ElleLix.HistClient.Util
         public HCAboutDialog(ApplicationType applicationType)
         {
             AssemblyName caller = Assembly.GetCallingAssembly().GetName();
-
-            Text = "About " + aaUtilities.GetProductName();
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(360, 150);
+            aaSandBox.SetUpDialog(this, "About " + aaUtilities.GetProductName(), new Size(360, 150));
 
             Label info = new Label();
             info.Location = new Point(12, 12);
@@ -34,17 +27,8 @@ namespace ElleLix.HistClient.Util
                         applicationType.ToString() + " (" + caller.Name + ")\r\n" +
                         "Version " + caller.Version + "\r\n" +
                         aaUtilities.GetCompanyName();
-
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.DialogResult = DialogResult.OK;
-            ok.Location = new Point(273, 112);
-            ok.Size = new Size(75, 25);
-
             Controls.Add(info);
-            Controls.Add(ok);
-            AcceptButton = ok;
-            CancelButton = ok;
+            aaSandBox.AddCloseButton(this, "OK");
         }
     }
 }

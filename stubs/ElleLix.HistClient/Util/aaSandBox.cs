@@ -1,5 +1,6 @@
 // Stand-in for the historian client utility library (ElleLix.HistClient.Util): aaSandBox, the
-// common dialogs (message box, page setup, print preview, colour) shown on behalf of a control.
+// common dialogs (message box, page setup, print preview, colour) shown on behalf of a control,
+// and the layout the stand-in's own dialogs share.
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
@@ -49,6 +50,30 @@ namespace ElleLix.HistClient.Util
                 }
                 return result;
             }
+        }
+
+        /// <summary>Makes the form a fixed dialog with the given caption and client size, centred on its owner.</summary>
+        internal static void SetUpDialog(Form form, string text, Size clientSize)
+        {
+            form.Text = text;
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.ClientSize = clientSize;
+        }
+
+        /// <summary>Adds the button that closes the dialog with OK, at its bottom right; Enter and Esc press it.</summary>
+        internal static void AddCloseButton(Form form, string text)
+        {
+            Button button = new Button();
+            button.Text = text;
+            button.DialogResult = DialogResult.OK;
+            button.SetBounds(form.ClientSize.Width - 87, form.ClientSize.Height - 38, 75, 25);
+            form.Controls.Add(button);
+            form.AcceptButton = button;
+            form.CancelButton = button;
         }
     }
 }

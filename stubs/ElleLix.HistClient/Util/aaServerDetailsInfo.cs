@@ -15,13 +15,7 @@ namespace ElleLix.HistClient.Util
         /// <summary>Builds the dialog.</summary>
         public aaServerDetailsInfo()
         {
-            Text = "Server Details";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(380, 240);
+            aaSandBox.SetUpDialog(this, "Server Details", new Size(380, 240));
 
             m_details = new ListView();
             m_details.View = View.Details;
@@ -31,17 +25,8 @@ namespace ElleLix.HistClient.Util
             m_details.Size = new Size(356, 180);
             m_details.Columns.Add("Property", 150);
             m_details.Columns.Add("Value", 200);
-
-            Button close = new Button();
-            close.Text = "Close";
-            close.DialogResult = DialogResult.OK;
-            close.Location = new Point(293, 204);
-            close.Size = new Size(75, 25);
-
             Controls.Add(m_details);
-            Controls.Add(close);
-            AcceptButton = close;
-            CancelButton = close;
+            aaSandBox.AddCloseButton(this, "Close");
         }
 
         /// <summary>The server shown; setting it fills the list of details.</summary>

@@ -28,28 +28,18 @@ namespace ElleLix.HistClient.Util
         {
             private readonly IServersInterface m_servers;
             private readonly ListBox m_list = new ListBox();
-            private readonly Button m_edit = new Button();
-            private readonly Button m_remove = new Button();
+            private readonly Button m_edit;
+            private readonly Button m_remove;
 
             public ServersForm(IServersInterface servers, IServerInterface current)
             {
                 m_servers = servers;
-                Text = "Server Configuration";
-                FormBorderStyle = FormBorderStyle.FixedDialog;
-                MaximizeBox = false;
-                MinimizeBox = false;
-                ShowInTaskbar = false;
-                StartPosition = FormStartPosition.CenterParent;
-                ClientSize = new Size(360, 230);
+                aaSandBox.SetUpDialog(this, "Server Configuration", new Size(360, 230));
 
                 m_list.SetBounds(10, 10, 250, 210);
                 Button add = NewButton("Add...", 10, OnAdd);
-                m_edit.Text = "Connect...";
-                m_edit.SetBounds(270, 40, 80, 25);
-                m_edit.Click += OnEdit;
-                m_remove.Text = "Remove";
-                m_remove.SetBounds(270, 70, 80, 25);
-                m_remove.Click += OnRemove;
+                m_edit = NewButton("Connect...", 40, OnEdit);
+                m_remove = NewButton("Remove", 70, OnRemove);
                 Button close = NewButton("Close", 195, null);
                 close.DialogResult = DialogResult.OK;
                 CancelButton = close;

@@ -1,6 +1,5 @@
 // Stand-in for the historian client utility library (ElleLix.HistClient.Util): aaThemedPanel, a
-// panel painted with a linear gradient from BackColor to BackEndColor that can size itself to
-// its child controls.
+// panel painted with a linear gradient from BackColor to BackEndColor.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -42,15 +41,11 @@ namespace ElleLix.HistClient.Util
             }
         }
 
-        /// <summary>Whether the panel makes itself just large enough for its visible child controls.</summary>
+        /// <summary>Whether the panel fits itself to its child controls; the callers set only false, so the panel keeps the size it is given.</summary>
         public bool SizeToChildren
         {
             get { return m_sizeToChildren; }
-            set
-            {
-                m_sizeToChildren = value;
-                PerformLayout();
-            }
+            set { m_sizeToChildren = value; }
         }
 
         /// <summary>Paints the gradient background.</summary>
@@ -64,27 +59,6 @@ namespace ElleLix.HistClient.Util
             {
                 e.Graphics.FillRectangle(brush, ClientRectangle);
             }
-        }
-
-        /// <summary>Lays out the children, then fits the panel to them when SizeToChildren is set.</summary>
-        protected override void OnLayout(LayoutEventArgs levent)
-        {
-            base.OnLayout(levent);
-            if (!m_sizeToChildren)
-            {
-                return;
-            }
-            int right = 0;
-            int bottom = 0;
-            foreach (Control child in Controls)
-            {
-                if (child.Visible)
-                {
-                    right = System.Math.Max(right, child.Right + child.Margin.Right);
-                    bottom = System.Math.Max(bottom, child.Bottom + child.Margin.Bottom);
-                }
-            }
-            ClientSize = new Size(right + Padding.Right, bottom + Padding.Bottom);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the historian client utility library (ElleLix.HistClient.Util): aaThemedToolBar,
 // a tool bar with an image list for its disabled buttons that can be as wide as its buttons.
 using System;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace ElleLix.HistClient.Util
@@ -13,9 +12,6 @@ namespace ElleLix.HistClient.Util
 
         private ImageList m_disabledImageList;
         private bool m_sizeToButtons;
-
-        [DllImport("user32.dll")]
-        private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
         /// Images shown for disabled buttons, at the same indexes as ImageList. Where the tool bar
@@ -62,7 +58,7 @@ namespace ElleLix.HistClient.Util
             if (IsHandleCreated && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 IntPtr list = m_disabledImageList == null ? IntPtr.Zero : m_disabledImageList.Handle;
-                SendMessage(Handle, TB_SETDISABLEDIMAGELIST, IntPtr.Zero, list);
+                aaUtilities.SendMessage(Handle, TB_SETDISABLEDIMAGELIST, IntPtr.Zero, list);
                 Invalidate();
             }
         }

@@ -12,7 +12,7 @@ namespace ElleLix.HistClient.Util
 
         /// <summary>Wraps a system time zone.</summary>
         /// <param name="zone">The zone.</param>
-        public aaTimeZone(TimeZoneInfo zone)
+        internal aaTimeZone(TimeZoneInfo zone)
         {
             m_zone = zone;
         }

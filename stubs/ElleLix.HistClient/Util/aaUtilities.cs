@@ -19,7 +19,7 @@ namespace ElleLix.HistClient.Util
         private const int WM_SETREDRAW = 0x000B;
 
         [DllImport("user32.dll")]
-        private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+        internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>The text shown for a value that is not there.</summary>
         public static string NullText

@@ -20,28 +20,13 @@ namespace ElleLix.HistClient.Util
         /// <param name="filename">The file.</param>
         public override void Load(string filename)
         {
-            using (XmlReader reader = XmlReader.Create(filename, SafeSettings()))
-            {
-                Load(reader);
-            }
-        }
-
-        /// <summary>Loads the text with DTD processing prohibited.</summary>
-        /// <param name="xml">The XML text.</param>
-        public override void LoadXml(string xml)
-        {
-            using (XmlReader reader = XmlReader.Create(new StringReader(xml), SafeSettings()))
-            {
-                Load(reader);
-            }
-        }
-
-        private static XmlReaderSettings SafeSettings()
-        {
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.DtdProcessing = DtdProcessing.Prohibit;
             settings.XmlResolver = null;
-            return settings;
+            using (XmlReader reader = XmlReader.Create(filename, settings))
+            {
+                Load(reader);
+            }
         }
     }
 

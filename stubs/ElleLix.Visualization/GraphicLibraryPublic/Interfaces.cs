@@ -156,16 +156,10 @@ namespace ElleLix.Visualization.GraphicLibraryPublic
     /// <summary>Quality states of an expression value.</summary>
     public enum DataQuality
     {
-        /// <summary>Not known.</summary>
-        Unknown,
         /// <summary>No value yet.</summary>
         Initializing,
         /// <summary>Good value.</summary>
-        Good,
-        /// <summary>Uncertain value.</summary>
-        Uncertain,
-        /// <summary>Bad value.</summary>
-        Bad
+        Good
     }
 
     /// <summary>A value of an expression.</summary>

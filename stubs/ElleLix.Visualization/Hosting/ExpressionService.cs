@@ -63,16 +63,10 @@ namespace ElleLix.Visualization.Hosting
             m_subscriptions.Remove(handle);
         }
 
-        /// <summary>Sets the value of a reference name with good quality and reports it.</summary>
+        /// <summary>Sets the value of a reference name with good quality and reports it to the active subscriptions.</summary>
         public void SetValue(string name, object value)
         {
-            SetValue(name, value, DataQuality.Good);
-        }
-
-        /// <summary>Sets the value and quality of a reference name and reports it to the active subscriptions.</summary>
-        public void SetValue(string name, object value, DataQuality quality)
-        {
-            HostExpression.Reading reading = new HostExpression.Reading(value, quality);
+            HostExpression.Reading reading = new HostExpression.Reading(value, DataQuality.Good);
             m_values[name] = reading;
             foreach (Subscription subscription in new List<Subscription>(m_subscriptions.Values))
             {

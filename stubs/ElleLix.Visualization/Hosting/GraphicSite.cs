@@ -19,13 +19,11 @@ namespace ElleLix.Visualization.Hosting
             m_designMode = designMode;
             UndoRedo = new UndoRedoService();
             Expressions = new ExpressionService();
-            ContainerHost = new ContainerHost(fullyQualifiedName);
-            ResetScriptCallback = new ResetScriptCallback();
             m_services[typeof(IUndoRedoService)] = UndoRedo;
             m_services[typeof(IExpressionCreator)] = Expressions;
             m_services[typeof(IExpressionSubscription)] = Expressions;
-            m_services[typeof(IContainerHost)] = ContainerHost;
-            m_services[typeof(IResetScriptCallback)] = ResetScriptCallback;
+            m_services[typeof(IContainerHost)] = new ContainerHost(fullyQualifiedName);
+            m_services[typeof(IResetScriptCallback)] = new ResetScriptCallback();
         }
 
         /// <summary>True in the editor, false at run time.</summary>
@@ -39,12 +37,6 @@ namespace ElleLix.Visualization.Hosting
 
         /// <summary>The expression creation and subscription service.</summary>
         public ExpressionService Expressions { get; }
-
-        /// <summary>The container host.</summary>
-        public ContainerHost ContainerHost { get; }
-
-        /// <summary>The script-timer reset callback.</summary>
-        public ResetScriptCallback ResetScriptCallback { get; }
 
         /// <summary>Returns the service of the given type, or null when the site has none.</summary>
         public object GetService(Type serviceType)
@@ -135,7 +127,7 @@ namespace ElleLix.Visualization.Hosting
         /// <summary>A container of the given fully qualified name.</summary>
         public ContainerHost(string fullyQualifiedName)
         {
-            m_name = fullyQualifiedName ?? string.Empty;
+            m_name = fullyQualifiedName;
         }
 
         /// <summary>Returns the fully qualified name of the container.</summary>
@@ -145,16 +137,12 @@ namespace ElleLix.Visualization.Hosting
         }
     }
 
-    /// <summary>Counts the control's requests to reset the host's script timers.</summary>
+    /// <summary>The control's requests to reset the host's script timers.</summary>
     public class ResetScriptCallback : IResetScriptCallback
     {
-        /// <summary>How many times the timers were reset.</summary>
-        public int ResetCount { get; private set; }
-
-        /// <summary>Resets the host's script timers.</summary>
+        /// <summary>Resets the host's script timers: the example host runs no scripts, so there are none.</summary>
         public void ResetScriptTimers()
         {
-            ResetCount++;
         }
     }
 }

@@ -23,8 +23,7 @@ namespace ElleLix.Visualization.SQLPORT
     /// <summary>The port helper.</summary>
     public class SQLPortBridge : IGetSQLPort
     {
-        /// <summary>The file the remembered ports are kept in.</summary>
-        public static string IniFile
+        private static string IniFile
         {
             get { return Path.Combine(Path.GetTempPath(), "ellelix-sqlport.ini"); }
         }
@@ -39,15 +38,15 @@ namespace ElleLix.Visualization.SQLPORT
         public int ReadPortFromINI(string server)
         {
             int port;
-            return ReadPorts().TryGetValue(server ?? string.Empty, out port) ? port : 0;
+            return ReadPorts().TryGetValue(server, out port) ? port : 0;
         }
 
         /// <summary>Remembers the port of "server,port".</summary>
         public void WritePortToINI(string server)
         {
-            int comma = string.IsNullOrEmpty(server) ? -1 : server.LastIndexOf(',');
+            int comma = server.LastIndexOf(',');
             int port;
-            if (comma < 0 || !int.TryParse(server.Substring(comma + 1), out port) || port <= 0)
+            if (comma < 0 || !int.TryParse(server.Substring(comma + 1), out port))
             {
                 return;
             }

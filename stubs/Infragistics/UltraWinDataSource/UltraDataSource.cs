@@ -1,6 +1,6 @@
-// Stands in for the grid library (Infragistics.Win.UltraWinDataSource): a data source whose rows
-// hold no data until the grid asks; each cell value is requested through CellDataRequested and
-// kept until ResetCachedValues. The grid shows it as a virtual grid.
+// Stands in for the grid library the alarm grid uses: a data source whose rows hold no data until
+// the grid asks; each cell value is requested through CellDataRequested and kept until
+// ResetCachedValues. The grid shows it as a virtual grid.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,20 +126,11 @@ namespace Infragistics.Win.UltraWinDataSource
             m_source = source;
         }
 
-
-        /// <summary>Adds a column; a key already present throws.</summary>
+        /// <summary>Adds a column.</summary>
         public UltraDataColumn Add(string key, Type dataType)
         {
-            foreach (UltraDataColumn c in m_columns)
-            {
-                if (string.Equals(c.Key, key, StringComparison.OrdinalIgnoreCase))
-                {
-                    throw new ArgumentException("A column with key '" + key + "' already exists.", "key");
-                }
-            }
             UltraDataColumn column = new UltraDataColumn(key, dataType);
             m_columns.Add(column);
-            m_source.ResetCachedValues();
             m_source.RaiseChanged();
             return column;
         }
@@ -233,10 +224,6 @@ namespace Infragistics.Win.UltraWinDataSource
         /// <summary>Sets the number of rows: rows are added at the end or taken from the end.</summary>
         public void SetCount(int count)
         {
-            if (count < 0)
-            {
-                throw new ArgumentOutOfRangeException("count");
-            }
             if (count < m_rows.Count)
             {
                 m_rows.RemoveRange(count, m_rows.Count - count);

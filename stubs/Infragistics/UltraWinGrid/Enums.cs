@@ -1,5 +1,5 @@
-// Stands in for the grid library (Infragistics.Win.UltraWinGrid): the grid's enums, with the
-// members the alarm grid uses.
+// Stands in for the grid library the alarm grid uses: the grid's enums, with the members the alarm
+// grid uses.
 namespace Infragistics.Win.UltraWinGrid
 {
     /// <summary>Actions the grid performs on request.</summary>

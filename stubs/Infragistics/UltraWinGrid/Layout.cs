@@ -1,10 +1,10 @@
-// Stands in for the grid library (Infragistics.Win.UltraWinGrid): the grid's layout (band,
-// columns, headers, sorted columns, column filters, override settings, group-by box and scroll
-// regions), with the members the alarm grid uses. The settings drive the DataGridView of
-// UltraGridBase.
+// Stands in for the grid library the alarm grid uses: the grid's layout (band, columns, headers,
+// sorted columns, column filters, settings, group-by box and scroll regions), with the members the
+// alarm grid uses. The settings drive the DataGridView of UltraGridBase.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -14,32 +14,23 @@ namespace Infragistics.Win.UltraWinGrid
     public class UltraGridLayout
     {
         private readonly UltraGridBase m_grid;
-        private Appearance m_appearance = new Appearance();
-        private UIElementBorderStyle m_borderStyle;
         private ViewStyleBand m_viewStyleBand;
 
         internal UltraGridLayout(UltraGridBase grid)
         {
             m_grid = grid;
+            Appearance = new Appearance();
             Override = new UltraGridOverride(grid);
             GroupByBox = new GroupByBox();
-            Bands = new BandsCollection(new UltraGridBand(grid));
-            RowScrollRegions = new RowScrollRegionsCollection(new RowScrollRegion(grid));
+            Bands = Array.AsReadOnly(new[] { new UltraGridBand(grid, Override) });
+            RowScrollRegions = Array.AsReadOnly(new[] { new RowScrollRegion(grid) });
         }
 
         /// <summary>Appearance of the whole grid (its back colour fills the empty area).</summary>
-        public Appearance Appearance
-        {
-            get { return m_appearance; }
-            set { m_appearance = value ?? new Appearance(); m_grid.ApplySettings(); }
-        }
+        public Appearance Appearance { get; set; }
 
         /// <summary>Border of the grid.</summary>
-        public UIElementBorderStyle BorderStyle
-        {
-            get { return m_borderStyle; }
-            set { m_borderStyle = value; m_grid.ApplySettings(); }
-        }
+        public UIElementBorderStyle BorderStyle { get; set; }
 
         /// <summary>Whether a caption is shown (never here).</summary>
         public DefaultableBoolean CaptionVisible { get; set; }
@@ -84,10 +75,10 @@ namespace Infragistics.Win.UltraWinGrid
         public LoadStyle LoadStyle { get; set; }
 
         /// <summary>The row scroll regions (one).</summary>
-        public RowScrollRegionsCollection RowScrollRegions { get; private set; }
+        public ReadOnlyCollection<RowScrollRegion> RowScrollRegions { get; private set; }
 
         /// <summary>The bands (one: the root band).</summary>
-        public BandsCollection Bands { get; private set; }
+        public ReadOnlyCollection<UltraGridBand> Bands { get; private set; }
 
         /// <summary>The drawn grid, for hit tests.</summary>
         public UIElement UIElement
@@ -96,27 +87,26 @@ namespace Infragistics.Win.UltraWinGrid
         }
     }
 
-    /// <summary>Settings of the grid or of one band; a band's own settings win over the grid's.</summary>
+    /// <summary>Settings of the grid; the grid has one band, which shares them.</summary>
     public class UltraGridOverride
     {
         private readonly UltraGridBase m_grid;
-        internal DefaultableBoolean? m_rowSelectors;
-        internal UIElementBorderStyle? m_borderStyleCell;
-        internal UIElementBorderStyle? m_borderStyleRow;
-        internal AllowColSizing? m_allowColSizing;
-        internal SelectType? m_selectTypeRow;
-        internal HeaderClickAction? m_headerClickAction;
-        internal DefaultableBoolean? m_allowRowFiltering;
-        private Appearance m_activeRowAppearance = new Appearance();
-        private Appearance m_cellAppearance = new Appearance();
-        private Appearance m_rowAppearance = new Appearance();
-        private Appearance m_headerAppearance = new Appearance();
-        private Appearance m_groupByRowAppearance = new Appearance();
+        private DefaultableBoolean m_rowSelectors;
+        private UIElementBorderStyle m_borderStyleCell;
+        private UIElementBorderStyle m_borderStyleRow;
+        private AllowColSizing m_allowColSizing;
+        private SelectType m_selectTypeRow;
+        private DefaultableBoolean m_allowRowFiltering;
 
         internal UltraGridOverride(UltraGridBase grid)
         {
             m_grid = grid;
             ActiveCellAppearance = new Appearance();
+            ActiveRowAppearance = new Appearance();
+            CellAppearance = new Appearance();
+            RowAppearance = new Appearance();
+            HeaderAppearance = new Appearance();
+            GroupByRowAppearance = new Appearance();
             CardAreaAppearance = new Appearance();
             TemplateAddRowAppearance = new Appearance();
         }
@@ -125,39 +115,19 @@ namespace Infragistics.Win.UltraWinGrid
         public Appearance ActiveCellAppearance { get; set; }
 
         /// <summary>Appearance of the active row.</summary>
-        public Appearance ActiveRowAppearance
-        {
-            get { return m_activeRowAppearance; }
-            set { m_activeRowAppearance = value ?? new Appearance(); m_grid.Invalidate(); }
-        }
+        public Appearance ActiveRowAppearance { get; set; }
 
         /// <summary>Appearance of every cell; its border colour is the grid line colour.</summary>
-        public Appearance CellAppearance
-        {
-            get { return m_cellAppearance; }
-            set { m_cellAppearance = value ?? new Appearance(); m_grid.ApplySettings(); }
-        }
+        public Appearance CellAppearance { get; set; }
 
         /// <summary>Appearance of every row.</summary>
-        public Appearance RowAppearance
-        {
-            get { return m_rowAppearance; }
-            set { m_rowAppearance = value ?? new Appearance(); m_grid.Invalidate(); }
-        }
+        public Appearance RowAppearance { get; set; }
 
         /// <summary>Appearance of the column headers.</summary>
-        public Appearance HeaderAppearance
-        {
-            get { return m_headerAppearance; }
-            set { m_headerAppearance = value ?? new Appearance(); m_grid.ApplySettings(); }
-        }
+        public Appearance HeaderAppearance { get; set; }
 
         /// <summary>Appearance of the group-by rows.</summary>
-        public Appearance GroupByRowAppearance
-        {
-            get { return m_groupByRowAppearance; }
-            set { m_groupByRowAppearance = value ?? new Appearance(); m_grid.Invalidate(); }
-        }
+        public Appearance GroupByRowAppearance { get; set; }
 
         /// <summary>Appearance of the card area (no card view here).</summary>
         public Appearance CardAreaAppearance { get; set; }
@@ -183,52 +153,48 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Look of the headers.</summary>
         public HeaderStyle HeaderStyle { get; set; }
 
+        /// <summary>What a header click does: sort the rows, or only set the sort columns.</summary>
+        public HeaderClickAction HeaderClickAction { get; set; }
+
         /// <summary>Whether row selectors are shown.</summary>
         public DefaultableBoolean RowSelectors
         {
-            get { return m_rowSelectors ?? DefaultableBoolean.Default; }
+            get { return m_rowSelectors; }
             set { m_rowSelectors = value; m_grid.ApplySettings(); }
         }
 
         /// <summary>Border of the cells.</summary>
         public UIElementBorderStyle BorderStyleCell
         {
-            get { return m_borderStyleCell ?? UIElementBorderStyle.Default; }
+            get { return m_borderStyleCell; }
             set { m_borderStyleCell = value; m_grid.ApplySettings(); }
         }
 
         /// <summary>Border of the rows.</summary>
         public UIElementBorderStyle BorderStyleRow
         {
-            get { return m_borderStyleRow ?? UIElementBorderStyle.Default; }
+            get { return m_borderStyleRow; }
             set { m_borderStyleRow = value; m_grid.ApplySettings(); }
         }
 
         /// <summary>Whether the user may resize columns.</summary>
         public AllowColSizing AllowColSizing
         {
-            get { return m_allowColSizing ?? AllowColSizing.Default; }
+            get { return m_allowColSizing; }
             set { m_allowColSizing = value; m_grid.ApplySettings(); }
         }
 
         /// <summary>How many rows can be selected.</summary>
         public SelectType SelectTypeRow
         {
-            get { return m_selectTypeRow ?? SelectType.Default; }
+            get { return m_selectTypeRow; }
             set { m_selectTypeRow = value; m_grid.ApplySettings(); }
-        }
-
-        /// <summary>What a header click does; while never set, a header click does not sort.</summary>
-        public HeaderClickAction HeaderClickAction
-        {
-            get { return m_headerClickAction ?? HeaderClickAction.SortMulti; }
-            set { m_headerClickAction = value; m_grid.ApplySettings(); }
         }
 
         /// <summary>Whether the headers offer a value filter (the arrow at the right of a header).</summary>
         public DefaultableBoolean AllowRowFiltering
         {
-            get { return m_allowRowFiltering ?? DefaultableBoolean.Default; }
+            get { return m_allowRowFiltering; }
             set { m_allowRowFiltering = value; m_grid.ApplySettings(); }
         }
     }
@@ -260,49 +226,19 @@ namespace Infragistics.Win.UltraWinGrid
         public string Prompt { get; set; }
     }
 
-    /// <summary>The bands of a grid (the root band only).</summary>
-    public class BandsCollection
-    {
-        private readonly UltraGridBand m_band;
-
-        internal BandsCollection(UltraGridBand band)
-        {
-            m_band = band;
-        }
-
-        /// <summary>Number of bands.</summary>
-        public int Count
-        {
-            get { return 1; }
-        }
-
-        /// <summary>The band at index (0 only).</summary>
-        public UltraGridBand this[int index]
-        {
-            get
-            {
-                if (index != 0)
-                {
-                    throw new ArgumentOutOfRangeException("index");
-                }
-                return m_band;
-            }
-        }
-    }
-
-    /// <summary>A band: its columns, sort columns, column filters, header and own settings.</summary>
+    /// <summary>A band: its columns, sort columns, column filters, header and settings.</summary>
     public class UltraGridBand
     {
         private readonly UltraGridBase m_grid;
         private bool m_colHeadersVisible = true;
 
-        internal UltraGridBand(UltraGridBase grid)
+        internal UltraGridBand(UltraGridBase grid, UltraGridOverride settings)
         {
             m_grid = grid;
             Columns = new ColumnsCollection();
             SortedColumns = new SortedColumnsCollection(grid, this);
             ColumnFilters = new ColumnFiltersCollection(this);
-            Override = new UltraGridOverride(grid);
+            Override = settings;
             Header = new BandHeader(grid);
         }
 
@@ -315,7 +251,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>The value filter of each column.</summary>
         public ColumnFiltersCollection ColumnFilters { get; private set; }
 
-        /// <summary>Settings of this band; they win over the grid's.</summary>
+        /// <summary>Settings of this band: the grid's.</summary>
         public UltraGridOverride Override { get; private set; }
 
         /// <summary>The band's header.</summary>
@@ -630,30 +566,6 @@ namespace Infragistics.Win.UltraWinGrid
         public int Count
         {
             get { return m_values.Count; }
-        }
-    }
-
-    /// <summary>The row scroll regions of a grid (one).</summary>
-    public class RowScrollRegionsCollection
-    {
-        private readonly RowScrollRegion m_region;
-
-        internal RowScrollRegionsCollection(RowScrollRegion region)
-        {
-            m_region = region;
-        }
-
-        /// <summary>The region at index (0 only).</summary>
-        public RowScrollRegion this[int index]
-        {
-            get
-            {
-                if (index != 0)
-                {
-                    throw new ArgumentOutOfRangeException("index");
-                }
-                return m_region;
-            }
         }
     }
 

@@ -1,6 +1,5 @@
-// Stands in for the grid library (Infragistics.Win.UltraWinGrid): the grid's rows, group-by rows,
-// cells, selection, visible rows and the UI elements of its hit tests, with the members the alarm
-// grid uses.
+// Stands in for the grid library the alarm grid uses: the grid's rows, group-by rows, cells,
+// selection, visible rows and the UI elements of its hit tests, with the members the alarm grid uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,23 +15,18 @@ namespace Infragistics.Win.UltraWinGrid
     public class RowsCollection : IEnumerable
     {
         private readonly UltraGridBase m_grid;
-        private readonly bool m_top;
         internal List<UltraGridRow> m_rows = new List<UltraGridRow>();
 
-        internal RowsCollection(UltraGridBase grid, bool top)
+        internal RowsCollection(UltraGridBase grid)
         {
             m_grid = grid;
-            m_top = top;
         }
 
         private List<UltraGridRow> Items
         {
             get
             {
-                if (m_top)
-                {
-                    m_grid.EnsureRows();
-                }
+                m_grid.EnsureRows();
                 return m_rows;
             }
         }
@@ -93,10 +87,9 @@ namespace Infragistics.Win.UltraWinGrid
             m_grid.DisplayChanged();
         }
 
-        /// <summary>Repaints the rows; a virtual data source's rows are read again where not cached.</summary>
+        /// <summary>Repaints the rows; a virtual data source's cells are read again where not cached.</summary>
         public void Refresh(RefreshRow action)
         {
-            m_grid.DisplayChanged();
             m_grid.Invalidate();
         }
 
@@ -239,7 +232,7 @@ namespace Infragistics.Win.UltraWinGrid
             Column = column;
             Text = text;
             Path = path;
-            Rows = new RowsCollection(grid, false);
+            Rows = new RowsCollection(grid);
         }
 
         internal UltraGridColumn Column { get; private set; }
@@ -258,11 +251,6 @@ namespace Infragistics.Win.UltraWinGrid
 
         /// <summary>The rows under this one.</summary>
         public RowsCollection Rows { get; private set; }
-
-        internal int FilteredInCount
-        {
-            get { return Rows.GetFilteredInNonGroupByRows().Length; }
-        }
     }
 
     /// <summary>The cells of a row.</summary>

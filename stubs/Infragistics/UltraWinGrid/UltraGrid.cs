@@ -1,15 +1,14 @@
-// Stands in for the grid library (Infragistics.Win.UltraWinGrid): the grid control over a
-// DataGridView in virtual mode. Its rows come from a DataTable, DataView or BindingSource, or from
-// an UltraDataSource whose cells are requested on demand; it sorts (or leaves sorting to the data
-// source), filters by column values, groups rows under a header row per value, keeps selection and
-// the active row, paints the appearances, scrolls, and raises the grid events.
+// Stands in for the grid library the alarm grid uses: the grid control over a DataGridView in
+// virtual mode. Its rows come from a DataTable or BindingSource, or from an UltraDataSource whose
+// cells are requested on demand; it sorts (or leaves sorting to the data source), filters by column
+// values, groups rows under a header row per value, keeps selection and the active row, paints the
+// appearances, scrolls, and raises the grid events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinDataSource;
 
@@ -28,7 +27,7 @@ namespace Infragistics.Win.UltraWinGrid
         private readonly HashSet<string> m_expandedGroups = new HashSet<string>();
         private readonly int m_headerHeight;
         internal List<UltraGridRow> m_display = new List<UltraGridRow>();
-        private Dictionary<object, UltraGridRow> m_rowsByItem = new Dictionary<object, UltraGridRow>(new SameObject());
+        private Dictionary<object, UltraGridRow> m_rowsByItem = new Dictionary<object, UltraGridRow>();
         private object m_dataSource;
         private IList m_list;
         private IBindingList m_bindingList;
@@ -48,7 +47,7 @@ namespace Infragistics.Win.UltraWinGrid
         public UltraGridBase()
         {
             m_layout = new UltraGridLayout(this);
-            m_rows = new RowsCollection(this, true);
+            m_rows = new RowsCollection(this);
             m_selected = new Selected(this);
             m_colScrollRegion = new ColScrollRegion(this);
             m_headerHeight = ColumnHeadersHeight;
@@ -270,7 +269,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         private bool FilteringAllowed
         {
-            get { return (Band.Override.m_allowRowFiltering ?? m_layout.Override.m_allowRowFiltering) == DefaultableBoolean.True; }
+            get { return m_layout.Override.AllowRowFiltering == DefaultableBoolean.True; }
         }
 
         /// <summary>Marks the rows for rebuilding (sort, filter, group) and repaints.</summary>
@@ -333,7 +332,7 @@ namespace Infragistics.Win.UltraWinGrid
             m_rowsDirty = false;
             m_displayDirty = true;
             List<UltraGridRow> rows = new List<UltraGridRow>();
-            Dictionary<object, UltraGridRow> rowsByItem = new Dictionary<object, UltraGridRow>(new SameObject());
+            Dictionary<object, UltraGridRow> rowsByItem = new Dictionary<object, UltraGridRow>();
             IEnumerable items = m_ultraDataSource != null ? (IEnumerable)m_ultraDataSource.Rows : m_list;
             if (items != null)
             {
@@ -420,7 +419,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         private bool ExternalSort
         {
-            get { return (Band.Override.m_headerClickAction ?? m_layout.Override.m_headerClickAction) == HeaderClickAction.ExternalSortMulti; }
+            get { return m_layout.Override.HeaderClickAction == HeaderClickAction.ExternalSortMulti; }
         }
 
         /// <summary>Brings the DataGridView's rows in line with the shown rows, keeping the selection.</summary>
@@ -473,7 +472,7 @@ namespace Infragistics.Win.UltraWinGrid
                 UltraGridGroupByRow group = row as UltraGridGroupByRow;
                 if (group != null)
                 {
-                    if (group.FilteredInCount > 0)
+                    if (group.Rows.FilteredInNonGroupByRowCount > 0)
                     {
                         display.Add(group);
                         if (group.Expanded)
@@ -583,32 +582,27 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Pushes the layout's settings into the DataGridView.</summary>
         internal void ApplySettings()
         {
-            if (m_layout == null)
-            {
-                return;
-            }
-            UltraGridOverride layoutOverride = m_layout.Override;
-            UltraGridOverride bandOverride = Band.Override;
+            UltraGridOverride settings = m_layout.Override;
             if (ColumnHeadersVisible != Band.ColHeadersVisible)
             {
                 ColumnHeadersVisible = Band.ColHeadersVisible;
             }
-            bool multiSelect = (bandOverride.m_selectTypeRow ?? layoutOverride.m_selectTypeRow) != SelectType.Single;
+            bool multiSelect = settings.SelectTypeRow != SelectType.Single;
             if (MultiSelect != multiSelect)
             {
                 MultiSelect = multiSelect;
             }
-            bool resize = (bandOverride.m_allowColSizing ?? layoutOverride.m_allowColSizing) != AllowColSizing.None;
+            bool resize = settings.AllowColSizing != AllowColSizing.None;
             if (AllowUserToResizeColumns != resize)
             {
                 AllowUserToResizeColumns = resize;
             }
-            bool selectors = (bandOverride.m_rowSelectors ?? layoutOverride.m_rowSelectors) == DefaultableBoolean.True;
+            bool selectors = settings.RowSelectors == DefaultableBoolean.True;
             if (RowHeadersVisible != selectors)
             {
                 RowHeadersVisible = selectors;
             }
-            DataGridViewCellBorderStyle cellBorder = (bandOverride.m_borderStyleCell ?? layoutOverride.m_borderStyleCell) == UIElementBorderStyle.None
+            DataGridViewCellBorderStyle cellBorder = settings.BorderStyleCell == UIElementBorderStyle.None
                 ? DataGridViewCellBorderStyle.None : DataGridViewCellBorderStyle.Single;
             if (CellBorderStyle != cellBorder)
             {
@@ -619,7 +613,7 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 BorderStyle = border;
             }
-            Color gridColor = Pick(SystemColors.ControlDark, layoutOverride.CellAppearance.BorderColor);
+            Color gridColor = Pick(SystemColors.ControlDark, settings.CellAppearance.BorderColor);
             if (GridColor != gridColor)
             {
                 GridColor = gridColor;
@@ -637,8 +631,8 @@ namespace Infragistics.Win.UltraWinGrid
             foreach (UltraGridColumn column in Band.Columns)
             {
                 Appearance own = column.Header.Appearance;
-                Color back = Pick(Pick(Color.Empty, layoutOverride.HeaderAppearance.BackColor), own.BackColor);
-                Color fore = Pick(Pick(Color.Empty, layoutOverride.HeaderAppearance.ForeColor), own.ForeColor);
+                Color back = Pick(settings.HeaderAppearance.BackColor, own.BackColor);
+                Color fore = Pick(settings.HeaderAppearance.ForeColor, own.ForeColor);
                 if (column.m_column.HeaderCell.Style.BackColor != back)
                 {
                     column.m_column.HeaderCell.Style.BackColor = back;
@@ -839,7 +833,7 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 e.Graphics.FillRectangle(back, rect);
             }
-            string text = (group.Expanded ? "- " : "+ ") + group.Column.Header.Caption + ": " + group.Text + " (" + group.FilteredInCount + ")";
+            string text = (group.Expanded ? "- " : "+ ") + group.Column.Header.Caption + ": " + group.Text + " (" + group.Rows.FilteredInNonGroupByRowCount + ")";
             TextRenderer.DrawText(e.Graphics, text, Font, new Rectangle(rect.Left + 4 + 12 * group.Level, rect.Top, rect.Width, rect.Height),
                 Pick(SystemColors.ControlText, appearance.ForeColor), TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
         }
@@ -932,7 +926,7 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 ShowFilterMenu(column, where);
             }
-            else if ((Band.Override.m_headerClickAction ?? m_layout.Override.m_headerClickAction) != null)
+            else
             {
                 SortByHeader(column, (ModifierKeys & Keys.Control) == Keys.Control);
             }
@@ -1073,16 +1067,18 @@ namespace Infragistics.Win.UltraWinGrid
         protected override void OnColumnDisplayIndexChanged(DataGridViewColumnEventArgs e)
         {
             base.OnColumnDisplayIndexChanged(e);
-            if (m_internal == 0)
-            {
-                AfterColPosChanged?.Invoke(this, new AfterColPosChangedEventArgs());
-            }
+            RaiseAfterColPosChanged();
         }
 
         /// <inheritdoc/>
         protected override void OnColumnWidthChanged(DataGridViewColumnEventArgs e)
         {
             base.OnColumnWidthChanged(e);
+            RaiseAfterColPosChanged();
+        }
+
+        private void RaiseAfterColPosChanged()
+        {
             if (m_internal == 0)
             {
                 AfterColPosChanged?.Invoke(this, new AfterColPosChangedEventArgs());
@@ -1105,20 +1101,6 @@ namespace Infragistics.Win.UltraWinGrid
                     return ((IComparable)x).CompareTo(y);
                 }
                 return string.Compare(x.ToString(), y.ToString(), StringComparison.CurrentCulture);
-            }
-        }
-
-        /// <summary>Matches data source items by reference.</summary>
-        private class SameObject : IEqualityComparer<object>
-        {
-            bool IEqualityComparer<object>.Equals(object x, object y)
-            {
-                return ReferenceEquals(x, y);
-            }
-
-            int IEqualityComparer<object>.GetHashCode(object obj)
-            {
-                return RuntimeHelpers.GetHashCode(obj);
             }
         }
     }

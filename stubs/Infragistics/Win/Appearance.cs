@@ -1,4 +1,4 @@
-// Stands in for the grid library (Infragistics.Win): the appearance object and the shared enums,
+// Stands in for the grid library the alarm grid uses: the appearance object and the shared enums,
 // with the members the alarm grid uses. Back and fore colours are applied when the grid paints.
 using System.Drawing;
 
@@ -92,8 +92,6 @@ namespace Infragistics.Win
     /// <summary>Look of the column headers.</summary>
     public enum HeaderStyle
     {
-        /// <summary>Not set.</summary>
-        Default,
         /// <summary>Flat command-button look.</summary>
         WindowsXPCommand
     }

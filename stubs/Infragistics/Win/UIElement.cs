@@ -1,4 +1,4 @@
-// Stands in for the grid library (Infragistics.Win): the UI element of a drawn grid part, for the
+// Stands in for the grid library the alarm grid uses: the UI element of a drawn grid part, for the
 // hit tests the alarm grid makes (where a row is drawn, whether a scroll bar is shown).
 using System;
 using System.Drawing;

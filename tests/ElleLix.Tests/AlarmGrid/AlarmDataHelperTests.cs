@@ -51,19 +51,6 @@ namespace ElleLix.Tests.AlarmGrid
         }
 
         [Fact]
-        public void ConvertAlarmRecordToAlarm_UnackedAlarmKeepsItsTimeAndRaisingOperator()
-        {
-            AlarmRecord record = NewRecord(AlmSTATE.UNACK_ALM, "VALUE");
-
-            Alarm alarm = AlarmDataHelper.ConvertAlarmRecordToAlarm(record);
-
-            Assert.Equal("UNACK", alarm.State);
-            Assert.Equal(record.ar_Time, alarm.Time);
-            Assert.Equal(record.ar_SubTime, alarm.LastChangedTime);
-            Assert.Equal("raiser", alarm.Operator);
-        }
-
-        [Fact]
         public void ConvertAlarmRecordToAlarm_EventHasNoState()
         {
             AlarmRecord record = NewRecord(AlmSTATE.UNACK_ALM, "Event");

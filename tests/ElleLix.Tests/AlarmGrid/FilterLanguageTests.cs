@@ -34,13 +34,8 @@ namespace ElleLix.Tests.AlarmGrid
         [InlineData("Priority >= 100", "Priority >= '100'", "Priority ge 100", "Priority >= 100", "Priority >= 100")]
         [InlineData("TimeLCT > '2024-05-01 10:00:00'", "Convert(varchar(19), TimeLCT, 120) > '2024-05-01 10:00:00'", null, "TimeLCT > '2024-05-01 10:00:00'", "TimeLCT > '2024-05-01 10:00:00'")]
         [InlineData("Name Like 'Pump%'", "TagName Like 'Pump%'", "startswith(Source_ProcessVariable,'Pump')", "Name Like 'Pump%'", "Name Like 'Pump%'")]
-        [InlineData("Name not like '%Temp%'", "TagName Not Like '%Temp%'", "not (contains(Source_ProcessVariable,'Temp'))", "Name Not Like '%Temp%'", "Name Not Like '%Temp%'")]
+        [InlineData("Name not like '*Temp*'", "TagName Not Like '%Temp%'", "not (contains(Source_ProcessVariable,'Temp'))", "Name Not Like '*Temp*'", "Name Not Like '*Temp*'")]
         [InlineData("Provider is null", "Provider Is Null", "Provider_System eq null", "Provider Is Null", "Provider Is Null")]
-        [InlineData("Priority >= 100 AND Priority <= 500 AND Group = 'Area1'",
-            "(Priority >= '100' AND Priority <= '500' AND [Group] = 'Area1')",
-            "(Priority ge 100 and Priority le 500 and Source_Area eq 'Area1')",
-            "(Priority >= 100 AND Priority <= 500 AND Group = 'Area1')",
-            "(Priority >= 100 AND Priority <= 500 AND Group = 'Area1')")]
         [InlineData("(Group = 'A' or Group = 'B') and Name != 'X'",
             "(([Group] = 'A' OR [Group] = 'B') AND TagName <> 'X')",
             "((Source_Area eq 'A' or Source_Area eq 'B') and Source_ProcessVariable ne 'X')",

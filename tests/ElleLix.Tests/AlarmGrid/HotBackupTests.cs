@@ -11,7 +11,6 @@ using Xunit;
 namespace ElleLix.Tests.AlarmGrid
 {
     /// <summary>Hot-backup pairs from Provacc.ini.</summary>
-    [Collection("AlarmGrid.HmiFolder")]
     public class HotBackupTests : IDisposable
     {
         private static readonly FieldInfo AppPathField =

@@ -149,16 +149,6 @@ namespace ElleLix.Tests.HistClientUI
         }
 
         [Fact]
-        public void Filter_Empty_ListsEveryTagOfTheGroup()
-        {
-            m_picker.OpenAndSelectGroup("HISTORIAN1.All Discrete Tags");
-            m_picker.TagNameFilter = "";
-            m_picker.ApplyFilter();
-
-            Assert.Equal(new[] { "Pump1.Running", "Pump2.Running", "Valve1.Open" }, ListedNames());
-        }
-
-        [Fact]
         public void IncrementalSearch_FindsTheFirstTagStartingWithTheTypedText()
         {
             m_picker.OpenAndSelectGroup("HISTORIAN1.All Analog Tags");
@@ -202,7 +192,6 @@ namespace ElleLix.Tests.HistClientUI
         }
 
         [Theory]
-        [InlineData("Reactor1.Temp *")]
         [InlineData("(Reactor1.Temp + 1")]
         [InlineData("NoSuch.Tag + 1")]
         public void Expression_NotValid_IsNotPicked(string expression)

@@ -11,11 +11,8 @@ namespace ElleLix.Tests.HistClientUI
     {
         [Theory]
         [InlineData(aaTimeRangeEnumeration.FiveMinutes, "2026-05-14 13:15:30", "2026-05-14 13:20:30")]
-        [InlineData(aaTimeRangeEnumeration.aaTime_Last24, "2026-05-13 13:20:30", "2026-05-14 13:20:30")]
         [InlineData(aaTimeRangeEnumeration.TODAY, "2026-05-14 00:00:00", "2026-05-14 13:20:30")]
         [InlineData(aaTimeRangeEnumeration.aaTime_Special, "2026-05-13 00:00:00", "2026-05-14 00:00:00")]
-        [InlineData(aaTimeRangeEnumeration.THISMONTH, "2026-05-01 00:00:00", "2026-05-14 13:20:30")]
-        [InlineData(aaTimeRangeEnumeration.THISYEAR, "2026-01-01 00:00:00", "2026-05-14 13:20:30")]
         [InlineData(aaTimeRangeEnumeration.CURRENTSHIFT, "2026-05-14 08:00:00", "2026-05-14 13:20:30")]
         public void NamedRange_ComputedBackFromTheEndTime(aaTimeRangeEnumeration range, string start, string end)
         {

@@ -6,7 +6,8 @@ namespace ElleLix.AlarmGrid.Common.HotBackUp
 {
     /// <summary>
     /// Reads an ini file ("[Section]" lines, "key=value" lines, ';' comments). Section and key
-    /// names are compared without case; the first of repeated sections or keys wins.
+    /// names are compared without case; a repeated section adds to the first, and the first of
+    /// repeated keys wins.
     /// </summary>
     class IniHelper
     {
@@ -57,7 +58,7 @@ namespace ElleLix.AlarmGrid.Common.HotBackUp
         {
             List<KeyValueItem> values;
             if (m_Sections.TryGetValue(section, out values))
-                return new List<KeyValueItem>(values);
+                return values;
             return new List<KeyValueItem>();
         }
 

@@ -93,8 +93,6 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public static string[] GetProviderStrs(string sectionstr, string AlmgrpPath)
         {
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                return new string[100];
             int temp = 1;
             string[] returnstr = new string[100];
             string[] str = new string[100];
@@ -460,8 +458,6 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// <returns></returns>
         public static string GetDomainName()
         {
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                return Environment.UserDomainName;
             // Session 0 returns the process's own Environment.UserDomainName. Any other session
             // asks Remote Desktop Services for that session's domain. Returns an empty string when
             // the session id cannot be read or the query fails.

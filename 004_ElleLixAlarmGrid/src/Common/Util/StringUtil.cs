@@ -26,12 +26,7 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public static string GetErrorMessage(string key, params object[] args)
         {
-            string text = EAC_Error.ResourceManager.GetString(key, EAC_Error.Culture);
-            if (text == null)
-                return key;
-            if (args == null || args.Length == 0)
-                return text;
-            return string.Format(text, args);
+            return Format(key, EAC_Error.ResourceManager.GetString(key, EAC_Error.Culture), args);
         }
 
         /// <summary>
@@ -42,12 +37,7 @@ namespace ElleLix.AlarmGrid.Common.Util
         {
             if (string.IsNullOrEmpty(key))
                 return key;
-            string text = EAC.ResourceManager.GetString(key, EAC.Culture);
-            if (text == null)
-                return key;
-            if (args == null || args.Length == 0)
-                return text;
-            return string.Format(text, args);
+            return Format(key, EAC.ResourceManager.GetString(key, EAC.Culture), args);
         }
 
         /// <summary>
@@ -56,8 +46,7 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public static string GetDescription(string key)
         {
-            string text = EAC_Description.ResourceManager.GetString(key, EAC_Description.Culture);
-            return text ?? key;
+            return EAC_Description.ResourceManager.GetString(key, EAC_Description.Culture) ?? key;
         }
 
         /// <summary>
@@ -253,6 +242,19 @@ namespace ElleLix.AlarmGrid.Common.Util
             if (!StateMapping.ContainsKey(localized))
                 StateMapping.Add(localized, state);
             alarm.State = localized;
+        }
+
+        /// <summary>
+        /// A resource text formatted with args when there are any; the key itself when the
+        /// resource has no such text.
+        /// </summary>
+        private static string Format(string key, string text, object[] args)
+        {
+            if (text == null)
+                return key;
+            if (args == null || args.Length == 0)
+                return text;
+            return string.Format(text, args);
         }
     }
 }

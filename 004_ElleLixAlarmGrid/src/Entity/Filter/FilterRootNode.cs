@@ -10,10 +10,6 @@ namespace ElleLix.AlarmGrid.Entity.Filter
     {
         private FilterNode m_ChildNode;
 
-        public FilterRootNode()
-        {
-        }
-
         /// <summary>
         /// The single child, or null for an empty filter.
         /// </summary>

@@ -4,8 +4,9 @@ using ElleLix.AlarmGrid.Entity.Configuration;
 namespace ElleLix.AlarmGrid.Entity.Filter
 {
     /// <summary>
-    /// The Like operator. OData has no Like, so a leading or trailing wildcard ('%' or '*')
-    /// becomes contains, startswith or endswith; a pattern without one compares for equality.
+    /// The Like operator. SQL knows only the '%' wildcard, so '*' is written as '%' there. OData has
+    /// no Like, so a leading or trailing wildcard ('%' or '*') becomes contains, startswith or
+    /// endswith; a pattern without one compares for equality.
     /// </summary>
     public class LikeOper : Oper
     {
@@ -16,6 +17,11 @@ namespace ElleLix.AlarmGrid.Entity.Filter
         protected LikeOper(FilterOperator inOperator)
             : base(inOperator)
         { }
+
+        public override string GetSQLScript(Column column, string rightparam)
+        {
+            return base.GetSQLScript(column, (rightparam ?? "").Replace('*', '%'));
+        }
 
         public override string GetSaveODataScript(Column column, string rightparam)
         {

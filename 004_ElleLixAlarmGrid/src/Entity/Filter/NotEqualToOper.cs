@@ -1,5 +1,4 @@
 using ElleLix.AlarmGrid.Common.Constants;
-using ElleLix.AlarmGrid.Entity.Configuration;
 
 namespace ElleLix.AlarmGrid.Entity.Filter
 {
@@ -13,14 +12,9 @@ namespace ElleLix.AlarmGrid.Entity.Filter
             : base(FilterOperator.NotEqualTo)
         { }
 
-        public override string GetSQLScript(Column column, string rightparam)
+        protected override string ScriptOperator
         {
-            return column.GetSQlName() + " <> " + QuoteValue(rightparam, true);
-        }
-
-        public override string GetScriptForFilter(Column column, string rightparam)
-        {
-            return GetActualColumnName(column) + " <> " + GetValueText(column, rightparam, true);
+            get { return "<>"; }
         }
     }
 }

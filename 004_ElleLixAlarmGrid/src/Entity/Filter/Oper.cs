@@ -56,7 +56,7 @@ namespace ElleLix.AlarmGrid.Entity.Filter
         /// </summary>
         public virtual string GetSQLScript(Column column, string rightparam)
         {
-            return column.GetSQlName() + " " + m_NameDesc.Description + " " + QuoteValue(rightparam, true);
+            return column.GetSQlName() + " " + ScriptOperator + " " + QuoteValue(rightparam, true);
         }
 
         /// <summary>
@@ -104,7 +104,15 @@ namespace ElleLix.AlarmGrid.Entity.Filter
         /// </summary>
         public virtual string GetScriptForFilter(Column column, string rightparam)
         {
-            return GetActualColumnName(column) + " " + m_NameDesc.Description + " " + GetValueText(column, rightparam, true);
+            return GetActualColumnName(column) + " " + ScriptOperator + " " + GetValueText(column, rightparam, true);
+        }
+
+        /// <summary>
+        /// The operator as the SQL text and the live alarm provider's filter write it.
+        /// </summary>
+        protected virtual string ScriptOperator
+        {
+            get { return m_NameDesc.Description; }
         }
 
         /// <summary>
@@ -128,7 +136,6 @@ namespace ElleLix.AlarmGrid.Entity.Filter
                 case FilterOperator.Or:
                     return "or";
                 case FilterOperator.EqualTo:
-                case FilterOperator.IsNull:
                     return "eq";
                 case FilterOperator.NotEqualTo:
                     return "ne";

@@ -69,7 +69,7 @@ namespace ElleLix.AlarmGrid.Entity.Filter
 
             FilterCompareNode comparenode = new FilterCompareNode(column);
             comparenode.Oper = oper;
-            string value = m_Value ?? "";
+            string value = m_Value;
             if (value.Length >= 2 && value.StartsWith("'") && value.EndsWith("'"))
                 value = value.Substring(1, value.Length - 2);
             comparenode.NodeValue = value;

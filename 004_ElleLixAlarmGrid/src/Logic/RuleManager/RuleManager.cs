@@ -19,21 +19,16 @@ namespace ElleLix.AlarmGrid.Logic.RuleManager
         public List<Alarm> FilterByHideRuleList(List<Alarm> alarmList, List<HideRule> hideRuleList)
         {
             List<Alarm> kept = new List<Alarm>();
-            if (alarmList == null)
-                return kept;
             foreach (Alarm alarm in alarmList)
             {
                 bool hidden = false;
-                if (hideRuleList != null)
+                foreach (HideRule hideRule in hideRuleList)
                 {
-                    foreach (HideRule hideRule in hideRuleList)
+                    HideRuleType hideRuleType;
+                    if (Enum.TryParse(hideRule.Item, true, out hideRuleType) && Matches(alarm, hideRule, hideRuleType))
                     {
-                        HideRuleType hideRuleType;
-                        if (Enum.TryParse(hideRule.Item, true, out hideRuleType) && Matches(alarm, hideRule, hideRuleType))
-                        {
-                            hidden = true;
-                            break;
-                        }
+                        hidden = true;
+                        break;
                     }
                 }
                 if (!hidden)
@@ -47,8 +42,6 @@ namespace ElleLix.AlarmGrid.Logic.RuleManager
         /// </summary>
         public bool AlarmInHideRuleList(Alarm alarm, List<HideRule> hideRuleList, HideRuleType hideRuleType)
         {
-            if (alarm == null || hideRuleList == null)
-                return false;
             foreach (HideRule hideRule in hideRuleList)
             {
                 if (Same(hideRule.Item, hideRuleType.ToString()) && Matches(alarm, hideRule, hideRuleType))
@@ -62,8 +55,6 @@ namespace ElleLix.AlarmGrid.Logic.RuleManager
         /// </summary>
         public bool HideRuleInHideRuleList(HideRule hideRule, List<HideRule> hideRuleList)
         {
-            if (hideRule == null || hideRuleList == null)
-                return false;
             foreach (HideRule item in hideRuleList)
             {
                 if (Same(item.Item, hideRule.Item) && Same(item.Node, hideRule.Node)

@@ -108,13 +108,7 @@ namespace ElleLix.HistClient.Util.UI
         /// <param name="newServer">True when a new server is entered (its name can be typed); false to edit the given Server.</param>
         public aaServerConnectionForm(bool newServer)
         {
-            Text = newServer ? "Add Server" : "Server Connection";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(360, 200);
+            aaSandBox.SetUpDialog(this, newServer ? "Add Server" : "Server Connection", new Size(360, 200));
 
             m_connection.Location = new Point(10, 10);
             m_connection.ServerNameReadOnly = !newServer;

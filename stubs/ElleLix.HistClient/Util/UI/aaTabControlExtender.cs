@@ -1,7 +1,6 @@
 // Stand-in for the historian client utility library (ElleLix.HistClient.Util.UI):
 // aaTabControlExtender, an extender that draws the tabs of a tab control itself (theme colours,
 // image and text) and paints tab pages with the theme's panel colour.
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -10,76 +9,26 @@ using ElleLix.CommonUI.ThemeColor;
 namespace ElleLix.HistClient.Util.UI
 {
     /// <summary>Draws tabs and paints tab pages in the theme's colours.</summary>
-    [ProvideProperty("UserDrawnTabs", typeof(TabControl))]
-    [ProvideProperty("UserPainted", typeof(TabPage))]
-    public class aaTabControlExtender : Component, IExtenderProvider
+    public class aaTabControlExtender : Component
     {
-        private readonly List<TabControl> m_drawnTabs = new List<TabControl>();
-        private readonly List<TabPage> m_paintedPages = new List<TabPage>();
-
-        /// <summary>Tab controls and tab pages can be extended.</summary>
-        public bool CanExtend(object extendee)
-        {
-            return extendee is TabControl || extendee is TabPage;
-        }
-
-        /// <summary>Whether the extender draws the tabs of the tab control.</summary>
-        public bool GetUserDrawnTabs(TabControl tabControl)
-        {
-            return m_drawnTabs.Contains(tabControl);
-        }
-
         /// <summary>Lets the extender draw the tabs (the tab control must be owner drawn) or stops it.</summary>
         public void SetUserDrawnTabs(TabControl tabControl, bool value)
         {
-            if (value && !m_drawnTabs.Contains(tabControl))
+            tabControl.DrawItem -= DrawTab;
+            if (value)
             {
-                m_drawnTabs.Add(tabControl);
                 tabControl.DrawItem += DrawTab;
             }
-            else if (!value && m_drawnTabs.Remove(tabControl))
-            {
-                tabControl.DrawItem -= DrawTab;
-            }
-        }
-
-        /// <summary>Whether the extender paints the tab page.</summary>
-        public bool GetUserPainted(TabPage tabPage)
-        {
-            return m_paintedPages.Contains(tabPage);
         }
 
         /// <summary>Lets the extender paint the tab page with the theme's panel colour, or stops it.</summary>
         public void SetUserPainted(TabPage tabPage, bool value)
         {
-            if (value && !m_paintedPages.Contains(tabPage))
+            tabPage.Paint -= PaintPage;
+            if (value)
             {
-                m_paintedPages.Add(tabPage);
                 tabPage.Paint += PaintPage;
             }
-            else if (!value && m_paintedPages.Remove(tabPage))
-            {
-                tabPage.Paint -= PaintPage;
-            }
-        }
-
-        /// <summary>Stops extending every control.</summary>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                foreach (TabControl tabControl in m_drawnTabs)
-                {
-                    tabControl.DrawItem -= DrawTab;
-                }
-                foreach (TabPage tabPage in m_paintedPages)
-                {
-                    tabPage.Paint -= PaintPage;
-                }
-                m_drawnTabs.Clear();
-                m_paintedPages.Clear();
-            }
-            base.Dispose(disposing);
         }
 
         private void DrawTab(object sender, DrawItemEventArgs e)
