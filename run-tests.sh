@@ -9,7 +9,7 @@ trap stop_pg EXIT
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 results=$(mktemp /tmp/ellelix-tests.XXXXXX.xml)
 set +e
-xvfb-run -a mono "$runner" "$ROOT/tests/ElleLix.Tests/bin/Debug/ElleLix.Tests.dll" -noshadow -xml "$results" "$@"
+xvfb-run -a mono "$runner" "$ROOT/tests/ElleLix.Tests/bin/Debug/ElleLix.Tests.dll" -noshadow -parallel none -xml "$results" "$@"
 rc=$?
 python3 - "$results" <<'PY'
 import sys, xml.etree.ElementTree as ET
