@@ -18,7 +18,9 @@ namespace ElleLix.HistClient.Database
     {
         static HistorianDb()
         {
+            // Npgsql reads its switches once per process: set them as the connection manager stand-in does.
             AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+            AppContext.SetSwitch("Npgsql.EnableStoredProcedureCompatMode", true);
         }
 
         /// <summary>
