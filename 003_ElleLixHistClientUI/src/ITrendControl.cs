@@ -5,8 +5,6 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.Runtime.InteropServices;
 
-using aaTrendObjects;
-using aaTagPickerLibDotNet;
 using ElleLix.HistClient.Database;
 using ElleLix.HistClient.Util;
 

@@ -17,8 +17,7 @@ using System.Xml;
 using System.Collections.Generic;
 using ElleLix.HistClient.Database;
 using ElleLix.HistClient;
-using ElleLix.HistClient.Radar;
-using ElleLix.HistClient.Common.UI;
+using ElleLix.HistClient.Util;
 using ElleLix.CommonUI;
 using ElleLix.Diagnostics;
 
@@ -493,6 +492,7 @@ namespace ElleLix.HistClient.UI
          resources.ApplyResources(this.menuItemApplyRubberBandToAllTags, "menuItemApplyRubberBandToAllTags", cul);
          resources.ApplyResources(this.menuItemChartType, "menuItemChartType", cul);
          resources.ApplyResources(this.menuItemChartTypeToggle, "menuItemChartTypeToggle", cul);
+         resources.ApplyResources(this.menuItemChartTypeTrend, "menuItemChartTypeTrend", cul);
          resources.ApplyResources(this.menuItemChartTypeXYScatterPlot, "menuItemChartTypeXYScatterPlot", cul);
          resources.ApplyResources(this.menuItemColor, "menuItemColor", cul);
          resources.ApplyResources(this.menuItemCopy, "menuItemCopy", cul);

@@ -1,8 +1,6 @@
 using System;
 using System.Security;
 using System.Windows.Forms;
-using ElleLix.HistClient.Trend;
-using ElleLix.HistClient.UI.Util;
 using ElleLix.HistClient.Util;
 using ElleLix.HistClient.Util.ObjectSafety;
 using ElleLix.Visualization.GraphicLibraryPublic;

@@ -1093,7 +1093,7 @@ namespace ElleLix.HistClient.UI
             this.trend.BackImage = "";
             this.trend.BDateTimeChanged = false;
             this.trend.BorderColor = System.Drawing.Color.Black;
-            this.trend.BorderStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+            this.trend.BorderStyle = ElleLix.HistClient.Util.aaDashStyle.PS_SOLID;
             this.trend.BorderWidth = 1;
             this.trend.ChartType = ElleLix.HistClient.UI.aaChartType.Trend;
             this.trend.CurrentServer = null;

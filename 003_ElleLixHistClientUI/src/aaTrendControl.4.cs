@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.Diagnostics;
 
-using CommandList = ElleLix.HistClient.Util.aaCommandList;
 using ElleLix.HistClient.Util;
 
 

@@ -8,28 +8,15 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Windows.Forms;
 
-using ElleLix.DateUtil;
 using ElleLix.Diagnostics;
-using ElleLix.HistClient.Command;
 using ElleLix.HistClient.Database;
-using ElleLix.HistClient.Interfaces;
-using ElleLix.HistClient.Interfaces.TagPicker;
-using ElleLix.HistClient.TagPicker.Controls;
 using ElleLix.HistClient.Util;
 using ElleLix.HistClient.UI;
 using System.Xml.Serialization;
-using ElleLix.Visualization.GraphicSystems;
-using ElleLix.HistClient.Exception;
-using ElleLix.HistClient.UI.Controls;
-using ElleLix.HistClient.TimeRangePicker.Controls;
-using ElleLix.HistClient.Updater;
 using ElleLix.HistClient.Util.ObjectSafety;
 using ElleLix;
-using aahCOMProvider = ElleLix.Historian.Communication.COMProvider;
-using ElleLix.Historian.Communication.Interfaces;
 using ElleLix.CommonUI.ThemeColor;
 
-using ElleLix.HistClient.UI.arXformsLibrary;
 
 namespace ElleLix.HistClient.UI
 {

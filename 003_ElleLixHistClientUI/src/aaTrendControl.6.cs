@@ -10,12 +10,8 @@ using System.Runtime.CompilerServices;
 using ElleLix.Diagnostics;
 using ElleLix.HistClient.Util;
 using ElleLix.HistClient.Util.ObjectSafety;
-using ElleLix.HistClient.Trend;
 using ElleLix.HistClient.Database;
 using ElleLix.Visualization.GraphicLibraryPublic;
-using ElleLix.HistClient.DataSet;
-using Ownership = ElleLix.HistClient.Util.aaUtilities.Ownership;
-using Misc = ElleLix.HistClient.Util.aaUtilities.Misc;
 
 namespace ElleLix.HistClient.UI
 {

@@ -1,13 +1,8 @@
 namespace ElleLix.HistClient.UI
 {
     using ElleLix.CommonUI.ThemeColor;
-    using ElleLix.DataDirect.AFDataDirect;
     using ElleLix.Diagnostics;
-    using ElleLix.HistClient.CommonUI;
     using ElleLix.HistClient.Database;
-    using ElleLix.HistClient.Shared;
-    using ElleLix.HistClient.Trending.DataProvider;
-    using ElleLix.HistClient.Unified;
     using ElleLix.HistClient.Util;
     using ElleLix.HistClient.Util.ObjectSafety;
     using ElleLix.Visualization.GraphicLibraryPublic;
@@ -324,13 +319,13 @@ namespace ElleLix.HistClient.UI
                 this.tbbHierarchicalName.Enabled = true;
                 // The |= and &= ~ operations change only these two flags in TabsVisibility and
                 // keep the other tab flags as they were.
-                this.tagPicker.TabsVisibility |= aaTagPickerVisibleTabs.TabHiearchical | aaTagPickerVisibleTabs.TabExpression;
+                this.tagPicker.TabsVisibility |= (int)(aaTagPickerVisibleTabs.TabHiearchical | aaTagPickerVisibleTabs.TabExpression);
             }
             else
             {
                 this.menuItemViewHierarchicalName.Enabled = false;
                 this.tbbHierarchicalName.Enabled = false;
-                this.tagPicker.TabsVisibility &= ~(aaTagPickerVisibleTabs.TabHiearchical | aaTagPickerVisibleTabs.TabExpression);
+                this.tagPicker.TabsVisibility &= ~(int)(aaTagPickerVisibleTabs.TabHiearchical | aaTagPickerVisibleTabs.TabExpression);
             }
         }
 
@@ -439,14 +434,13 @@ namespace ElleLix.HistClient.UI
                     if (this.standardBar != null)
                     {
                         this.standardBar.ButtonClick -= new ToolBarButtonClickEventHandler(this.standardBar_ButtonClick);
-                        // Disposing a ToolBarButton removes it from its parent's Buttons
-                        // collection, so index 0 always holds the next button. The loop ends when
-                        // the collection is empty; a loop that counts up by index would skip
-                        // buttons.
-                        while (this.standardBar.Buttons.Count > 0)
+                        // The buttons are disposed from a copy of the Buttons collection, which
+                        // is then emptied: disposing a button need not remove it from the collection.
+                        foreach (ToolBarButton button in new ArrayList(this.standardBar.Buttons))
                         {
-                            this.standardBar.Buttons[0].Dispose();
+                            button.Dispose();
                         }
+                        this.standardBar.Buttons.Clear();
                         if (this.standardBar.ImageList != null)
                         {
                             this.standardBar.ImageList.Dispose();
@@ -463,10 +457,11 @@ namespace ElleLix.HistClient.UI
                         // The click handler is removed before the buttons are disposed, so no
                         // click can be routed to this control during teardown.
                         this.miniTimeBar.ButtonClick -= new ToolBarButtonClickEventHandler(this.miniTimeBar_ButtonClick);
-                        while (this.miniTimeBar.Buttons.Count > 0)
+                        foreach (ToolBarButton button in new ArrayList(this.miniTimeBar.Buttons))
                         {
-                            this.miniTimeBar.Buttons[0].Dispose();
+                            button.Dispose();
                         }
+                        this.miniTimeBar.Buttons.Clear();
                         if (this.miniTimeBar.ImageList != null)
                         {
                             this.miniTimeBar.ImageList.Dispose();
@@ -486,14 +481,14 @@ namespace ElleLix.HistClient.UI
                         this.trendContextMenu.Popup -= new EventHandler(this.trendContextMenu_Popup);
                         this.trendContextMenu.Dispose();
                     }
-                    // As with the toolbars, disposing an item removes it from MenuItems, so the
-                    // loop always takes the item at index 0. Its Click handler is removed first.
-                    while (this.playbackMenu.MenuItems.Count > 0)
+                    // As with the toolbars, the items are disposed from a copy of MenuItems,
+                    // which is then emptied. Each item's Click handler is removed first.
+                    foreach (MenuItem item in new ArrayList(this.playbackMenu.MenuItems))
                     {
-                        MenuItem item = this.playbackMenu.MenuItems[0];
                         item.Click -= new EventHandler(this.playbackMenuItem_Click);
                         item.Dispose();
                     }
+                    this.playbackMenu.MenuItems.Clear();
                     this.playbackMenu.Popup -= new EventHandler(this.playbackMenu_Popup);
                     this.playbackMenu.Dispose();
                     if (this.m_dsProvider != null)
@@ -542,12 +537,13 @@ namespace ElleLix.HistClient.UI
                     }
                     if (this.tagDisplayBar != null)
                     {
-                        // The tag display bar is emptied with the same index-0 loop as the other
-                        // toolbars; it has no ButtonClick handler to remove here.
-                        while (this.tagDisplayBar.Buttons.Count > 0)
+                        // The tag display bar is emptied like the other toolbars; it has no
+                        // ButtonClick handler to remove here.
+                        foreach (ToolBarButton button in new ArrayList(this.tagDisplayBar.Buttons))
                         {
-                            this.tagDisplayBar.Buttons[0].Dispose();
+                            button.Dispose();
                         }
+                        this.tagDisplayBar.Buttons.Clear();
                         if (this.tagDisplayBar.ImageList != null)
                         {
                             this.tagDisplayBar.ImageList.Dispose();

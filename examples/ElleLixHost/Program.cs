@@ -18,6 +18,7 @@ namespace ElleLixHost
             {
                 { "tagpicker", TagPickerModes.CreateTagPicker },
                 { "tagpickerform", TagPickerModes.ShowTagPickerForm },
+                { "trend", TrendModes.CreateTrend },
             };
 
         /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>

@@ -1,0 +1,407 @@
+namespace ElleLix.HistClient.UI
+{
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using ElleLix.HistClient.Util;
+
+    /// <summary>The appearance and the settings of the chart.</summary>
+    public partial class aaChartControl
+    {
+        /// <summary>Whether the user may freeze the chart.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool AllowFreeze { get; set; }
+
+        /// <summary>Whether the user may edit the list of items.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool AllowGridEditing { get; set; }
+
+        /// <summary>Whether the selected item may be drawn with the highlight pen.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool AllowHighlightPen { get; set; }
+
+        /// <summary>Whether an XY scatter plot retrieves full resolution data.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool AlwaysUseFullForXYScatterPlots { get; set; }
+
+        /// <summary>What the chart redraws by itself when new values come.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaTrendRefreshMode AutoRefreshMode { get; set; }
+
+        /// <summary>Whether the time span changed since the data was last retrieved.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool BDateTimeChanged { get; set; }
+
+        /// <summary>Fill of the chart background.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaTrendGradientType BackGradient { get; set; }
+
+        /// <summary>End colour of the background fill.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color BackGradientEndColor { get; set; }
+
+        /// <summary>File of the background image (empty: none).</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string BackImage { get; set; }
+
+        /// <summary>Colour of the chart background.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color BackgroundColor { get; set; }
+
+        /// <summary>Colour of the plot area's border.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color BorderColor { get; set; }
+
+        /// <summary>Width of the plot area's border.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int BorderWidth { get; set; }
+
+        /// <summary>Number of rows of a delta trend when positive.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int CyclicRows { get; set; }
+
+        /// <summary>Which data points get a label with their value.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaDataPointLabelingType DataPointLabelType { get; set; }
+
+        /// <summary>Colour of the difference between the time cursors.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color DeltaCursorColor { get; set; }
+
+        /// <summary>The look of the chart.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public DisplayModeEnum DisplayMode { get; set; }
+
+        /// <summary>Elevation of the 3D view in degrees.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int Elevation3D { get; set; }
+
+        /// <summary>Whether the chart is drawn in 3D.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool Enable3D { get; set; }
+
+        /// <summary>Whether the chart shows its context menu.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool EnableContextMenu { get; set; }
+
+        /// <summary>What the chart draws beside a summarised trace.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Feature1DisplayModeEnum Feature1DisplayMode { get; set; }
+
+        /// <summary>Duration of a freeze in seconds.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int FreezeDuration { get; set; }
+
+        /// <summary>Whether the chart is frozen.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool FreezeModeOn { get; set; }
+
+        /// <summary>Colour of the grid.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color GridColor { get; set; }
+
+        /// <summary>Whether horizontal grid lines are drawn.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool GridHorizontal { get; set; }
+
+        /// <summary>Dash style of the grid.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public DashStyle GridStyle { get; set; }
+
+        /// <summary>Whether vertical grid lines are drawn.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool GridVertical { get; set; }
+
+        /// <summary>Width of the grid lines.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int GridWidth { get; set; }
+
+        /// <summary>Colour of the highlighted item's trace.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color HighlightColor { get; set; }
+
+        /// <summary>Whether the selected item's trace is highlighted.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool HighlightCurrentTag { get; set; }
+
+        /// <summary>Width of the highlight pen.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int HighlightPenWidth { get; set; }
+
+        /// <summary>Colour of the highlight's shadow.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color HighlightShadowColor { get; set; }
+
+        /// <summary>Offset of the highlight's shadow in pixels.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int HighlightShadowOffset { get; set; }
+
+        /// <summary>Set while history data is being taken over.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool InHistoryDataUpdateThread { get; set; }
+
+        /// <summary>Set while the chart refreshes its data.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool IsInRefreshMethod { get; set; }
+
+        /// <summary>Whether the limits of the items are drawn.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool LimitsVisible { get; set; }
+
+        /// <summary>Interval of live mode updates in milliseconds.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int LiveModeIntervalMS { get; set; }
+
+        /// <summary>Number of live mode updates after which all data is retrieved again.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int LiveModeRefreshEntireChartIntervalCount { get; set; }
+
+        /// <summary>Whether moving averages are drawn.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool MovingAverageMode { get; set; }
+
+        /// <summary>Number of samples of a moving average.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int MovingAverageSamples { get; set; }
+
+        /// <summary>Number of data point labels on a trace.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumDataPointLabels { get; set; }
+
+        /// <summary>Size of the data point markers.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumMarkerSizes { get; set; }
+
+        /// <summary>Number of time grid lines per time label.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumTimeAxisGridPerValue { get; set; }
+
+        /// <summary>Number of time labels.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumTimeAxisValues { get; set; }
+
+        /// <summary>Number of value grid lines per value label.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumValueAxisGridPerValue { get; set; }
+
+        /// <summary>Number of value labels.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumValueAxisValues { get; set; }
+
+        /// <summary>Number of X value grid lines per label of an XY scatter plot.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumXValueAxisGridLinesPerLabel { get; set; }
+
+        /// <summary>Number of X value labels of an XY scatter plot.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int NumXValueAxisLabels { get; set; }
+
+        /// <summary>Percentage of the time span a pan moves.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int PanPercentage { get; set; }
+
+        /// <summary>Height of the pen selector.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int PenSelectorHeight { get; set; }
+
+        /// <summary>Whether the pen selector is shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool ShowPenSelector { get; set; }
+
+        /// <summary>Opacity of values of uncertain quality, in percent of the pen's.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int PenUQRelativeOpacity { get; set; }
+
+        /// <summary>Width of values of uncertain quality, in percent of the pen's.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int PenUQRelativeThickness { get; set; }
+
+        /// <summary>Perspective of the 3D view in percent.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int Perspective3D { get; set; }
+
+        /// <summary>Colour of the plot area.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color PlotColor { get; set; }
+
+        /// <summary>Fill of the plot area.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaTrendGradientType PlotGradient { get; set; }
+
+        /// <summary>End colour of the plot area's fill.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color PlotGradientEndColor { get; set; }
+
+        /// <summary>File of the plot area's image (empty: none).</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string PlotImage { get; set; }
+
+        /// <summary>Depth of the points of the 3D view.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int PointDepth3D { get; set; }
+
+        /// <summary>Gap between the points of the 3D view.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int PointGapDepth3D { get; set; }
+
+        /// <summary>Whether a print marks the selected item.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool PrintShowActiveTag { get; set; }
+
+        /// <summary>Whether a print shows the data point markers.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool PrintShowMarkers { get; set; }
+
+        /// <summary>Title of a print.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string PrintTitle { get; set; }
+
+        /// <summary>Whether a print shows its title.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool PrintTitleVisible { get; set; }
+
+        /// <summary>Whether a print shows the list of items.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool PrintTrendItemsList { get; set; }
+
+        /// <summary>Whether public annotations are shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool PublicAnnotationsVisible { get; set; }
+
+        /// <summary>Items of a real-time trend whose data is retrieved.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ITrendItemImpl[] RTTItemsForRetrieval { get; set; }
+
+        /// <summary>Whether the chart serves a real-time trend.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool RTTrendControlMode { get; set; }
+
+        /// <summary>Whether annotations are retrieved.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool RetrieveAnnotations { get; set; }
+
+        /// <summary>Whether the axes of the 3D view are at right angles.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool RightAngledAxes3D { get; set; }
+
+        /// <summary>Rotation of the 3D view in degrees.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int Rotation3D { get; set; }
+
+        /// <summary>Whether the time between the time cursors is shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool ShowTimeAxisCursorDifference { get; set; }
+
+        /// <summary>Whether the time cursors are shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool ShowTimeAxisCursors { get; set; }
+
+        /// <summary>Whether the value cursors are shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool ShowValueAxisCursors { get; set; }
+
+        /// <summary>Whether the values at the time cursors are shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool ShowValuesAtCursors { get; set; }
+
+        /// <summary>Whether only the selected item is drawn.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool SingleTagMode { get; set; }
+
+        /// <summary>Whether each item is drawn in a band of its own.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool StackTraces { get; set; }
+
+        /// <summary>Whether summary data is drawn.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool SummaryDataMode { get; set; }
+
+        /// <summary>Whether errors are logged only, not shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool SuppressErrors { get; set; }
+
+        /// <summary>Colour of a trace outside its target region.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color TargetRegionExcursionColor { get; set; }
+
+        /// <summary>How a trace outside its target region is marked.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaTargetRegionExcursionType TargetRegionExcursionType { get; set; }
+
+        /// <summary>Opacity of target regions in percent.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int TargetRegionOpacity { get; set; }
+
+        /// <summary>Pen of the first time cursor.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaPenProperties TimeAxisCursor1Pen { get; set; }
+
+        /// <summary>Pen of the second time cursor.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaPenProperties TimeAxisCursor2Pen { get; set; }
+
+        /// <summary>Colour of the time labels.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Color TimeAxisLabelColor { get; set; }
+
+        /// <summary>Percentage by which a zoom out widens the time span.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int TimeAxisZoomOutPercentage { get; set; }
+
+        /// <summary>Opacity in percent at the end of the trace fill.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int TraceGradientEndingPercentage { get; set; }
+
+        /// <summary>Opacity in percent at the start of the trace fill.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int TraceGradientStartingPercentage { get; set; }
+
+        /// <summary>Fill below the traces.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaTraceGradientType TraceGradientType { get; set; }
+
+        /// <summary>Font of the chart's texts.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Font TrendFont { get; set; }
+
+        /// <summary>Size of the chart's font in points.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public float TrendFontSize { get; set; }
+
+        /// <summary>Whether the traces carry labels with the item names.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaLabelDisplayEnumeration TrendLabelsDisplay { get; set; }
+
+        /// <summary>Pen of the first value cursor.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaPenProperties ValueAxisCursor1Pen { get; set; }
+
+        /// <summary>Pen of the second value cursor.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaPenProperties ValueAxisCursor2Pen { get; set; }
+
+        /// <summary>Where the value axis labels are shown.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public aaValueAxisLabelEnumeration ValueAxisLabel { get; set; }
+
+        /// <summary>Pen style of the plot area's border.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public new aaDashStyle BorderStyle { get; set; }
+
+        /// <summary>The first time cursor.</summary>
+        [Browsable(false)]
+        public aaTrendCursor TimeAxisCursor1 { get; private set; }
+
+        /// <summary>The second time cursor.</summary>
+        [Browsable(false)]
+        public aaTrendCursor TimeAxisCursor2 { get; private set; }
+
+        /// <summary>The first value cursor.</summary>
+        [Browsable(false)]
+        public aaTrendCursor ValueAxisCursor1 { get; private set; }
+
+        /// <summary>The second value cursor.</summary>
+        [Browsable(false)]
+        public aaTrendCursor ValueAxisCursor2 { get; private set; }
+    }
+}

@@ -1,0 +1,57 @@
+namespace ElleLix.HistClient.UI
+{
+    using System;
+    using System.Data;
+    using ElleLix.HistClient.Database;
+
+    /// <summary>
+    /// One data request of a chart: the tags of one server over a time span, answered by the
+    /// historian's trend or alarm data set.
+    /// </summary>
+    public class aaTrendDataRequest
+    {
+        /// <summary>The server asked.</summary>
+        public IServerInterface Server { get; set; }
+
+        /// <summary>The tags asked for.</summary>
+        public aaTag[] Tags { get; set; }
+
+        /// <summary>Start of the time span.</summary>
+        public DateTime StartTime { get; set; }
+
+        /// <summary>End of the time span.</summary>
+        public DateTime EndTime { get; set; }
+
+        /// <summary>Whether the request asks for alarms and events instead of values.</summary>
+        public bool IsAlarmEventEnabled { get; set; }
+
+        /// <summary>Whether the request runs <see cref="UserDefinedQuery"/> instead of the retrieval options.</summary>
+        public bool UseUserDefinedQuery { get; set; }
+
+        /// <summary>The user's query.</summary>
+        public string UserDefinedQuery { get; set; }
+
+        /// <summary>The values fetched, or null.</summary>
+        public DataSet DataSet { get; set; }
+
+        /// <summary>The alarms and events fetched, or null.</summary>
+        public DataSet AlarmDataSet { get; set; }
+
+        /// <summary>Whether the historian has answered (with data or an error).</summary>
+        public bool RetrieveCompleted { get; set; }
+
+        /// <summary>
+        /// The retrieval options of the chart's options: cycles from the cycle count, or slots of
+        /// the resolution when it is used; automatic cycles are one per pixel of the chart's width.
+        /// </summary>
+        public aaRetrievalOptions GetRetrievalOptions(aaChartControl chart)
+        {
+            aaTrendOptions options = chart.Options;
+            aaRetrievalOptions retrievalOptions = new aaRetrievalOptions();
+            retrievalOptions.RetrievalMode = options.RetrievalMode;
+            retrievalOptions.Resolution = options.UseResolution ? options.Resolution : 0;
+            retrievalOptions.Cycles = options.UseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : options.CycleCount;
+            return retrievalOptions;
+        }
+    }
+}
