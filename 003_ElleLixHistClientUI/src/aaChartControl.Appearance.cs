@@ -8,6 +8,40 @@ namespace ElleLix.HistClient.UI
     /// <summary>The appearance and the settings of the chart.</summary>
     public partial class aaChartControl
     {
+        private aaTrendGradientType m_backGradient;
+        private Color m_backGradientEndColor;
+        private Color m_backgroundColor;
+        private Color m_borderColor;
+        private int m_borderWidth;
+        private aaDataPointLabelingType m_dataPointLabelType;
+        private Color m_gridColor;
+        private bool m_gridHorizontal;
+        private DashStyle m_gridStyle;
+        private bool m_gridVertical;
+        private int m_gridWidth;
+        private Color m_highlightColor;
+        private bool m_highlightCurrentTag;
+        private int m_highlightPenWidth;
+        private bool m_limitsVisible;
+        private int m_numDataPointLabels;
+        private int m_numTimeAxisGridPerValue;
+        private int m_numTimeAxisValues;
+        private int m_numValueAxisGridPerValue;
+        private int m_numValueAxisValues;
+        private Color m_plotColor;
+        private aaTrendGradientType m_plotGradient;
+        private Color m_plotGradientEndColor;
+        private bool m_singleTagMode;
+        private bool m_stackTraces;
+        private int m_targetRegionOpacity;
+        private Color m_timeAxisLabelColor;
+        private int m_traceGradientEndingPercentage;
+        private int m_traceGradientStartingPercentage;
+        private aaTraceGradientType m_traceGradientType;
+        private Font m_trendFont;
+        private float m_trendFontSize;
+        private aaValueAxisLabelEnumeration m_valueAxisLabel;
+
         /// <summary>Whether the user may freeze the chart.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool AllowFreeze { get; set; }
@@ -34,11 +68,27 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Fill of the chart background.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaTrendGradientType BackGradient { get; set; }
+        public aaTrendGradientType BackGradient
+        {
+            get { return m_backGradient; }
+            set
+            {
+                m_backGradient = value;
+                Redraw();
+            }
+        }
 
         /// <summary>End colour of the background fill.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color BackGradientEndColor { get; set; }
+        public Color BackGradientEndColor
+        {
+            get { return m_backGradientEndColor; }
+            set
+            {
+                m_backGradientEndColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>File of the background image (empty: none).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -46,15 +96,39 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Colour of the chart background.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color BackgroundColor { get; set; }
+        public Color BackgroundColor
+        {
+            get { return m_backgroundColor; }
+            set
+            {
+                m_backgroundColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Colour of the plot area's border.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color BorderColor { get; set; }
+        public Color BorderColor
+        {
+            get { return m_borderColor; }
+            set
+            {
+                m_borderColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Width of the plot area's border.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int BorderWidth { get; set; }
+        public int BorderWidth
+        {
+            get { return m_borderWidth; }
+            set
+            {
+                m_borderWidth = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of rows of a delta trend when positive.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -62,7 +136,15 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Which data points get a label with their value.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaDataPointLabelingType DataPointLabelType { get; set; }
+        public aaDataPointLabelingType DataPointLabelType
+        {
+            get { return m_dataPointLabelType; }
+            set
+            {
+                m_dataPointLabelType = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Colour of the difference between the time cursors.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -98,35 +180,99 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Colour of the grid.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color GridColor { get; set; }
+        public Color GridColor
+        {
+            get { return m_gridColor; }
+            set
+            {
+                m_gridColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether horizontal grid lines are drawn.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool GridHorizontal { get; set; }
+        public bool GridHorizontal
+        {
+            get { return m_gridHorizontal; }
+            set
+            {
+                m_gridHorizontal = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Dash style of the grid.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public DashStyle GridStyle { get; set; }
+        public DashStyle GridStyle
+        {
+            get { return m_gridStyle; }
+            set
+            {
+                m_gridStyle = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether vertical grid lines are drawn.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool GridVertical { get; set; }
+        public bool GridVertical
+        {
+            get { return m_gridVertical; }
+            set
+            {
+                m_gridVertical = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Width of the grid lines.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int GridWidth { get; set; }
+        public int GridWidth
+        {
+            get { return m_gridWidth; }
+            set
+            {
+                m_gridWidth = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Colour of the highlighted item's trace.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color HighlightColor { get; set; }
+        public Color HighlightColor
+        {
+            get { return m_highlightColor; }
+            set
+            {
+                m_highlightColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether the selected item's trace is highlighted.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool HighlightCurrentTag { get; set; }
+        public bool HighlightCurrentTag
+        {
+            get { return m_highlightCurrentTag; }
+            set
+            {
+                m_highlightCurrentTag = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Width of the highlight pen.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int HighlightPenWidth { get; set; }
+        public int HighlightPenWidth
+        {
+            get { return m_highlightPenWidth; }
+            set
+            {
+                m_highlightPenWidth = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Colour of the highlight's shadow.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -144,13 +290,17 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsInRefreshMethod { get; set; }
 
-        /// <summary>Whether the limits of the items are drawn.</summary>
+        /// <summary>Whether the limits of the numeric items (their tags' engineering range) are drawn as dashed lines.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool LimitsVisible { get; set; }
-
-        /// <summary>Interval of live mode updates in milliseconds.</summary>
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int LiveModeIntervalMS { get; set; }
+        public bool LimitsVisible
+        {
+            get { return m_limitsVisible; }
+            set
+            {
+                m_limitsVisible = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of live mode updates after which all data is retrieved again.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -166,7 +316,15 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Number of data point labels on a trace.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int NumDataPointLabels { get; set; }
+        public int NumDataPointLabels
+        {
+            get { return m_numDataPointLabels; }
+            set
+            {
+                m_numDataPointLabels = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Size of the data point markers.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -174,19 +332,51 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Number of time grid lines per time label.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int NumTimeAxisGridPerValue { get; set; }
+        public int NumTimeAxisGridPerValue
+        {
+            get { return m_numTimeAxisGridPerValue; }
+            set
+            {
+                m_numTimeAxisGridPerValue = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of time labels.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int NumTimeAxisValues { get; set; }
+        public int NumTimeAxisValues
+        {
+            get { return m_numTimeAxisValues; }
+            set
+            {
+                m_numTimeAxisValues = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of value grid lines per value label.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int NumValueAxisGridPerValue { get; set; }
+        public int NumValueAxisGridPerValue
+        {
+            get { return m_numValueAxisGridPerValue; }
+            set
+            {
+                m_numValueAxisGridPerValue = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of value labels.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int NumValueAxisValues { get; set; }
+        public int NumValueAxisValues
+        {
+            get { return m_numValueAxisValues; }
+            set
+            {
+                m_numValueAxisValues = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of X value grid lines per label of an XY scatter plot.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -222,15 +412,39 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Colour of the plot area.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color PlotColor { get; set; }
+        public Color PlotColor
+        {
+            get { return m_plotColor; }
+            set
+            {
+                m_plotColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Fill of the plot area.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaTrendGradientType PlotGradient { get; set; }
+        public aaTrendGradientType PlotGradient
+        {
+            get { return m_plotGradient; }
+            set
+            {
+                m_plotGradient = value;
+                Redraw();
+            }
+        }
 
         /// <summary>End colour of the plot area's fill.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color PlotGradientEndColor { get; set; }
+        public Color PlotGradientEndColor
+        {
+            get { return m_plotGradientEndColor; }
+            set
+            {
+                m_plotGradientEndColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>File of the plot area's image (empty: none).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -306,11 +520,27 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Whether only the selected item is drawn.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool SingleTagMode { get; set; }
+        public bool SingleTagMode
+        {
+            get { return m_singleTagMode; }
+            set
+            {
+                m_singleTagMode = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether each item is drawn in a band of its own.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool StackTraces { get; set; }
+        public bool StackTraces
+        {
+            get { return m_stackTraces; }
+            set
+            {
+                m_stackTraces = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether summary data is drawn.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -330,7 +560,15 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Opacity of target regions in percent.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int TargetRegionOpacity { get; set; }
+        public int TargetRegionOpacity
+        {
+            get { return m_targetRegionOpacity; }
+            set
+            {
+                m_targetRegionOpacity = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Pen of the first time cursor.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -342,7 +580,15 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Colour of the time labels.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color TimeAxisLabelColor { get; set; }
+        public Color TimeAxisLabelColor
+        {
+            get { return m_timeAxisLabelColor; }
+            set
+            {
+                m_timeAxisLabelColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Percentage by which a zoom out widens the time span.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -350,23 +596,63 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Opacity in percent at the end of the trace fill.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int TraceGradientEndingPercentage { get; set; }
+        public int TraceGradientEndingPercentage
+        {
+            get { return m_traceGradientEndingPercentage; }
+            set
+            {
+                m_traceGradientEndingPercentage = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Opacity in percent at the start of the trace fill.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int TraceGradientStartingPercentage { get; set; }
+        public int TraceGradientStartingPercentage
+        {
+            get { return m_traceGradientStartingPercentage; }
+            set
+            {
+                m_traceGradientStartingPercentage = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Fill below the traces.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaTraceGradientType TraceGradientType { get; set; }
+        public aaTraceGradientType TraceGradientType
+        {
+            get { return m_traceGradientType; }
+            set
+            {
+                m_traceGradientType = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Font of the chart's texts.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Font TrendFont { get; set; }
+        public Font TrendFont
+        {
+            get { return m_trendFont; }
+            set
+            {
+                m_trendFont = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Size of the chart's font in points.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public float TrendFontSize { get; set; }
+        public float TrendFontSize
+        {
+            get { return m_trendFontSize; }
+            set
+            {
+                m_trendFontSize = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether the traces carry labels with the item names.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -380,9 +666,20 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public aaPenProperties ValueAxisCursor2Pen { get; set; }
 
-        /// <summary>Where the value axis labels are shown.</summary>
+        /// <summary>
+        /// Which value axis labels are shown: None a scale in percent of each item's range, Single the
+        /// selected item's scale, Multiple a scale per item; AtCursors and NoLabels none.
+        /// </summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaValueAxisLabelEnumeration ValueAxisLabel { get; set; }
+        public aaValueAxisLabelEnumeration ValueAxisLabel
+        {
+            get { return m_valueAxisLabel; }
+            set
+            {
+                m_valueAxisLabel = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Pen style of the plot area's border.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

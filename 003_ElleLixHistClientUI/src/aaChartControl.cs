@@ -83,6 +83,11 @@ namespace ElleLix.HistClient.UI
         private aaChartType m_chartType = aaChartType.Trend;
         private string m_licenseWebServiceUrl = "";
         private aaLicenseStatus m_licenseStatus = aaLicenseStatus.Unknown;
+        private Dictionary<ITrendItemImpl, PointPairList> m_values = new Dictionary<ITrendItemImpl, PointPairList>();
+        private ITrendContainer m_trendContainer;
+        private bool m_fetching;
+        private bool m_refetch;
+        private Timer m_liveTimer = new Timer();
 
         /// <summary>Raised after an item is added.</summary>
         public event TrendItemDelegate OnTrendItemAdded;
@@ -127,6 +132,7 @@ namespace ElleLix.HistClient.UI
             GridHorizontal = true;
             GridVertical = true;
             TrendFont = Control.DefaultFont;
+            m_liveTimer.Tick += new EventHandler(m_liveTimer_Tick);
             InitializeComponent();
             UpdateTrend(false);
         }
@@ -148,11 +154,10 @@ namespace ElleLix.HistClient.UI
             GraphPane pane = m_chart.GraphPane;
             pane.Title.IsVisible = false;
             pane.Legend.IsVisible = false;
-            pane.XAxis.Type = AxisType.Date;
+            pane.IsFontsScaled = false;
             pane.XAxis.Title.IsVisible = false;
-            pane.YAxis.Title.IsVisible = false;
-            pane.YAxis.Scale.Min = 0;
-            pane.YAxis.Scale.Max = 100;
+            pane.XAxis.ScaleFormatEvent += new Axis.ScaleFormatHandler(XAxis_ScaleFormatEvent);
+            pane.YAxis.Scale.Format = "0'%'";
 
             m_itemsList.Name = "itemsList";
             m_itemsList.View = View.Details;
@@ -207,6 +212,7 @@ namespace ElleLix.HistClient.UI
                 {
                     m_selectedItem = value;
                     ShowSelection();
+                    Redraw();
                     if (OnTrendItemSelected != null)
                     {
                         OnTrendItemSelected(this, value);
@@ -276,6 +282,7 @@ namespace ElleLix.HistClient.UI
             }
             m_items.RemoveAt(index);
             m_itemsList.Items.RemoveAt(index);
+            m_values.Remove(item);
             Dirty = true;
             if (item == m_selectedItem)
             {
@@ -533,6 +540,7 @@ namespace ElleLix.HistClient.UI
                 if (value != m_liveMode)
                 {
                     m_liveMode = value;
+                    m_liveTimer.Enabled = value;
                     if (OnTrendModeChanged != null)
                     {
                         OnTrendModeChanged(value ? aaTrendModeEnumeration.aaTrendModeLive : aaTrendModeEnumeration.aaTrendModeHistory);
@@ -541,8 +549,35 @@ namespace ElleLix.HistClient.UI
                     {
                         OnTrendStateChanged();
                     }
+                    if (value && !InReplayMode)
+                    {
+                        m_liveTimer_Tick(m_liveTimer, EventArgs.Empty);
+                    }
                 }
             }
+        }
+
+        /// <summary>Interval of live mode updates in milliseconds.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public int LiveModeIntervalMS
+        {
+            get { return m_liveTimer.Interval; }
+            set { m_liveTimer.Interval = Math.Max(1, value); }
+        }
+
+        /// <summary>
+        /// Moves the time span on in live mode: to end at the current time, or in replay mode by the
+        /// interval times the playback speed (not past the current time).
+        /// </summary>
+        private void m_liveTimer_Tick(object sender, EventArgs e)
+        {
+            DateTime now = DateUtil.GetLocalCurrentTime();
+            DateTime endTime = InReplayMode ? m_endTime.AddMilliseconds(m_liveTimer.Interval * m_options.PlaybackSpeed.Speed) : now;
+            if (endTime > now)
+            {
+                endTime = now;
+            }
+            SetTrendTimeSpan(endTime - TimeSpan, endTime, aaTimeRangeEnumeration.CUSTOM);
         }
 
         /// <summary>Whether live mode plays the history back at a speed other than real time.</summary>
@@ -653,24 +688,265 @@ namespace ElleLix.HistClient.UI
             get { return m_chart.PrintDocument; }
         }
 
-        /// <summary>Draws the axes over the time span with the grid and colours; with true it also fits the value scales.</summary>
+        /// <summary>
+        /// Draws the chart: the time axis over the time span, one trace per drawn item with its
+        /// values placed on its own scale (0 to 100 percent of the plot's height, or of its band when
+        /// the traces are stacked), the value axes the labels setting asks for, and the grid,
+        /// colours, fonts, limits, data point labels and target regions. Each item keeps its scale;
+        /// the argument is not used.
+        /// </summary>
         public void UpdateTrend(bool rescale)
         {
             GraphPane pane = m_chart.GraphPane;
-            pane.XAxis.Scale.Min = new XDate(m_startTime);
-            pane.XAxis.Scale.Max = new XDate(m_endTime);
-            pane.XAxis.Scale.Format = TimeSpan.TotalDays > 2 ? "g" : "T";
-            pane.XAxis.MajorGrid.IsVisible = GridVertical;
-            pane.YAxis.MajorGrid.IsVisible = GridHorizontal;
-            pane.XAxis.MajorGrid.Color = GridColor;
-            pane.YAxis.MajorGrid.Color = GridColor;
-            pane.Fill = new Fill(BackgroundColor);
-            pane.Chart.Fill = new Fill(PlotColor);
+            pane.CurveList.Clear();
+            pane.GraphObjList.Clear();
+            while (pane.YAxisList.Count > 1)
+            {
+                pane.YAxisList.RemoveAt(1);
+            }
+            pane.Fill = CreateFill(BackgroundColor, BackGradient, BackGradientEndColor);
+            pane.Chart.Fill = CreateFill(PlotColor, PlotGradient, PlotGradientEndColor);
             pane.Chart.Border.Color = BorderColor;
             pane.Chart.Border.Width = BorderWidth;
-            pane.XAxis.Scale.FontSpec.FontColor = TimeAxisLabelColor;
+
+            double days = Math.Max(TimeSpan.TotalDays, 1e-6);
+            Scale time = pane.XAxis.Scale;
+            time.Min = new XDate(m_startTime);
+            time.Max = time.Min + days;
+            time.BaseTic = time.Min;
+            time.MajorStep = days / Math.Max(1, NumTimeAxisValues);
+            time.MinorStep = time.MajorStep / Math.Max(1, NumTimeAxisGridPerValue);
+            time.MagAuto = false;
+            time.Mag = 0;
+            time.FontSpec.FontColor = TimeAxisLabelColor;
+            SetFont(time.FontSpec);
+            SetGrid(pane.XAxis, GridVertical, NumTimeAxisGridPerValue);
+
+            SetValueScale(pane.YAxis, 0, 100);
+            SetGrid(pane.YAxis, GridHorizontal, NumValueAxisGridPerValue);
+            pane.YAxis.Scale.IsVisible = ValueAxisLabel == aaValueAxisLabelEnumeration.None;
+            pane.YAxis.MajorTic.IsAllTics = pane.YAxis.Scale.IsVisible;
+            pane.YAxis.MinorTic.IsAllTics = pane.YAxis.Scale.IsVisible;
+
+            List<ITrendItemImpl> drawn = new List<ITrendItemImpl>();
+            foreach (ITrendItemImpl item in m_items)
+            {
+                if (item.Visible && !item.ForcedToHide && (!SingleTagMode || item == m_selectedItem))
+                {
+                    drawn.Add(item);
+                }
+            }
+            int bands = StackTraces ? Math.Max(1, drawn.Count) : 1;
+            for (int i = 0; i < drawn.Count; i++)
+            {
+                ITrendItemImpl item = drawn[i];
+                int band = StackTraces ? drawn.Count - 1 - i : 0;
+                DrawTrace(pane, item, band, bands);
+                bool labelled = ValueAxisLabel == aaValueAxisLabelEnumeration.Multiple
+                    || (ValueAxisLabel == aaValueAxisLabelEnumeration.Single
+                        && (item == m_selectedItem || (i == 0 && !drawn.Contains(m_selectedItem))));
+                if (labelled)
+                {
+                    YAxis axis = pane.YAxisList[pane.AddYAxis(item.Tag.Name)];
+                    SetValueScale(axis, item.FromNormalized(-band), item.FromNormalized(bands - band));
+                    axis.Color = item.PenColor;
+                    axis.Scale.FontSpec.FontColor = item.PenColor;
+                    axis.Scale.Format = item.ValueFormat == aaTrendValueFormat.aaTrendFormatFixed ? "F" + item.DecimalPlaces : "G";
+                }
+            }
             m_chart.AxisChange();
             m_chart.Invalidate();
+        }
+
+        /// <summary>Draws the item's trace with its limits, data point labels and target region in its band.</summary>
+        private void DrawTrace(GraphPane pane, ITrendItemImpl item, int band, int bands)
+        {
+            PointPairList values;
+            if (!m_values.TryGetValue(item, out values))
+            {
+                values = new PointPairList();
+            }
+            PointPairList points = new PointPairList();
+            foreach (PointPair value in values)
+            {
+                points.Add(value.X, value.IsMissing ? PointPair.Missing : Position(item, value.Y, band, bands));
+            }
+            if (item.InternalTrendType == aaTrendType.BarChartRaw)
+            {
+                StickItem sticks = pane.AddStick(item.Tag.Name, points, item.PenColor);
+                sticks.Line.Width = item.PenWidth;
+            }
+            else
+            {
+                LineItem line = pane.AddCurve(item.Tag.Name, points, item.PenColor, SymbolType.None);
+                line.Line.Width = item.PenWidth;
+                line.Line.Style = item.PenDashStyle;
+                line.Line.StepType = IsStepped(item) ? StepType.ForwardStep : StepType.NonStep;
+                if (TraceGradientType != aaTraceGradientType.None)
+                {
+                    line.Line.Fill = new Fill(Color.FromArgb(TraceFillAlpha(TraceGradientStartingPercentage), item.PenColor),
+                        Color.FromArgb(TraceFillAlpha(TraceGradientEndingPercentage), item.PenColor),
+                        TraceGradientType == aaTraceGradientType.Horizontal ? 0f : 90f);
+                }
+                if (HighlightCurrentTag && item == m_selectedItem)
+                {
+                    LineItem highlight = pane.AddCurve("", points, HighlightColor, SymbolType.None);
+                    highlight.Line.Width = item.PenWidth + 2 * HighlightPenWidth;
+                    highlight.Line.StepType = line.Line.StepType;
+                }
+            }
+            if (LimitsVisible && item.IsNumeric)
+            {
+                AddBand(pane, item.PenColor, true, Position(item, item.Tag.MinEU, band, bands), Position(item, item.Tag.MaxEU, band, bands));
+            }
+            aaTrendItem trendItem = item as aaTrendItem;
+            if (item.TargetRegionVisible && trendItem != null && trendItem.HasTargetRegion)
+            {
+                AddBand(pane, Color.FromArgb(Math.Max(0, Math.Min(100, TargetRegionOpacity)) * 255 / 100, item.PenColor), false,
+                    Position(item, trendItem.TargetRegionLow, band, bands), Position(item, trendItem.TargetRegionHigh, band, bands));
+            }
+            if (DataPointLabelType != aaDataPointLabelingType.None)
+            {
+                int step = DataPointLabelType == aaDataPointLabelingType.All ? 1 : Math.Max(1, values.Count / Math.Max(1, NumDataPointLabels));
+                for (int i = step / 2; i < values.Count; i += step)
+                {
+                    if (!values[i].IsMissing)
+                    {
+                        TextObj label = new TextObj(FormatValue(item, values[i].Y), points[i].X, points[i].Y, CoordType.AxisXYScale, AlignH.Center, AlignV.Bottom);
+                        label.FontSpec.FontColor = item.PenColor;
+                        label.FontSpec.Border.IsVisible = false;
+                        label.FontSpec.Fill.IsVisible = false;
+                        SetFont(label.FontSpec);
+                        pane.GraphObjList.Add(label);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opacity (0 to 255) of the fill below a trace at the percentage: at 100 percent the fill is
+        /// a third as opaque as the trace, so that the traces behind it stay visible.
+        /// </summary>
+        private static int TraceFillAlpha(int percentage)
+        {
+            return Math.Max(0, Math.Min(100, percentage)) * 255 / 300;
+        }
+
+        /// <summary>
+        /// Adds two dashed lines across the plot at the positions (in percent of its height), or with
+        /// lines false a band between them filled with the colour, behind the traces.
+        /// </summary>
+        private static void AddBand(GraphPane pane, Color color, bool lines, double bottom, double top)
+        {
+            if (lines)
+            {
+                foreach (double position in new double[] { bottom, top })
+                {
+                    LineObj line = new LineObj(color, 0, 1 - position / 100, 1, 1 - position / 100);
+                    line.Location.CoordinateFrame = CoordType.ChartFraction;
+                    line.Line.Style = DashStyle.Dash;
+                    line.ZOrder = ZOrder.E_BehindCurves;
+                    pane.GraphObjList.Add(line);
+                }
+            }
+            else
+            {
+                BoxObj box = new BoxObj(0, 1 - top / 100, 1, (top - bottom) / 100, Color.Empty, color);
+                box.Location.CoordinateFrame = CoordType.ChartFraction;
+                box.Border.IsVisible = false;
+                box.ZOrder = ZOrder.E_BehindCurves;
+                pane.GraphObjList.Add(box);
+            }
+        }
+
+        /// <summary>Writes a time label (the axis holds times as XDate numbers): with the date over spans of a day or more.</summary>
+        private string XAxis_ScaleFormatEvent(GraphPane pane, Axis axis, double value, int index)
+        {
+            return XDate.ToString(value, TimeSpan.TotalDays >= 1 ? "g" : "T");
+        }
+
+        /// <summary>Position of the item's value in percent of the plot's height, in the item's band.</summary>
+        private static double Position(ITrendItemImpl item, double value, int band, int bands)
+        {
+            return 100 * (band + item.ToNormalized(value)) / bands;
+        }
+
+        /// <summary>
+        /// Whether the item's trace holds each value until the next: discrete and string tags, and
+        /// the delta and state trend types; raw and extended values of analog tags are joined by lines.
+        /// </summary>
+        private static bool IsStepped(ITrendItemImpl item)
+        {
+            aaTrendType trendType = item.InternalTrendType;
+            return !item.IsNumeric || trendType == aaTrendType.ValueDelta || trendType == aaTrendType.State;
+        }
+
+        private static string FormatValue(ITrendItemImpl item, double value)
+        {
+            return item.ValueFormat == aaTrendValueFormat.aaTrendFormatFixed
+                ? value.ToString("F" + item.DecimalPlaces, CultureInfo.CurrentCulture)
+                : value.ToString(CultureInfo.CurrentCulture);
+        }
+
+        private static Fill CreateFill(Color color, aaTrendGradientType gradient, Color endColor)
+        {
+            switch (gradient)
+            {
+                case aaTrendGradientType.Horizontal:
+                    return new Fill(color, endColor, 0f);
+                case aaTrendGradientType.Vertical:
+                    return new Fill(color, endColor, 90f);
+                case aaTrendGradientType.ForwardDiagonal:
+                    return new Fill(color, endColor, 45f);
+                case aaTrendGradientType.BackwardDiagonal:
+                    return new Fill(color, endColor, 135f);
+                default:
+                    return new Fill(color);
+            }
+        }
+
+        /// <summary>Sets the value axis from min to max with the number of labels and grid lines per label.</summary>
+        private void SetValueScale(YAxis axis, double min, double max)
+        {
+            axis.Title.IsVisible = false;
+            axis.MajorGrid.IsVisible = false;
+            axis.MinorGrid.IsVisible = false;
+            axis.Scale.MagAuto = false;
+            axis.Scale.Mag = 0;
+            axis.Scale.Min = min;
+            axis.Scale.Max = max > min ? max : min + 1;
+            axis.Scale.BaseTic = min;
+            axis.Scale.MajorStep = (axis.Scale.Max - min) / Math.Max(1, NumValueAxisValues);
+            axis.Scale.MinorStep = axis.Scale.MajorStep / Math.Max(1, NumValueAxisGridPerValue);
+            SetFont(axis.Scale.FontSpec);
+        }
+
+        private void SetGrid(Axis axis, bool visible, int linesPerLabel)
+        {
+            float dashOff = GridStyle == DashStyle.Solid ? 0f : 4f;
+            axis.MajorGrid.IsVisible = visible;
+            axis.MinorGrid.IsVisible = visible && linesPerLabel > 1;
+            axis.MajorGrid.Color = GridColor;
+            axis.MinorGrid.Color = GridColor;
+            axis.MajorGrid.DashOff = dashOff;
+            axis.MinorGrid.DashOff = dashOff;
+            axis.MajorGrid.PenWidth = Math.Max(1, GridWidth);
+            axis.MinorGrid.PenWidth = Math.Max(1, GridWidth);
+        }
+
+        private void SetFont(FontSpec font)
+        {
+            font.Family = TrendFont.Name;
+            font.Size = TrendFontSize > 0 ? TrendFontSize : TrendFont.SizeInPoints;
+        }
+
+        /// <summary>Draws the chart again after a change of its appearance (once the drawing control exists).</summary>
+        private void Redraw()
+        {
+            if (m_chart != null)
+            {
+                UpdateTrend(false);
+            }
         }
 
         /// <summary>Shows the list of items below the chart, or to its right when <see cref="ItemsListVertical"/>.</summary>
@@ -755,9 +1031,24 @@ namespace ElleLix.HistClient.UI
             get { return m_requests; }
         }
 
-        /// <summary>The container that fetches the chart's data.</summary>
+        /// <summary>The container that fetches the chart's data; the chart draws the data when the container has fetched it.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public ITrendContainer TrendContainer { get; set; }
+        public ITrendContainer TrendContainer
+        {
+            get { return m_trendContainer; }
+            set
+            {
+                if (m_trendContainer != null)
+                {
+                    m_trendContainer.OnDataSetForTrendFetched -= new DataSetForTrendFetchedEventHandler(TrendContainer_OnDataSetForTrendFetched);
+                }
+                m_trendContainer = value;
+                if (value != null)
+                {
+                    value.OnDataSetForTrendFetched += new DataSetForTrendFetchedEventHandler(TrendContainer_OnDataSetForTrendFetched);
+                }
+            }
+        }
 
         /// <summary>The historian servers of the chart's tags.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

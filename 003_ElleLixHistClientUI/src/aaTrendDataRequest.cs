@@ -41,14 +41,15 @@ namespace ElleLix.HistClient.UI
         public bool RetrieveCompleted { get; set; }
 
         /// <summary>
-        /// The retrieval options of the chart's options: cycles from the cycle count, or slots of
-        /// the resolution when it is used; automatic cycles are one per pixel of the chart's width.
+        /// The retrieval options of the chart's options: the mode of the chosen retrieval style, else
+        /// the retrieval mode; cycles from the cycle count, or slots of the resolution when it is
+        /// used; automatic cycles are one per pixel of the chart's width.
         /// </summary>
         public aaRetrievalOptions GetRetrievalOptions(aaChartControl chart)
         {
             aaTrendOptions options = chart.Options;
             aaRetrievalOptions retrievalOptions = new aaRetrievalOptions();
-            retrievalOptions.RetrievalMode = options.RetrievalMode;
+            retrievalOptions.RetrievalMode = aaChartControl.GetStyleRetrievalMode(options.StyleSelection) ?? options.RetrievalMode;
             retrievalOptions.Resolution = options.UseResolution ? options.Resolution : 0;
             retrievalOptions.Cycles = options.UseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : options.CycleCount;
             return retrievalOptions;

@@ -3,6 +3,8 @@ namespace ElleLix.HistClient.UI
     using System;
     using System.Drawing;
     using System.Drawing.Drawing2D;
+    using System.Globalization;
+    using System.IO;
     using ElleLix.HistClient.Database;
 
     /// <summary>A trend item as hosts see it: its tag, trend type and value format.</summary>
@@ -266,10 +268,36 @@ namespace ElleLix.HistClient.UI
         /// <summary>Whether the item's target region is drawn.</summary>
         public bool TargetRegionVisible { get; set; }
 
-        /// <summary>Loads the item's target region from a file; false when it cannot be loaded.</summary>
+        /// <summary>Whether a target region has been loaded.</summary>
+        public bool HasTargetRegion { get; private set; }
+
+        /// <summary>Bottom of the target region, in the tag's units.</summary>
+        public double TargetRegionLow { get; private set; }
+
+        /// <summary>Top of the target region, in the tag's units.</summary>
+        public double TargetRegionHigh { get; private set; }
+
+        /// <summary>
+        /// Loads the item's target region, a band from a low to a high value, from a text file that
+        /// holds the two numbers (invariant culture, apart by white space, a comma or a semicolon);
+        /// false when the file holds no such pair. The file's read errors are thrown.
+        /// </summary>
         public bool LoadTargetRegionFromFile(string source)
         {
-            return false;
+            string[] numbers = File.ReadAllText(source).Split(new char[] { ' ', '\t', '\r', '\n', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+            double low;
+            double high;
+            if (numbers.Length != 2
+                || !double.TryParse(numbers[0], NumberStyles.Float, CultureInfo.InvariantCulture, out low)
+                || !double.TryParse(numbers[1], NumberStyles.Float, CultureInfo.InvariantCulture, out high)
+                || low >= high)
+            {
+                return false;
+            }
+            TargetRegionLow = low;
+            TargetRegionHigh = high;
+            HasTargetRegion = true;
+            return true;
         }
 
         /// <summary>The point at the time, with its quality and time as text.</summary>

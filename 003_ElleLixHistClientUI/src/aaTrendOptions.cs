@@ -13,17 +13,29 @@ namespace ElleLix.HistClient.UI
             Speed = 1.0;
         }
 
+        /// <summary>The speeds of the playback menu, in the order of its items.</summary>
+        public static readonly double[] Speeds = new double[] { 0.25, 0.5, 1.0, 2.0, 4.0, 8.0 };
+
         /// <summary>Speed as a multiple of real time.</summary>
         public double Speed { get; set; }
 
         /// <summary>Takes the speed of a clicked playback menu item and tells the chart.</summary>
         public void HandleClick(MenuItem item, aaChartControl chart)
         {
+            if (item.Index < Speeds.Length)
+            {
+                Speed = Speeds[item.Index];
+                chart.PlaybackSpeedChanged();
+            }
         }
 
         /// <summary>Checks the playback menu item of the current speed.</summary>
         public void UpdateMenu(ContextMenu menu)
         {
+            for (int i = 0; i < menu.MenuItems.Count && i < Speeds.Length; i++)
+            {
+                menu.MenuItems[i].Checked = Speeds[i] == Speed;
+            }
         }
     }
 

@@ -41,8 +41,9 @@ SELECT setval('privategroup_groupid_seq', 2);
 INSERT INTO PrivateGroupTag (GroupID, TagName) VALUES
     (2, 'Reactor1.Temp'), (2, 'Reactor2.Temp'), (2, 'Pump1.Running');
 
--- History: analog values every minute over three days, discrete values every 10 minutes (changing
--- every 30 minutes), string values every hour, all ending at the current minute.
+-- History: analog values every minute over three days up to the current minute, discrete values
+-- every 10 minutes (changing every 30 minutes) up to the current time, string values every hour up
+-- to the current hour.
 INSERT INTO History (DateTime, TagName, Value, Quality)
 SELECT ts, t.TagName,
        round((a.MinEU + (a.MaxEU - a.MinEU) * (0.5 + 0.4 * sin(extract(epoch FROM ts) / 3600.0 + t.k)))::numeric, 3),
@@ -56,7 +57,7 @@ FROM generate_series(date_trunc('minute', localtimestamp) - interval '3 days',
 INSERT INTO History (DateTime, TagName, Value, Quality)
 SELECT ts, t.TagName, ((extract(epoch FROM ts)::bigint / 1800 + t.k) % 2), 0
 FROM generate_series(date_trunc('hour', localtimestamp) - interval '3 days',
-                     date_trunc('hour', localtimestamp), interval '10 minutes') AS ts,
+                     localtimestamp, interval '10 minutes') AS ts,
      (VALUES ('Pump1.Running', 0), ('Pump2.Running', 1), ('Valve1.Open', 0)) AS t (TagName, k);
 
 INSERT INTO History (DateTime, TagName, vValue, Quality)

@@ -1,10 +1,10 @@
 // Stand-in for the historian client library's trend data retrieval (ElleLix.HistClient.Database):
 // the retrieval enums, aaRetrievalOptions, ITrendDataSetProvider / ITrendAlarmDataSetProvider and
 // aaTrendDataSetProvider, which reads the History table and the alarm history view of the
-// PostgreSQL database "historian" on a worker thread and raises the completed events.
+// PostgreSQL database "historian" on the caller's thread (the trend asks from a background worker)
+// and raises the completed events before it returns.
 using System;
 using System.Data;
-using System.Threading;
 using Npgsql;
 
 namespace ElleLix.HistClient.Database
@@ -167,10 +167,10 @@ namespace ElleLix.HistClient.Database
     /// <summary>Handles the trend's notice that its requested data sets are fetched.</summary>
     public delegate void DataSetForTrendFetchedEventHandler(object sender, EventArgs e);
 
-    /// <summary>Retrieves trend data asynchronously.</summary>
+    /// <summary>Retrieves trend data; the answer comes through the completed event.</summary>
     public interface ITrendDataSetProvider
     {
-        /// <summary>Raised on a worker thread when a request completes.</summary>
+        /// <summary>Raised when a request completes, before the call that started it returns.</summary>
         event HistorianDataSetCompletedEventHandler HistorianDataSetCompleted;
 
         /// <summary>Starts retrieving the tags' values over the time range with the options.</summary>
@@ -180,10 +180,10 @@ namespace ElleLix.HistClient.Database
         void GetHistorianDataSet(int requestId, IServerInterface server, string query, aaTag[] tags, DateTime startTime, DateTime endTime);
     }
 
-    /// <summary>Retrieves alarm history asynchronously.</summary>
+    /// <summary>Retrieves alarm history; the answer comes through the completed event.</summary>
     public interface ITrendAlarmDataSetProvider
     {
-        /// <summary>Raised on a worker thread when a request completes.</summary>
+        /// <summary>Raised when a request completes, before the call that started it returns.</summary>
         event HistorianAlarmDataSetCompletedEventHandler HistorianAlarmDataSetCompleted;
 
         /// <summary>Starts retrieving the tags' alarms and events over the time range.</summary>
@@ -192,17 +192,17 @@ namespace ElleLix.HistClient.Database
 
     /// <summary>
     /// Reads trend values from History and alarms from v_NewAlarmEventHistoryInternal on a
-    /// connection of its own per request, on a worker thread. Times are local; the alarm view
+    /// connection of its own per request, on the caller's thread. Times are local; the alarm view
     /// is in UTC.
     /// </summary>
     public class aaTrendDataSetProvider : ITrendDataSetProvider, ITrendAlarmDataSetProvider
     {
         private const string Columns = "h.DateTime, h.TagName, h.Value, h.vValue, h.Quality";
 
-        /// <summary>Raised on a worker thread when a trend data request completes.</summary>
+        /// <summary>Raised on the caller's thread when a trend data request completes.</summary>
         public event HistorianDataSetCompletedEventHandler HistorianDataSetCompleted;
 
-        /// <summary>Raised on a worker thread when an alarm data request completes.</summary>
+        /// <summary>Raised on the caller's thread when an alarm data request completes.</summary>
         public event HistorianAlarmDataSetCompletedEventHandler HistorianAlarmDataSetCompleted;
 
         /// <summary>Starts retrieving the tags' values over the time range with the options.</summary>
@@ -257,42 +257,39 @@ namespace ElleLix.HistClient.Database
 
         private void Start(int requestId, IServerInterface server, string sql, string tableName, bool alarms, params object[] values)
         {
-            ThreadPool.QueueUserWorkItem(delegate
+            DataSet dataSet = null;
+            Exception error = null;
+            try
             {
-                DataSet dataSet = null;
-                Exception error = null;
-                try
+                using (NpgsqlConnection connection = ((aaServer)server).OpenSeparateConnection())
+                using (NpgsqlCommand command = HistorianDb.Command(connection, sql, values))
                 {
-                    using (NpgsqlConnection connection = ((aaServer)server).OpenSeparateConnection())
-                    using (NpgsqlCommand command = HistorianDb.Command(connection, sql, values))
-                    {
-                        dataSet = new DataSet();
-                        dataSet.Tables.Add(HistorianDb.Fill(command, tableName));
-                    }
+                    dataSet = new DataSet();
+                    dataSet.Tables.Add(HistorianDb.Fill(command, tableName));
                 }
-                catch (Exception ex)
+            }
+            catch (Exception ex)
+            {
+                ElleLix.Diagnostics.Logger.LogError("Historian data request " + requestId + " failed: " + ex.Message);
+                dataSet = null;
+                error = ex;
+            }
+            if (alarms)
+            {
+                HistorianAlarmDataSetCompletedEventHandler handler = HistorianAlarmDataSetCompleted;
+                if (handler != null)
                 {
-                    ElleLix.Diagnostics.Logger.LogError("Historian data request " + requestId + " failed: " + ex.Message);
-                    dataSet = null;
-                    error = ex;
+                    handler(this, new HistorianAlarmDataSetCompletedEventArgs(requestId, dataSet, error));
                 }
-                if (alarms)
+            }
+            else
+            {
+                HistorianDataSetCompletedEventHandler handler = HistorianDataSetCompleted;
+                if (handler != null)
                 {
-                    HistorianAlarmDataSetCompletedEventHandler handler = HistorianAlarmDataSetCompleted;
-                    if (handler != null)
-                    {
-                        handler(this, new HistorianAlarmDataSetCompletedEventArgs(requestId, dataSet, error));
-                    }
+                    handler(this, new HistorianDataSetCompletedEventArgs(requestId, dataSet, error));
                 }
-                else
-                {
-                    HistorianDataSetCompletedEventHandler handler = HistorianDataSetCompleted;
-                    if (handler != null)
-                    {
-                        handler(this, new HistorianDataSetCompletedEventArgs(requestId, dataSet, error));
-                    }
-                }
-            });
+            }
         }
 
         private static string[] TagNames(aaTag[] tags)
