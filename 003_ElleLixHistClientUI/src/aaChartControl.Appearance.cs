@@ -14,6 +14,7 @@ namespace ElleLix.HistClient.UI
         private Color m_borderColor;
         private int m_borderWidth;
         private aaDataPointLabelingType m_dataPointLabelType;
+        private Color m_deltaCursorColor;
         private Color m_gridColor;
         private bool m_gridHorizontal;
         private DashStyle m_gridStyle;
@@ -31,15 +32,23 @@ namespace ElleLix.HistClient.UI
         private Color m_plotColor;
         private aaTrendGradientType m_plotGradient;
         private Color m_plotGradientEndColor;
+        private bool m_showTimeAxisCursorDifference;
+        private bool m_showTimeAxisCursors;
+        private bool m_showValueAxisCursors;
+        private bool m_showValuesAtCursors;
         private bool m_singleTagMode;
         private bool m_stackTraces;
         private int m_targetRegionOpacity;
+        private aaPenProperties m_timeAxisCursor1Pen;
+        private aaPenProperties m_timeAxisCursor2Pen;
         private Color m_timeAxisLabelColor;
         private int m_traceGradientEndingPercentage;
         private int m_traceGradientStartingPercentage;
         private aaTraceGradientType m_traceGradientType;
         private Font m_trendFont;
         private float m_trendFontSize;
+        private aaPenProperties m_valueAxisCursor1Pen;
+        private aaPenProperties m_valueAxisCursor2Pen;
         private aaValueAxisLabelEnumeration m_valueAxisLabel;
 
         /// <summary>Whether the user may freeze the chart.</summary>
@@ -148,7 +157,15 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Colour of the difference between the time cursors.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color DeltaCursorColor { get; set; }
+        public Color DeltaCursorColor
+        {
+            get { return m_deltaCursorColor; }
+            set
+            {
+                m_deltaCursorColor = value;
+                Redraw();
+            }
+        }
 
         /// <summary>The look of the chart.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -504,19 +521,51 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Whether the time between the time cursors is shown.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool ShowTimeAxisCursorDifference { get; set; }
+        public bool ShowTimeAxisCursorDifference
+        {
+            get { return m_showTimeAxisCursorDifference; }
+            set
+            {
+                m_showTimeAxisCursorDifference = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether the time cursors are shown.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool ShowTimeAxisCursors { get; set; }
+        public bool ShowTimeAxisCursors
+        {
+            get { return m_showTimeAxisCursors; }
+            set
+            {
+                m_showTimeAxisCursors = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether the value cursors are shown.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool ShowValueAxisCursors { get; set; }
+        public bool ShowValueAxisCursors
+        {
+            get { return m_showValueAxisCursors; }
+            set
+            {
+                m_showValueAxisCursors = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether the values at the time cursors are shown.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool ShowValuesAtCursors { get; set; }
+        public bool ShowValuesAtCursors
+        {
+            get { return m_showValuesAtCursors; }
+            set
+            {
+                m_showValuesAtCursors = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Whether only the selected item is drawn.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -572,11 +621,27 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Pen of the first time cursor.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaPenProperties TimeAxisCursor1Pen { get; set; }
+        public aaPenProperties TimeAxisCursor1Pen
+        {
+            get { return m_timeAxisCursor1Pen; }
+            set
+            {
+                m_timeAxisCursor1Pen = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Pen of the second time cursor.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaPenProperties TimeAxisCursor2Pen { get; set; }
+        public aaPenProperties TimeAxisCursor2Pen
+        {
+            get { return m_timeAxisCursor2Pen; }
+            set
+            {
+                m_timeAxisCursor2Pen = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Colour of the time labels.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -660,11 +725,27 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Pen of the first value cursor.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaPenProperties ValueAxisCursor1Pen { get; set; }
+        public aaPenProperties ValueAxisCursor1Pen
+        {
+            get { return m_valueAxisCursor1Pen; }
+            set
+            {
+                m_valueAxisCursor1Pen = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Pen of the second value cursor.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaPenProperties ValueAxisCursor2Pen { get; set; }
+        public aaPenProperties ValueAxisCursor2Pen
+        {
+            get { return m_valueAxisCursor2Pen; }
+            set
+            {
+                m_valueAxisCursor2Pen = value;
+                Redraw();
+            }
+        }
 
         /// <summary>
         /// Which value axis labels are shown: None a scale in percent of each item's range, Single the

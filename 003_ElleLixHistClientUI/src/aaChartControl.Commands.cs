@@ -45,20 +45,6 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Whether a scale change can be undone.</summary>
-        [Browsable(false)]
-        public bool CanUndo
-        {
-            get { return false; }
-        }
-
-        /// <summary>Whether an undone scale change can be redone.</summary>
-        [Browsable(false)]
-        public bool CanRedo
-        {
-            get { return false; }
-        }
-
         /// <summary>The retrieval styles: one per retrieval mode the historian serves, named after it.</summary>
         private static readonly aaRetrievalMode[] s_retrievalStyles = new aaRetrievalMode[]
         {
@@ -88,9 +74,11 @@ namespace ElleLix.HistClient.UI
         /// <summary>
         /// Retrieves the data of the items over the time span again: one request per logged-on
         /// server with its items' tags, fetched by the trend container; the items are drawn when the
-        /// data has been fetched. Items of a server that is not logged on are drawn without values.
-        /// A refresh asked for while data is being fetched, or before the chart has a window, follows
-        /// once that is over. False when nothing was asked.
+        /// data has been fetched. An item with retrieval settings or a time offset (or start date) of
+        /// its own goes in a request of its own, with its settings over its shifted time span. Items
+        /// of a server that is not logged on are drawn without values. A refresh asked for while
+        /// data is being fetched, or before the chart has a window, follows once that is over.
+        /// False when nothing was asked.
         /// </summary>
         public bool RefreshData()
         {
@@ -109,15 +97,23 @@ namespace ElleLix.HistClient.UI
                     m_values.Remove(item);
                     continue;
                 }
-                aaTrendDataRequest request = (aaTrendDataRequest)m_requests[server.Name];
+                aaTrendItem trendItem = item as aaTrendItem;
+                if (trendItem != null)
+                {
+                    trendItem.FollowStartDate(m_startTime);
+                }
+                bool apart = item.TimeOffset != TimeSpan.Zero || (trendItem != null && trendItem.HasOwnRetrievalOptions);
+                string key = apart ? server.Name + "\n" + item.Tag.Name : server.Name;
+                aaTrendDataRequest request = (aaTrendDataRequest)m_requests[key];
                 if (request == null)
                 {
                     request = new aaTrendDataRequest();
                     request.Server = server;
                     request.Tags = new aaTag[0];
-                    request.StartTime = m_startTime;
-                    request.EndTime = m_endTime;
-                    m_requests.Add(server.Name, request);
+                    request.StartTime = m_startTime + item.TimeOffset;
+                    request.EndTime = m_endTime + item.TimeOffset;
+                    request.Item = apart ? item : null;
+                    m_requests.Add(key, request);
                 }
                 List<aaTag> tags = new List<aaTag>(request.Tags);
                 tags.Add(item.Tag);
@@ -145,9 +141,9 @@ namespace ElleLix.HistClient.UI
         }
 
         /// <summary>
-        /// Takes the fetched values of each request (rows DateTime, TagName, Value of its table) as
-        /// the values of its items, draws them, and runs a refresh asked for meanwhile. A request
-        /// without data leaves its items without values.
+        /// Takes the fetched values of each request (rows DateTime, TagName, Value and Quality of its
+        /// table) as the values of its items, draws them, and runs a refresh asked for meanwhile. A
+        /// request without data leaves its items without values.
         /// </summary>
         private void TrendContainer_OnDataSetForTrendFetched(object sender, EventArgs e)
         {
@@ -160,6 +156,7 @@ namespace ElleLix.HistClient.UI
             foreach (aaTrendDataRequest request in m_requests.Values)
             {
                 DataTable table = request.DataSet != null && request.DataSet.Tables.Count > 0 ? request.DataSet.Tables[0] : null;
+                bool hasQuality = table != null && table.Columns.Contains("Quality");
                 if (table == null)
                 {
                     Logger.LogWarning("aaChartControl -- no data from " + request.Server.Name + " for " + request.StartTime + " to " + request.EndTime);
@@ -178,11 +175,13 @@ namespace ElleLix.HistClient.UI
                         {
                             if (string.Compare((string)row["TagName"], tag.Name, StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                values.Add(new XDate((DateTime)row["DateTime"]), row["Value"] is DBNull ? PointPair.Missing : Convert.ToDouble(row["Value"], CultureInfo.InvariantCulture));
+                                PointPair value = new PointPair(new XDate((DateTime)row["DateTime"]), row["Value"] is DBNull ? PointPair.Missing : Convert.ToDouble(row["Value"], CultureInfo.InvariantCulture));
+                                value.Tag = hasQuality && !(row["Quality"] is DBNull) ? row["Quality"] : null;
+                                values.Add(value);
                             }
                         }
                     }
-                    m_values[item] = values;
+                    TakeValues(item, values);
                 }
             }
             UpdateTrend(false);
@@ -201,12 +200,6 @@ namespace ElleLix.HistClient.UI
 
         /// <summary>Shows or hides the item's trace as its Visible says.</summary>
         public void SetTrendItemVisible(ITrendItemImpl item)
-        {
-            UpdateTrend(false);
-        }
-
-        /// <summary>Draws the value axes, their grid and labels as the settings say.</summary>
-        public void SetValueAxisGridAndLabels()
         {
             UpdateTrend(false);
         }
@@ -275,112 +268,6 @@ namespace ElleLix.HistClient.UI
                 m_liveTimer.Dispose();
             }
             base.Dispose(disposing);
-        }
-
-        /// <summary>Sets the value scale of the items; false when none was set.</summary>
-        public bool ScaleTags(ITrendItemImpl[] items, double min, double max)
-        {
-            return false;
-        }
-
-        /// <summary>Fits the value scales of all items to their values.</summary>
-        public bool ScaleAutoAllTags()
-        {
-            return false;
-        }
-
-        /// <summary>Fits the value scale of the item (the selected one when null) to its values.</summary>
-        public bool ScaleAutoTag(ITrendItemImpl item)
-        {
-            return false;
-        }
-
-        /// <summary>Widens the value scales of all items.</summary>
-        public bool ScaleUpAllTags()
-        {
-            return false;
-        }
-
-        /// <summary>Widens the value scale of the selected item.</summary>
-        public bool ScaleUpTag()
-        {
-            return false;
-        }
-
-        /// <summary>Narrows the value scales of all items.</summary>
-        public bool ScaleDownAllTags()
-        {
-            return false;
-        }
-
-        /// <summary>Narrows the value scale of the selected item.</summary>
-        public bool ScaleDownTag()
-        {
-            return false;
-        }
-
-        /// <summary>Moves the value scales of all items up.</summary>
-        public bool ScaleMoveUpAllTags()
-        {
-            return false;
-        }
-
-        /// <summary>Moves the value scale of the selected item up.</summary>
-        public bool ScaleMoveUpTag()
-        {
-            return false;
-        }
-
-        /// <summary>Moves the value scales of all items down.</summary>
-        public bool ScaleMoveDownAllTags()
-        {
-            return false;
-        }
-
-        /// <summary>Moves the value scale of the selected item down.</summary>
-        public bool ScaleMoveDownTag()
-        {
-            return false;
-        }
-
-        /// <summary>Gives the selected item its original value scale back.</summary>
-        public void SetOriginalScale()
-        {
-        }
-
-        /// <summary>Gives all items their original value scales back.</summary>
-        public void SetOriginalScaleAll()
-        {
-        }
-
-        /// <summary>Undoes the last scale change.</summary>
-        public void Undo()
-        {
-        }
-
-        /// <summary>Redoes the last undone scale change.</summary>
-        public void Redo()
-        {
-        }
-
-        /// <summary>Moves the time cursor to the time.</summary>
-        public void SetXCursorPos(aaTrendCursor cursor, DateTime time)
-        {
-        }
-
-        /// <summary>Moves the time cursor to the position (0 to 1) along the X axis.</summary>
-        public void SetXCursorPos(aaTrendCursor cursor, double position)
-        {
-        }
-
-        /// <summary>The time at the time cursor.</summary>
-        public void DateTimeAtCursor(aaTrendCursor cursor, ref DateTime time)
-        {
-        }
-
-        /// <summary>Plots the item against the item of the sort-independent index (-1: against time).</summary>
-        public void SetXAxisTrendItemIndex(ITrendItemImpl item, int index)
-        {
         }
 
         /// <summary>Empties the chart for a new trend file.</summary>

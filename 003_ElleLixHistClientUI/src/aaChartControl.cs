@@ -46,8 +46,24 @@ namespace ElleLix.HistClient.UI
     /// <summary>A cursor line of the chart.</summary>
     public class aaTrendCursor
     {
-        /// <summary>Position along its axis, from 0 (start) to 1 (end).</summary>
-        public double Position { get; set; }
+        private double m_position;
+
+        /// <summary>Raised when the cursor moves.</summary>
+        internal event EventHandler Moved;
+
+        /// <summary>Position along its axis, from 0 (start) to 1 (end); a value outside is taken as the nearer end.</summary>
+        public double Position
+        {
+            get { return m_position; }
+            set
+            {
+                m_position = double.IsNaN(value) ? 0 : Math.Max(0, Math.Min(1, value));
+                if (Moved != null)
+                {
+                    Moved(this, EventArgs.Empty);
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -134,6 +150,7 @@ namespace ElleLix.HistClient.UI
             TrendFont = Control.DefaultFont;
             m_liveTimer.Tick += new EventHandler(m_liveTimer_Tick);
             InitializeComponent();
+            InitializeScaling();
             UpdateTrend(false);
         }
 
@@ -283,6 +300,7 @@ namespace ElleLix.HistClient.UI
             m_items.RemoveAt(index);
             m_itemsList.Items.RemoveAt(index);
             m_values.Remove(item);
+            ForgetItem(item);
             Dirty = true;
             if (item == m_selectedItem)
             {
@@ -407,8 +425,8 @@ namespace ElleLix.HistClient.UI
             ListViewItem listItem = new ListViewItem(new string[]
             {
                 name, tag.Description,
-                item.IsNumeric ? item.BottomY.ToString(CultureInfo.CurrentCulture) : "",
-                item.IsNumeric ? item.TopY.ToString(CultureInfo.CurrentCulture) : "",
+                item.IsNumeric ? FormatValue(item, item.BottomY) : "",
+                item.IsNumeric ? FormatValue(item, item.TopY) : "",
                 tag.Units, tag.Server.Name
             });
             listItem.ForeColor = item.PenColor;
@@ -692,8 +710,9 @@ namespace ElleLix.HistClient.UI
         /// Draws the chart: the time axis over the time span, one trace per drawn item with its
         /// values placed on its own scale (0 to 100 percent of the plot's height, or of its band when
         /// the traces are stacked), the value axes the labels setting asks for, and the grid,
-        /// colours, fonts, limits, data point labels and target regions. Each item keeps its scale;
-        /// the argument is not used.
+        /// colours, fonts, limits, data point labels, target regions and cursors; an XY scatter plot
+        /// instead draws each item against its X item. Each item keeps its scale; the argument is
+        /// not used.
         /// </summary>
         public void UpdateTrend(bool rescale)
         {
@@ -728,14 +747,7 @@ namespace ElleLix.HistClient.UI
             pane.YAxis.MajorTic.IsAllTics = pane.YAxis.Scale.IsVisible;
             pane.YAxis.MinorTic.IsAllTics = pane.YAxis.Scale.IsVisible;
 
-            List<ITrendItemImpl> drawn = new List<ITrendItemImpl>();
-            foreach (ITrendItemImpl item in m_items)
-            {
-                if (item.Visible && !item.ForcedToHide && (!SingleTagMode || item == m_selectedItem))
-                {
-                    drawn.Add(item);
-                }
-            }
+            List<ITrendItemImpl> drawn = DrawnItems();
             int bands = StackTraces ? Math.Max(1, drawn.Count) : 1;
             for (int i = 0; i < drawn.Count; i++)
             {
@@ -754,6 +766,7 @@ namespace ElleLix.HistClient.UI
                     axis.Scale.Format = item.ValueFormat == aaTrendValueFormat.aaTrendFormatFixed ? "F" + item.DecimalPlaces : "G";
                 }
             }
+            DrawCursors(pane);
             m_chart.AxisChange();
             m_chart.Invalidate();
         }
@@ -761,6 +774,11 @@ namespace ElleLix.HistClient.UI
         /// <summary>Draws the item's trace with its limits, data point labels and target region in its band.</summary>
         private void DrawTrace(GraphPane pane, ITrendItemImpl item, int band, int bands)
         {
+            if (m_chartType == aaChartType.XYScatterPlot)
+            {
+                DrawXYScatter(pane, item);
+                return;
+            }
             PointPairList values;
             if (!m_values.TryGetValue(item, out values))
             {
@@ -769,7 +787,7 @@ namespace ElleLix.HistClient.UI
             PointPairList points = new PointPairList();
             foreach (PointPair value in values)
             {
-                points.Add(value.X, value.IsMissing ? PointPair.Missing : Position(item, value.Y, band, bands));
+                points.Add(value.X - item.TimeOffset.TotalDays, value.IsMissing ? PointPair.Missing : Position(item, value.Y, band, bands));
             }
             if (item.InternalTrendType == aaTrendType.BarChartRaw)
             {
@@ -859,9 +877,13 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Writes a time label (the axis holds times as XDate numbers): with the date over spans of a day or more.</summary>
+        /// <summary>Writes a time label (the axis holds times as XDate numbers): with the date over spans of a day or more; in an XY scatter plot a value of the X item.</summary>
         private string XAxis_ScaleFormatEvent(GraphPane pane, Axis axis, double value, int index)
         {
+            if (m_chartType == aaChartType.XYScatterPlot)
+            {
+                return XYScatterAxisLabel(value);
+            }
             return XDate.ToString(value, TimeSpan.TotalDays >= 1 ? "g" : "T");
         }
 
@@ -875,7 +897,7 @@ namespace ElleLix.HistClient.UI
         /// Whether the item's trace holds each value until the next: discrete and string tags, and
         /// the delta and state trend types; raw and extended values of analog tags are joined by lines.
         /// </summary>
-        private static bool IsStepped(ITrendItemImpl item)
+        internal static bool IsStepped(ITrendItemImpl item)
         {
             aaTrendType trendType = item.InternalTrendType;
             return !item.IsNumeric || trendType == aaTrendType.ValueDelta || trendType == aaTrendType.State;

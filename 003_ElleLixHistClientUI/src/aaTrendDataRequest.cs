@@ -40,15 +40,26 @@ namespace ElleLix.HistClient.UI
         /// <summary>Whether the historian has answered (with data or an error).</summary>
         public bool RetrieveCompleted { get; set; }
 
+        /// <summary>The item whose own retrieval settings the request uses, or null: the chart's.</summary>
+        public ITrendItemImpl Item { get; set; }
+
         /// <summary>
-        /// The retrieval options of the chart's options: the mode of the chosen retrieval style, else
-        /// the retrieval mode; cycles from the cycle count, or slots of the resolution when it is
-        /// used; automatic cycles are one per pixel of the chart's width.
+        /// The retrieval options of the request's item, or of the chart's options when it has none:
+        /// the mode of the chosen retrieval style, else the retrieval mode; cycles from the cycle
+        /// count, or slots of the resolution when it is used; automatic cycles are one per pixel of
+        /// the chart's width.
         /// </summary>
         public aaRetrievalOptions GetRetrievalOptions(aaChartControl chart)
         {
             aaTrendOptions options = chart.Options;
             aaRetrievalOptions retrievalOptions = new aaRetrievalOptions();
+            if (Item != null)
+            {
+                retrievalOptions.RetrievalMode = Item.EffectiveRetrievalMode;
+                retrievalOptions.Resolution = Item.ItemUseResolution ? Item.ItemResolution : 0;
+                retrievalOptions.Cycles = Item.ItemUseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : Item.ItemCycleCount;
+                return retrievalOptions;
+            }
             retrievalOptions.RetrievalMode = aaChartControl.GetStyleRetrievalMode(options.StyleSelection) ?? options.RetrievalMode;
             retrievalOptions.Resolution = options.UseResolution ? options.Resolution : 0;
             retrievalOptions.Cycles = options.UseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : options.CycleCount;

@@ -6,6 +6,7 @@ namespace ElleLix.HistClient.UI
     using System.Globalization;
     using System.IO;
     using ElleLix.HistClient.Database;
+    using ZedGraph;
 
     /// <summary>A trend item as hosts see it: its tag, trend type and value format.</summary>
     public interface ITrendItemInterface
@@ -145,15 +146,47 @@ namespace ElleLix.HistClient.UI
         string ItemState { get; set; }
     }
 
-    /// <summary>A tag on the chart: its pen, its value scale (the tag's engineering units at first) and its retrieval settings.</summary>
+    /// <summary>A stored or interpolated value of an item at a time.</summary>
+    public class aaTrendPoint : ITrendPoint
+    {
+        /// <summary>Creates the point.</summary>
+        public aaTrendPoint(DateTime time, double value)
+        {
+            Time = time;
+            Value = value;
+        }
+
+        /// <summary>The time of the point.</summary>
+        public DateTime Time { get; private set; }
+
+        /// <summary>The value at the point.</summary>
+        public double Value { get; private set; }
+    }
+
+    /// <summary>
+    /// A tag on the chart: its pen, its value scale (the tag's engineering units at first), its
+    /// values and its retrieval settings; the settings that reach a request (style, mode, cycles,
+    /// resolution) are the chart's until the item is given its own.
+    /// </summary>
     public class aaTrendItem : ITrendItemImpl
     {
         private readonly aaTag m_tag;
+        private readonly aaTrendOptions m_options;
+        private aaTrendValueFormat m_valueFormat;
+        private int m_decimalPlaces;
+        private TimeSpan m_timeOffset;
+        private string m_styleSelection;
+        private aaRetrievalMode? m_retrievalMode;
+        private bool? m_useAutoCycles;
+        private bool? m_useResolution;
+        private int? m_cycleCount;
+        private int? m_resolution;
 
         /// <summary>Creates the item of the tag with the chart's defaults.</summary>
         public aaTrendItem(aaTag tag, aaTrendOptions options)
         {
             m_tag = tag;
+            m_options = options;
             Visible = true;
             PenDashStyle = DashStyle.Solid;
             PenWidth = 1;
@@ -163,13 +196,7 @@ namespace ElleLix.HistClient.UI
             BottomY = IsNumeric ? tag.MinEU : 0;
             TopY = IsNumeric ? tag.MaxEU : 1;
             XAxisTrendItemIndex = -1;
-            ItemStyleSelection = options.StyleSelection;
-            ItemRetrievalMode = options.RetrievalMode;
             ItemRowLimit = options.RowLimit;
-            ItemUseAutoCycles = options.UseAutoCycles;
-            ItemUseResolution = options.UseResolution;
-            ItemCycleCount = options.CycleCount;
-            ItemResolution = options.Resolution;
             ItemInterpolationType = options.InterpolationType;
             ItemTimeDeadband = options.TimeDeadband;
             ItemValueDeadband = options.ValueDeadband;
@@ -178,6 +205,8 @@ namespace ElleLix.HistClient.UI
             ItemQualityRule = options.QualityRule;
             ItemStateCalculation = options.StateCalculation;
             ItemState = options.State;
+            FormatChanged = false;
+            Values = new PointPairList();
         }
 
         /// <summary>The tag the item shows.</summary>
@@ -190,7 +219,15 @@ namespace ElleLix.HistClient.UI
         public aaTrendType TrendType { get; set; }
 
         /// <summary>How the item's values are written.</summary>
-        public aaTrendValueFormat ValueFormat { get; set; }
+        public aaTrendValueFormat ValueFormat
+        {
+            get { return m_valueFormat; }
+            set
+            {
+                FormatChanged |= value != m_valueFormat;
+                m_valueFormat = value;
+            }
+        }
 
         /// <summary>Colour of the trace.</summary>
         public Color PenColor { get; set; }
@@ -202,13 +239,47 @@ namespace ElleLix.HistClient.UI
         public int PenWidth { get; set; }
 
         /// <summary>Decimal places of the values written in fixed format.</summary>
-        public int DecimalPlaces { get; set; }
+        public int DecimalPlaces
+        {
+            get { return m_decimalPlaces; }
+            set
+            {
+                FormatChanged |= value != m_decimalPlaces;
+                m_decimalPlaces = value;
+            }
+        }
 
-        /// <summary>Shift of the item's time axis against the chart's.</summary>
-        public TimeSpan TimeOffset { get; set; }
+        /// <summary>Whether the value format or the decimal places changed since the chart last showed them.</summary>
+        internal bool FormatChanged { get; set; }
 
-        /// <summary>Start of the item's own time span.</summary>
+        /// <summary>
+        /// Shift of the item's time axis against the chart's: the item shows at a time of the chart
+        /// its value at that time plus the offset. Setting it drops the start date.
+        /// </summary>
+        public TimeSpan TimeOffset
+        {
+            get { return m_timeOffset; }
+            set
+            {
+                m_timeOffset = value;
+                StartDate = DateTime.MinValue;
+            }
+        }
+
+        /// <summary>Start of the item's own time span (DateTime.MinValue: none); the offset follows from it.</summary>
         public DateTime StartDate { get; set; }
+
+        /// <summary>Sets the offset so that the item's time span begins at its start date, if it has one.</summary>
+        internal void FollowStartDate(DateTime chartStart)
+        {
+            if (StartDate != DateTime.MinValue)
+            {
+                m_timeOffset = StartDate - chartStart;
+            }
+        }
+
+        /// <summary>The fetched values (X: XDate of the time, Y: value or missing, Tag: quality), in time order.</summary>
+        internal PointPairList Values { get; set; }
 
         /// <summary>Whether the trace is drawn.</summary>
         public bool Visible { get; set; }
@@ -300,37 +371,108 @@ namespace ElleLix.HistClient.UI
             return true;
         }
 
-        /// <summary>The point at the time, with its quality and time as text.</summary>
+        /// <summary>
+        /// The item's value at the time (local, or UTC when its kind says so) as its trace shows it
+        /// (see <see cref="PointAt"/>), with the stored value's quality and the point's time as text;
+        /// the point is null where the trace shows no value.
+        /// </summary>
         public void ValueAtCursor(DateTime time, ref ITrendPoint point, ref string quality, ref string timeText)
         {
+            PointPair stored;
+            point = PointAt(new XDate(time.Kind == DateTimeKind.Utc ? time.ToLocalTime() : time), out stored);
+            if (point != null)
+            {
+                quality = stored.Tag == null ? "" : Convert.ToString(stored.Tag, CultureInfo.InvariantCulture);
+                timeText = ((aaTrendPoint)point).Time.ToString(CultureInfo.CurrentCulture);
+            }
+        }
+
+        /// <summary>
+        /// The value at the time (an XDate) as the trace shows it: a stepped trace holds the last
+        /// stored value at or before the time, a line joins two stored values linearly. Null before
+        /// the first value, at a missing value and without values; stored is the value at or before.
+        /// </summary>
+        internal ITrendPoint PointAt(double x, out PointPair stored)
+        {
+            stored = null;
+            int before = -1;
+            while (before + 1 < Values.Count && Values[before + 1].X <= x)
+            {
+                before++;
+            }
+            if (before < 0 || Values[before].IsMissing)
+            {
+                return null;
+            }
+            stored = Values[before];
+            PointPair next = before + 1 < Values.Count ? Values[before + 1] : null;
+            if (stored.X < x && next != null && !next.IsMissing && !aaChartControl.IsStepped(this))
+            {
+                return new aaTrendPoint(XDate.XLDateToDateTime(x), stored.Y + (next.Y - stored.Y) * (x - stored.X) / (next.X - stored.X));
+            }
+            return new aaTrendPoint(XDate.XLDateToDateTime(stored.X), stored.Y);
+        }
+
+        /// <summary>Whether the item has retrieval settings of its own that reach a request.</summary>
+        internal bool HasOwnRetrievalOptions
+        {
+            get
+            {
+                return m_styleSelection != null || m_retrievalMode.HasValue || m_useAutoCycles.HasValue
+                    || m_useResolution.HasValue || m_cycleCount.HasValue || m_resolution.HasValue;
+            }
         }
 
         /// <summary>Retrieval style of the item.</summary>
-        public string ItemStyleSelection { get; set; }
+        public string ItemStyleSelection
+        {
+            get { return m_styleSelection ?? m_options.StyleSelection; }
+            set { m_styleSelection = value; }
+        }
 
         /// <summary>Retrieval mode of the item.</summary>
-        public aaRetrievalMode ItemRetrievalMode { get; set; }
+        public aaRetrievalMode ItemRetrievalMode
+        {
+            get { return m_retrievalMode ?? m_options.RetrievalMode; }
+            set { m_retrievalMode = value; }
+        }
 
-        /// <summary>The retrieval mode used for the item's data: the item's own.</summary>
+        /// <summary>The retrieval mode used for the item's data: the mode of its retrieval style, else its retrieval mode.</summary>
         public aaRetrievalMode EffectiveRetrievalMode
         {
-            get { return ItemRetrievalMode; }
+            get { return aaChartControl.GetStyleRetrievalMode(ItemStyleSelection) ?? ItemRetrievalMode; }
         }
 
         /// <summary>Maximum number of rows retrieved for the item.</summary>
         public int ItemRowLimit { get; set; }
 
         /// <summary>Whether the number of cycles is chosen from the chart's width.</summary>
-        public bool ItemUseAutoCycles { get; set; }
+        public bool ItemUseAutoCycles
+        {
+            get { return m_useAutoCycles ?? m_options.UseAutoCycles; }
+            set { m_useAutoCycles = value; }
+        }
 
         /// <summary>Whether the resolution is sent instead of the cycle count.</summary>
-        public bool ItemUseResolution { get; set; }
+        public bool ItemUseResolution
+        {
+            get { return m_useResolution ?? m_options.UseResolution; }
+            set { m_useResolution = value; }
+        }
 
         /// <summary>Number of cycles over the time span.</summary>
-        public int ItemCycleCount { get; set; }
+        public int ItemCycleCount
+        {
+            get { return m_cycleCount ?? m_options.CycleCount; }
+            set { m_cycleCount = value; }
+        }
 
         /// <summary>Length of a cycle in milliseconds.</summary>
-        public int ItemResolution { get; set; }
+        public int ItemResolution
+        {
+            get { return m_resolution ?? m_options.Resolution; }
+            set { m_resolution = value; }
+        }
 
         /// <summary>Interpolation between stored values.</summary>
         public aaInterpolationType ItemInterpolationType { get; set; }
