@@ -5,6 +5,7 @@ declare -A EXAMPLES=(
     [dbclient]="$ROOT/examples/aaDBClientExample/bin/Debug/aaDBClientExample.exe \"\$ELLELIX_PG\""
     [tagpicker]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpicker"
     [tagpickerform]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpickerform"
+    [alarms]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"

@@ -1,8 +1,9 @@
 // Does the graphics host's part for one control: creates the control named by the mode, initializes
-// it with a run-time site, shows it docked in a Form, and sends it the run-time events on show and
-// close.
+// it with a run-time site, loads the configuration saved for it (if the mode has one), shows it docked
+// in a Form, and sends it the run-time events on show and close.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.Visualization.Hosting;
@@ -18,6 +19,14 @@ namespace ElleLixHost
             {
                 { "tagpicker", TagPickerModes.CreateTagPicker },
                 { "tagpickerform", TagPickerModes.ShowTagPickerForm },
+                { "alarms", AlarmModes.CreateAlarmClient },
+            };
+
+        /// <summary>The configurations saved for the controls of some modes.</summary>
+        private static readonly Dictionary<string, Func<byte[]>> s_configurations =
+            new Dictionary<string, Func<byte[]>>(StringComparer.OrdinalIgnoreCase)
+            {
+                { "alarms", AlarmModes.SavedConfiguration },
             };
 
         /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>
@@ -42,6 +51,14 @@ namespace ElleLixHost
             if (client != null)
             {
                 client.Initialize(new GraphicSite(false, "ElleLixHost." + args[0]));
+                Func<byte[]> configuration;
+                if (s_configurations.TryGetValue(args[0], out configuration))
+                {
+                    using (BinaryReader reader = new BinaryReader(new MemoryStream(configuration())))
+                    {
+                        client.Load(new BinaryReaderAdapter(reader));
+                    }
+                }
             }
             IRuntimeEvents events = control as IRuntimeEvents;
 

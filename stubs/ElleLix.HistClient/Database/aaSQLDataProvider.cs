@@ -46,8 +46,8 @@ namespace ElleLix.HistClient.Database
         /// <summary>Connects once; false with an error code when that fails.</summary>
         bool TestConnection(out int errorCode);
 
-        /// <summary>Runs a (T-SQL) query and returns its rows in the data set's first table.</summary>
-        DataSet GetSQLDataSet(string sql);
+        /// <summary>Runs a (T-SQL) query with the given values (@p0, @p1, ...) and returns its rows in the data set's first table.</summary>
+        DataSet GetSQLDataSet(string sql, params object[] values);
     }
 
     /// <summary>Runs SQL on the historian database named by ELLELIX_PG.</summary>
@@ -109,11 +109,11 @@ namespace ElleLix.HistClient.Database
             }
         }
 
-        /// <summary>Runs a (T-SQL) query, translated, and returns its rows in the data set's first table.</summary>
-        public DataSet GetSQLDataSet(string sql)
+        /// <summary>Runs a (T-SQL) query, translated, with the given values (@p0, @p1, ...) and returns its rows in the data set's first table.</summary>
+        public DataSet GetSQLDataSet(string sql, params object[] values)
         {
             using (NpgsqlConnection connection = Open())
-            using (NpgsqlCommand command = HistorianDb.Command(connection, HistorianDb.Translate(sql)))
+            using (NpgsqlCommand command = HistorianDb.Command(connection, HistorianDb.Translate(sql), values))
             {
                 DataSet dataSet = new DataSet();
                 dataSet.Tables.Add(HistorianDb.Fill(command, "Table"));

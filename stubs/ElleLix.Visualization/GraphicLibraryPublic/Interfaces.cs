@@ -360,7 +360,24 @@ namespace ElleLix.Visualization.GraphicLibraryPublic
     /// <summary>The kind of application a control or dialog belongs to.</summary>
     public enum ApplicationType
     {
+        /// <summary>The HMI's own windows (the default).</summary>
+        InTouch,
+
         /// <summary>The trend control.</summary>
         aaTrendControl
+    }
+
+    /// <summary>Tells which application a graphic site belongs to.</summary>
+    public static class InTouchApplicationType
+    {
+        /// <summary>The HMI (the default) when the site sits in one of its windows (it offers a container host), else the trend control.</summary>
+        public static ApplicationType GetApplicationType(IGraphicSite site)
+        {
+            if (site != null && site.GetService(typeof(IContainerHost)) != null)
+            {
+                return default(ApplicationType);
+            }
+            return ApplicationType.aaTrendControl;
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace Infragistics.Win.UltraWinGrid
         private int m_activeIndex = -1;
         private bool m_inCurrentCellChanged;
         private bool m_inScroll;
+        private bool m_syncing;
 
         /// <summary>Creates an empty grid.</summary>
         public UltraGridBase()
@@ -443,25 +444,46 @@ namespace Infragistics.Win.UltraWinGrid
                 display[i].m_displayIndex = i;
             }
             m_display = display;
-            RunInternal(() =>
+            bool hadActiveRow = CurrentCellAddress.Y >= 0;
+            m_syncing = true;
+            try
             {
-                if (Columns.Count == 0)
+                RunInternal(() =>
                 {
-                    base.Rows.Clear();
-                }
-                else if (RowCount != display.Count)
-                {
-                    RowCount = display.Count;
-                }
-                ClearSelection();
-                foreach (UltraGridRow row in selected)
-                {
-                    if (row.m_displayIndex >= 0)
+                    if (Columns.Count == 0)
                     {
-                        base.Rows[row.m_displayIndex].Selected = true;
+                        base.Rows.Clear();
                     }
-                }
-            });
+                    else if (RowCount != display.Count)
+                    {
+                        RowCount = display.Count;
+                        if (display.Count > 0 && FirstDisplayedScrollingRowIndex >= display.Count)
+                        {
+                            // The first shown row was removed: show the last page.
+                            int fit = Math.Max((ClientSize.Height - (ColumnHeadersVisible ? ColumnHeadersHeight : 0)) / RowTemplate.Height, 1);
+                            FirstDisplayedScrollingRowIndex = Math.Max(display.Count - fit, 0);
+                        }
+                    }
+                    ClearSelection();
+                    foreach (UltraGridRow row in selected)
+                    {
+                        if (row.m_displayIndex >= 0)
+                        {
+                            base.Rows[row.m_displayIndex].Selected = true;
+                        }
+                    }
+                    // New rows make the DataGridView take a current cell; the grid has no active row
+                    // until the user or the caller picks one.
+                    if (!hadActiveRow && CurrentCell != null)
+                    {
+                        CurrentCell = null;
+                    }
+                });
+            }
+            finally
+            {
+                m_syncing = false;
+            }
             Invalidate();
         }
 
@@ -1038,7 +1060,7 @@ namespace Infragistics.Win.UltraWinGrid
             }
             m_activeIndex = index;
             Invalidate();
-            if (index >= 0)
+            if (index >= 0 && !m_syncing)
             {
                 m_inCurrentCellChanged = true;
                 try

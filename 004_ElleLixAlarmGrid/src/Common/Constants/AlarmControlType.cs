@@ -9,6 +9,14 @@ namespace ElleLix.AlarmGrid.Common.Constants
         RecentAlarmsAndEvents = 2,
         HistoricalAlarms = 3,
         HistoricalEvents = 4,
-        HistoricalAlarmsAndEvents = 5
+        HistoricalAlarmsAndEvents = 5,
+
+        /// <summary>
+        /// The toolkit viewer modes. Their status bar shows the server, database and connection
+        /// state instead of alarm counts.
+        /// </summary>
+        TOOLKITCURRENTALARMVIEWER = 6,
+        TOOLKITINSVIEWER = 7,
+        TOOLKITPTVIEWER = 8
     }
 }

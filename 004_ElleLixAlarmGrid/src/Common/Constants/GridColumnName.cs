@@ -1,7 +1,7 @@
 namespace ElleLix.AlarmGrid.Common.Constants
 {
     /// <summary>
-    /// Values run 0 to 29 in declaration order. Inserting or reordering members shifts every later
+    /// Values run from 0 in declaration order. Inserting or reordering members shifts every later
     /// number and changes any value stored or used as an index.
     /// </summary>
     public enum GridColumnName
@@ -35,6 +35,59 @@ namespace ElleLix.AlarmGrid.Common.Constants
         Quality,
         AlarmID,
         InAlarm,
-        AckState
+        AckState,
+
+        // The columns of the historian's event records (REST and SQL interface), from 30 on.
+        Alarm_ID,
+        Alarm_State,
+        Alarm_Class,
+        Alarm_Type,
+        Alarm_InAlarm,
+        Alarm_Acknowledged,
+        Alarm_Condition,
+        Alarm_LimitString,
+        Alarm_DurationMs,
+        Alarm_UnAckDurationMs,
+        Alarm_IsSilenced,
+        Alarm_OriginationTime,
+        Alarm_IsShelved,
+        Alarm_ShelveStartTime,
+        Alarm_ShelveDurationMs,
+        Alarm_ShelveReason,
+        Alarm_TagType,
+        ShelveDuration,
+        User_NodeName,
+        User_Account,
+        User_Name,
+        User_Agent,
+        Verifier_NodeName,
+        Verifier_Account,
+        Verifier_Name,
+        Verifier_Agent,
+        Source_ProcessVariable,
+        Source_Units,
+        Source_ConditionVariable,
+        Source_Object,
+        Source_HierarchicalObject,
+        Source_Area,
+        Source_HierarchicalArea,
+        Source_Engine,
+        Source_Platform,
+        Provider_NodeName,
+        Provider_InstanceName,
+        Provider_SystemVersion,
+        Provider_ApplicationName,
+        Provider_System,
+        Severity,
+        Comment,
+        EventTime,
+        InTouchType,
+        ID,
+        ReceivedTime,
+        IsAlarm,
+        PreviousValueString,
+        EventTimeUTCOffsetMins,
+        ValueString,
+        TagName
     }
 }

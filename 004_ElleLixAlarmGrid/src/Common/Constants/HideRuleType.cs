@@ -9,6 +9,11 @@ namespace ElleLix.AlarmGrid.Common.Constants
         Group,
         Priority,
         Tag,
-        Record
+        Record,
+
+        /// <summary>
+        /// No rule type: a search for alarms to hide stops at the first match.
+        /// </summary>
+        None
     }
 }

@@ -29,7 +29,7 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public bool IsInstanceExistInMapFile(ref string path)
         {
-            string folder = Environment.ExpandEnvironmentVariables(path ?? "");
+            string folder = ExpandFolder(path);
             string fileName;
             if (!ReadMap(folder).TryGetValue(m_InstanceName, out fileName))
                 return false;
@@ -44,7 +44,7 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public void WriteInstanceIntoMapFile(ref string path)
         {
-            string folder = Environment.ExpandEnvironmentVariables(path ?? "");
+            string folder = ExpandFolder(path);
             Directory.CreateDirectory(folder);
             Dictionary<string, string> map = ReadMap(folder);
             string fileName;
@@ -63,6 +63,22 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// </summary>
         public void Dispose()
         {
+        }
+
+        /// <summary>
+        /// The folder path with environment variables expanded; %localappdata% (a Windows
+        /// variable) is the user's local application data folder where the environment lacks it.
+        /// </summary>
+        private static string ExpandFolder(string path)
+        {
+            const string localAppData = "%localappdata%";
+            string folder = Environment.ExpandEnvironmentVariables(path ?? "");
+            int at = folder.IndexOf(localAppData, StringComparison.OrdinalIgnoreCase);
+            if (at >= 0)
+            {
+                folder = folder.Remove(at, localAppData.Length).Insert(at, Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+            }
+            return folder.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         private static Dictionary<string, string> ReadMap(string folder)

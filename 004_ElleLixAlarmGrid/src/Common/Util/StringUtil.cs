@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Text;
 using ElleLix.AlarmGrid.Common.Localization;
 using ElleLix.AlarmGrid.UI;
+using ElleLix.AlarmGrid.UI.Grid.GridManager;
 
 namespace ElleLix.AlarmGrid.Common.Util
 {
@@ -242,6 +243,24 @@ namespace ElleLix.AlarmGrid.Common.Util
             if (!StateMapping.ContainsKey(localized))
                 StateMapping.Add(localized, state);
             alarm.State = localized;
+        }
+
+        /// <summary>
+        /// Writes the alarm's time, origination time and last change time as the grid shows them:
+        /// in the grid's time zone and time format. An unset time is written as "".
+        /// </summary>
+        public static void UpdatedTimeformatAlarmRecord(Entity.Alarm.Alarm alarm, TimeFormatManager timeFormatManager)
+        {
+            if (alarm == null || timeFormatManager == null)
+                return;
+            alarm.FormattedTime = FormatTime(alarm.Time, timeFormatManager);
+            alarm.FormattedOriginalAlarmTime = FormatTime(alarm.OriginalAlarmTime, timeFormatManager);
+            alarm.FormattedLastChangedTime = FormatTime(alarm.LastChangedTime, timeFormatManager);
+        }
+
+        private static string FormatTime(DateTime time, TimeFormatManager timeFormatManager)
+        {
+            return time == DateTime.MinValue ? "" : timeFormatManager.GetTimeString(time);
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using ElleLix.AlarmGrid.Common.Util;
 using System.Linq;
 using ElleLix.AlarmGrid.Common.Log;
 using Constants = ElleLix.AlarmGrid.Common.Constants;
-using Wonderware.DirectoryIO;
 
 namespace ElleLix.AlarmGrid.Entity.Configuration
 {
@@ -457,10 +456,10 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
 
                     lock (m_XMLFileLock)
                     {
-                        if (mapping.IsInstanceExistInMapFile(ref filefullpath) && LongPathFile.FileExists (filefullpath))
+                        if (mapping.IsInstanceExistInMapFile(ref filefullpath) && File.Exists(filefullpath))
                         {
                             //InstanceID exist in the non-instance section, load the file
-                            FileStream tempStream = LongPathFile.OpenFile (filefullpath, 
+                            FileStream tempStream = File.Open(filefullpath, 
                                 FileMode.Open,  FileAccess.Read, FileShare.Read);
                             XmlReader reader = new XmlTextReader(tempStream) { DtdProcessing = DtdProcessing.Prohibit };
                             try
@@ -541,14 +540,14 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                         mapping.WriteInstanceIntoMapFile(ref filefullpath);
                     }
                     FileStream tempStream;
-                    if (LongPathFile.FileExists(filefullpath))
+                    if (File.Exists(filefullpath))
                     {
                         // Truncating keeps no stale trailing content from a longer earlier save.
-                        tempStream = LongPathFile.OpenFile(filefullpath, FileMode.Truncate, FileAccess.ReadWrite);
+                        tempStream = File.Open(filefullpath, FileMode.Truncate, FileAccess.ReadWrite);
                     }
                     else
                     {
-                        tempStream = LongPathFile.OpenFile(filefullpath, FileMode.CreateNew, FileAccess.ReadWrite);
+                        tempStream = File.Open(filefullpath, FileMode.CreateNew, FileAccess.ReadWrite);
                     }
                     XmlWriter writer = new XmlTextWriter(tempStream, null);
                     try

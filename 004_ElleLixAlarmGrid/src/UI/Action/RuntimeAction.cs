@@ -11,7 +11,6 @@ namespace ElleLix.AlarmGrid.UI.Action
     using SharedUtil = ElleLix.AlarmGrid.UI.Shared.Util;
     using PopupWindow = ElleLix.AlarmGrid.UI.PopupWindow;
     using System.IO;
-    using ElleLix.AlarmGrid.UI.Vo;
     using ElleLix.AlarmGrid.Entity.Alarm;
     using Infragistics.Win.UltraWinGrid;
     using System.Xml;

@@ -11,26 +11,15 @@ using System.Linq;
 using System.Globalization;
 
 using ElleLix.Visualization.GraphicLibraryPublic;
-using ElleLix.AlarmGrid.DataAccess.BrowseAlarms;
 using ElleLix.AlarmGrid.Entity.Configuration;
-using ElleLix.AlarmGrid.Entity.Grid;
-using ElleLix.AlarmGrid.Entity.ContextMenu;
-using ElleLix.AlarmGrid.Entity.QueryFilter;
-using ElleLix.AlarmGrid.Entity.OI;
 using Infragistics.Win.UltraWinGrid;
-using ElleLix.AlarmGrid.UI.Shared.Grid;
-using ElleLix.AlarmGrid.UI.Shared.Wrapper;
-using ElleLix.AlarmGrid.UI.Shared.Manager;
-using ElleLix.AlarmGrid.UI.Shared.Property;
 using ElleLix.AlarmGrid.Common;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.UI.Shared.Util;
 using System.Runtime.Serialization.Json;
-using ElleLix.AlarmGrid.DataAccess.QueryFilter;
 using System.Web;
 using Newtonsoft.Json;
-using ElleLix.AlarmGrid.UI.EAC.Util;
 
 
 
@@ -42,7 +31,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
     /// <summary>
     /// EAC Client.
     /// </summary>
-    [ToolboxItem(typeof(EACToolboxItem))]                
     public partial class AlarmClient : UserControl, INotifyPropertyChanged, IWellKnownClientControl, IRuntimeEvents, IExpressionDataChangeCallback, IUndoRedo
     {
         #region Public Methods(IGRClientControl)

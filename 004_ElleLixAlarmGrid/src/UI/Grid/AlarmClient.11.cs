@@ -13,29 +13,16 @@ using System.Security.Permissions;
 using ElleLix.AlarmGrid.Common;
 using ElleLix.AlarmGrid.Common.Log;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.Common.CLR;
-using ElleLix.AlarmGrid.Common.Configuration;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Entity.Configuration;
-using ElleLix.AlarmGrid.UI.Common;
-using ElleLix.AlarmGrid.UI.Common.Properties;
-using ElleLix.AlarmGrid.DataProvider;
-using ElleLix.AlarmGrid.UI.GridManager;
 using ElleLix.AlarmGrid.UI.PropertyControl;
 using ElleLix.AlarmGrid.UI.Shared;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.UI.Util;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.SmartCardAL;
-using ElleLix.WellKnownClientLibraryPublic;
-using ElleLix.Uaa;
-using ElleLix.Visualization.ExpressionService;
-using ElleLix.ExpressionParser.ExpressionEngine;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
 using ElleLix.AlarmGrid.UI.UnredoEntity;
-using ElleLix.AlarmGrid.UI.Common.Util;
-using ElleLix.AlarmGrid.UI.EditTime;
 using ElleLix.AlarmGrid.UI.Grid;
 
 #endregion
@@ -45,7 +32,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
 	/// <summary>
 	/// Class used for representing the alarm client.
 	/// </summary>
-    [ToolboxItem(typeof(EACToolboxItem))]
     public partial class AlarmClient: System.Windows.Forms.UserControl, INotifyPropertyChanged,
                                       IWellKnownClientControl, 
                                       IRuntimeEvents, 
@@ -568,7 +554,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 // For current and recent modes, the query goes through the AlarmQuery property,
                 // and only when it changed, to avoid a needless requery. Other modes store it
                 // directly in the field without side effects.
-                if (ClientMode <= AlarmControlType.RecentAlarmsAndEvents)
+                if (ClientMode <= (int)AlarmControlType.RecentAlarmsAndEvents)
                 {
                     if (AlarmQuery != value.AlarmQuery)
                         AlarmQuery = value.AlarmQuery;
@@ -809,7 +795,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         // actually uses references.
                         if (IsDistributeAlarm())
                         {
-                            if (GridManager.ReferenceManager.IsStringContainRef(GetQuery()))
+                            if (ReferenceManager.IsStringContainRef(GetQuery()))
                             {
                                 isref = true;
                             }
@@ -842,7 +828,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                             replacedDataValue = ReplaceReferenceQuery(m_SubscribeAlarmQuery);
                             // The substituted query is applied only when no references are left
                             // unresolved. A partly resolved query would be invalid SQL.
-                            if (!GridManager.ReferenceManager.IsStringContainRef(replacedDataValue))
+                            if (!ReferenceManager.IsStringContainRef(replacedDataValue))
                             {
                                 AlarmQuery_Internal = replacedDataValue;
                             }

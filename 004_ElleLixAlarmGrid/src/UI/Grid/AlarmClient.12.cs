@@ -16,16 +16,12 @@ using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.AlarmGrid.Entity.Alarm;
 using ElleLix.AlarmGrid.Entity.Filter;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.Configuration;
-using ElleLix.AlarmGrid.Entity.LicenseValidator;
-using ElleLix.AlarmGrid.UI.Shared.DesktopManager;
-using ElleLix.AlarmGrid.UI.Grid.UserDialog;
 using System.Net;
 using System.Web.Script.Serialization;
 using System.Xml.Serialization;
 using Microsoft.Win32;
 using ElleLix.AlarmGrid.Logic.AlarmManager;
-using ElleLix.AlarmGrid.UI.Grid.Logic.RestConnectionCheck;
+using Constants = ElleLix.AlarmGrid.Common.Constants;
 
 namespace ElleLix.AlarmGrid.UI.Grid
 {

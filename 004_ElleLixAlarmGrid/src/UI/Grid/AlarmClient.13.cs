@@ -18,45 +18,27 @@ using System.Text.RegularExpressions;
 namespace ElleLix.AlarmGrid.UI.Grid
 {
     using AlarmMgrDataProviderCOM;
-    using ElleLix.AlarmGrid.Cache;
-    using ElleLix.AlarmGrid.Cache.AlarmProperties;
     using ElleLix.AlarmGrid.Common;
     using ElleLix.AlarmGrid.Common.Constants;
-    using ElleLix.AlarmGrid.Common.Data;
     using ElleLix.AlarmGrid.Common.Localization;
     using ElleLix.AlarmGrid.Common.Util;
-    using ElleLix.AlarmGrid.DataLayer.Infrastructure;
-    using ElleLix.AlarmGrid.DataLayer.Repository.AlarmQuery;
     using ElleLix.AlarmGrid.Entity;
     using ElleLix.AlarmGrid.Entity.Configuration;
     using ElleLix.AlarmGrid.Entity.Filter;
-    using ElleLix.AlarmGrid.UI.Grid.EventHandler;
     using ElleLix.AlarmGrid.UI.Grid.GridManager;
-    using ElleLix.AlarmGrid.UI.Grid.GridManager.ColumnHandler.ColumnType;
-    using ElleLix.AlarmGrid.UI.Grid.GridSupport;
     using ElleLix.AlarmGrid.UI.Grid.Methods;
     using ElleLix.AlarmGrid.UI.Grid.Properties;
     using ElleLix.AlarmGrid.UI.Shared;
     using ElleLix.AlarmGrid.UI.Shared.Context;
-    using ElleLix.AlarmGrid.UI.Shared.Data;
-    using ElleLix.AlarmGrid.UI.Shared.GridCustomManager;
-    using ElleLix.AlarmGrid.UI.Shared.GridManager;
     using ElleLix.AlarmGrid.UI.Shared.Util;
-    using ElleLix.AlarmGrid.UILib;
-    using ElleLix.AlarmGrid.Utility;
     using ElleLix.Diagnostics;
-    using ElleLix.HistClient.Common;
     using ElleLix.HistClient.Database;
-    using ElleLix.HistClient.ExceptionHandling;
-    using ElleLix.HistClient.Query.Implementation;
     using ElleLix.HistClient.UI;
+    using ElleLix.HistClient.Util;
     using ElleLix.Visualization.GraphicLibraryPublic;
-    using EACConfiguration;
     using GroupLocalization;
     using System.Data;
     using AlarmGrid.Common.Log;
-    using AlarmGrid.Common.Enums;
-    using ElleLix.AlarmGrid.UI.Grid.GridManager.ColumnHandler;
 
     public partial class AlarmClient : UserControl, INotifyPropertyChanged, IWellKnownClientControl, IRuntimeEvents, IExpressionDataChangeCallback, IUndoRedo
     {

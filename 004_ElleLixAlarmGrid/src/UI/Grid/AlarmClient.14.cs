@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.Diagnostics;
 
-using ElleLix.AlarmGrid.UI.Infrastructure;
 using ElleLix.AlarmGrid.UI.Shared;
 using ElleLix.AlarmGrid.UI.Shared.Util;
 using ElleLix.AlarmGrid.Entity.Alarm;
@@ -13,32 +12,20 @@ using ElleLix.AlarmGrid.Common;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Log;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.Logic.Sorting;
 using ElleLix.AlarmGrid.Logic;
-using ElleLix.AlarmGrid.Logic.Grouping;
 using ElleLix.AlarmGrid.Logic.AlarmManager;
-using ElleLix.AlarmGrid.Logic.Tree;
-using ElleLix.AlarmGrid.Logic.Filter;
-using ElleLix.AlarmGrid.Logic.CdaPane;
 
 using AlarmMgrDataProviderCOM;
-using Infragistics.Shared;
 using Infragistics.Win;
-using Infragistics.Win.UltraWinScrollBar;
 using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win.Printing;
 using Infragistics.Win.UltraWinDataSource;
 using ElleLix.Visualization.GraphicLibraryPublic;
-using aaHistDataSetTimeRangeNET;
 using ElleLix.Visualization.SQLPORT;
 using System.Runtime.InteropServices;
-using Resources = ElleLix.AlarmGrid.UI.Shared.Properties.Resources;
 using System.Linq;
-using ElleLix.AlarmGrid.UI.Shared.AlarmManager;
-using ElleLix.AlarmGrid.Common.GradingView;
-using ElleLix.AlarmGrid.UI.Grid.ToolsMenu;
 using System.Security.Policy;
 using System.Collections;
+using Constants = ElleLix.AlarmGrid.Common.Constants;
 
 namespace ElleLix.AlarmGrid.UI.Grid
 {
@@ -49,9 +36,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
             // The query is rejected when it still holds unresolved references, or when the
             // previously subscribed query held references and this one is the "nodata"
             // placeholder; returning false leaves the current subscription and counters untouched.
-            if (GridManager.ReferenceManager.IsStringContainRef(alarmQuery) ||
+            if (ElleLix.AlarmGrid.UI.Grid.GridManager.ReferenceManager.IsStringContainRef(alarmQuery) ||
                 !(string.IsNullOrEmpty(m_SubscribeAlarmQuery) == true ||
-                GridManager.ReferenceManager.IsStringContainRef(m_SubscribeAlarmQuery) == false ||
+                ElleLix.AlarmGrid.UI.Grid.GridManager.ReferenceManager.IsStringContainRef(m_SubscribeAlarmQuery) == false ||
                 alarmQuery.Contains("nodata") == false))
             {
                 string msg = string.Format("Alarm Query contains un resolved references. Ignore submitting Alarm Query: {0}", alarmQuery);

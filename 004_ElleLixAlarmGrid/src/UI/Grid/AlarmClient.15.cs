@@ -1,38 +1,14 @@
-using ElleLix.AlarmEventExtension;
-using ElleLix.AlarmGrid.BLL;
-using ElleLix.AlarmGrid.BLL.ExportTask;
 using ElleLix.AlarmGrid.Common;
 using ElleLix.AlarmGrid.Common.Constants;
-using ElleLix.AlarmGrid.Common.Logging;
-using ElleLix.AlarmGrid.Common.Resource;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.DAL;
-using ElleLix.AlarmGrid.DAL.RowStyler;
-using ElleLix.AlarmGrid.DAL.SessionStore;
 using ElleLix.AlarmGrid.Entity;
 using ElleLix.AlarmGrid.Entity.Configuration;
-using ElleLix.AlarmGrid.Entity.GxpCompliance;
-using ElleLix.AlarmGrid.Entity.PropertyGrid;
-using ElleLix.AlarmGrid.Entity.RuntimeEnum;
-using ElleLix.AlarmGrid.UI.ColumnDropList;
-using ElleLix.AlarmGrid.UI.ColumnFilter;
-using ElleLix.AlarmGrid.UI.DesignChecker;
 using ElleLix.AlarmGrid.UI.GroupLocalization;
-using ElleLix.AlarmGrid.UI.Shared.Dialog;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.UI.TimeRangePickerDialog;
-using ElleLix.AlarmGrid.UI.ToolTips;
-using ElleLix.AsbTrendingStateLib.TrendingInterface.Models;
 using ElleLix.Diagnostics;
-using ElleLix.GRAccess.V1.Client;
 using ElleLix.HistClient.Database;
-using ElleLix.HistClient.TimeRangePicker;
 using ElleLix.HistClient.UI;
-using ElleLix.HistClient.UI.RuntimeUIHelpers;
 using ElleLix.HistClient.Util;
-using ElleLix.Security.PermissionStore;
-using ElleLix.Security.PermissionStore.Tables;
-using ElleLix.Visualization.GraphicLibrary.Shared;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinDataSource;
@@ -53,16 +29,11 @@ using System.Windows.Forms;
 using Timer = System.Windows.Forms.Timer;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
-using AclAce = ElleLix.AlarmGrid.Entity.AccessControlList;
-using Util = ElleLix.AlarmGrid.UI.Shared.Util.Util;
-using aaObjectType = ElleLix.Security.PermissionStore.Tables.aaObjectType;
-using LocHelper = ElleLix.AlarmGrid.UI.GroupLocalization.Localization;
+using Util = ElleLix.AlarmGrid.Common.Util.Util;
 using MessageUtil = ElleLix.AlarmGrid.UI.Shared.Util.MessageUtil;
-using UserType = ElleLix.AlarmGrid.Entity.UserType;
 
 namespace ElleLix.AlarmGrid.UI.Grid
 {
-    [ToolboxItem(typeof(EACToolboxItem))]
     public partial class AlarmClient : UserControl, INotifyPropertyChanged, IWellKnownClientControl, IRuntimeEvents, IExpressionDataChangeCallback, IUndoRedo
     {
         internal void ReBindData()

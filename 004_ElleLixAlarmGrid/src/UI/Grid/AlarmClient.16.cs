@@ -16,9 +16,7 @@ using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.AlarmGrid.UI.PropertyControl;
 using ElleLix.AlarmGrid.UI.Shared;
 using ElleLix.AlarmGrid.UI.Shared.Context;
-using ElleLix.AlarmGrid.Common.Interfaces.Resources;
 using ElleLix.AlarmGrid.UI.Grid.Methods;
-using ElleLix.AlarmGrid.Util;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
@@ -610,7 +608,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         // because this method runs on a worker thread started with BeginInvoke.
                         if (this.InvokeRequired)
                         {
-                            this.Invoke((Action)(() =>
+                            this.Invoke((System.Action)(() =>
                             {
                                 foreach (ElleLix.AlarmGrid.Entity.Alarm.Alarm alarm in alarmList)
                                 {

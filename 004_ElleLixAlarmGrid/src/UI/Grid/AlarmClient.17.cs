@@ -5,16 +5,11 @@ using ElleLix.AlarmGrid.Entity.Alarm;
 
 using ElleLix.AlarmGrid.Logic;
 using ElleLix.AlarmGrid.Logic.AlarmManager;
-using ElleLix.AlarmGrid.Logic.ConfigureManager;
-using ElleLix.AlarmGrid.Logic.GridManager;
-using ElleLix.AlarmGrid.Logic.GridManager.Configuration;
-using ElleLix.AlarmGrid.Logic.SQLiteManager;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
 using ElleLix.AlarmGrid.UI.PropertyControl;
 using ElleLix.AlarmGrid.UI.Shared;
 using ElleLix.AlarmGrid.UI.Shared.Context;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.Security.AuthorizationService.Entity;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using AlarmMgrDataProviderCOM;
 using Infragistics.Win.UltraWinGrid;

@@ -20,6 +20,7 @@ using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
+using Constants = ElleLix.AlarmGrid.Common.Constants;
 
 namespace ElleLix.AlarmGrid.UI.Grid
 {
@@ -288,7 +289,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the alarm query
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.AlarmQuery")]
+        [NeedSerializeAttribute("AlarmControlGrid.AlarmQuery")]
         [Browsable(false)]
         public string AlarmQuery
         {
@@ -475,7 +476,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the operation mode of the Ultra Alarm Control
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.ClientMode")]
+        [NeedSerializeAttribute("AlarmControlGrid.ClientMode")]
         [Browsable(false)]
         public int ClientMode
         {
@@ -687,7 +688,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the current windows domain id
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.Domain")]
+        [NeedSerializeAttribute("AlarmControlGrid.Domain")]
         [Browsable(false)]
         public string Domain
         {
@@ -865,7 +866,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the current window font name
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.Font")]
+        [NeedSerializeAttribute("AlarmControlGrid.Font")]
         [Browsable(false)]
         public string Font
         {
@@ -900,7 +901,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// This property is used to get count of records hidden manually using a script
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.HiddenAlarms")]
+        [NeedSerializeAttribute("AlarmControlGrid.HiddenAlarms")]
         [Browsable(false)]
         public int HiddenAlarms
         {
@@ -917,7 +918,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the maximum number of database records to retireve
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.MaxDatabaseRecords")]
+        [NeedSerializeAttribute("AlarmControlGrid.MaxDatabaseRecords")]
         [Browsable(false)]
         public int MaxDatabaseRecords
         {
@@ -934,7 +935,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the maximum number of rows of data to retireve in total
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.MaxTotalRetrievalCount")]
+        [NeedSerializeAttribute("AlarmControlGrid.MaxTotalRetrievalCount")]
         [Browsable(false)]
         public int MaxTotalRetrievalCount
         {
@@ -951,7 +952,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Gets or sets the new alarm event mode
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.NewAlarmEventMode")]
+        [NeedSerializeAttribute("AlarmControlGrid.NewAlarmEventMode")]
         [Browsable(false)]
         public int NewAlarmEventMode
         {
@@ -971,7 +972,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Property to get or set the query filter properties
         /// </summary>
-        [NeedSerializeAttributeAttribute("AlarmControlGrid.QueryFilters")]
+        [NeedSerializeAttribute("AlarmControlGrid.QueryFilters")]
         [Browsable(false)]
         public FilterProperty QueryFilters
         {

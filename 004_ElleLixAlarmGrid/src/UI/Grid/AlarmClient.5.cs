@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ElleLix.AlarmGrid.Action;
 using ElleLix.AlarmGrid.Common.Log;
-using Infragistics.Shared;
 using Infragistics.Win.UltraWinGrid;
 using ElleLix.AlarmGrid.Common.Util;
 using System.Xml;
@@ -14,17 +12,13 @@ using ElleLix.Visualization.GraphicLibraryPublic;
 using System.Data.Common;
 using System.ComponentModel.Design;
 using System.Data;
-using ElleLix.AlarmGrid.UI.Grid.Interface;
-using ElleLix.AlarmGrid.UI.AcknowledgeComment;
-using ElleLix.AlarmGrid.UI.Grid.Enum;
-using ElleLix.AlarmGrid.UI.Utilities;
 using ElleLix.HistClient.UI;
+using ElleLix.HistClient.Util;
 using Newtonsoft.Json;
 using System.IO;
 using System.Linq;
 using ElleLix.AlarmGrid.UI.Grid.Methods;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
-using ElleLix.Alarm.HistoricalAlarms.UI.Forms;
 
 namespace ElleLix.AlarmGrid.UI.Grid
 {
@@ -682,7 +676,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             XmlElement Password = doc.CreateElement(m_xmlAtt_Password);
             if (string.IsNullOrEmpty(Database.Credentials) && Database.SecurePassword != null)
                 // make sure we convert secure to string before encrypting(it's readonly).
-                Password.InnerText = DesCryptogram.Encryption(Util.Util.SecureToStringConvt(Database.SecurePassword),
+                Password.InnerText = DesCryptogram.Encryption(Util.SecureToStringConvt(Database.SecurePassword),
                     DesCryptogram.DesKeyValue, false);
             else
                 Password.InnerText = DesCryptogram.Encryption(string.Empty, DesCryptogram.DesKeyValue, false);
@@ -913,7 +907,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 XmlElement EndTime = doc.CreateElement(m_xmlElm_EndTime);
                 DateTime endtime;
-                Util.Util.GetCultureDate(TimeSelector.EndDate, out endtime);
+                Util.GetCultureDate(TimeSelector.EndDate, out endtime);
                 EndTime.InnerText = endtime.ToString("yyyy-MM-dd'T'HH:mm:ss");
                 node.AppendChild(EndTime);
             }
@@ -927,7 +921,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (eTime != null)
             {
                 DateTime endtime;
-                Util.Util.GetCultureDate(eTime.InnerText, out endtime);
+                Util.GetCultureDate(eTime.InnerText, out endtime);
                 m_UpdateToCurrentTime = false;
                 m_timerangerpicker.SetEndTime(endtime.ToString());
             }

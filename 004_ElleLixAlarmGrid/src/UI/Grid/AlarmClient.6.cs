@@ -2,17 +2,10 @@ namespace ElleLix.AlarmGrid.UI.Grid
 {
    #region using statements
    using ElleLix.AlarmGrid.Common.Constants;
-   using ElleLix.AlarmGrid.Common.Entity;
-   using ElleLix.AlarmGrid.Common.LogHelper;
-   using ElleLix.AlarmGrid.Common.Properties;
    using ElleLix.AlarmGrid.Common.Util;
    using ElleLix.AlarmGrid.Entity.Configuration;
-   using ElleLix.AlarmGrid.UI.Graphic;
    using ElleLix.AlarmGrid.UI.Grid.GridManager;
    using ElleLix.AlarmGrid.UI.Grid.Properties;
-   using ElleLix.AlarmGrid.UI.Grid.SecurityManager;
-   using ElleLix.AlarmGrid.UI.Grid.VirtualModeManager;
-   using ElleLix.AlarmGrid.UI.Grid.WellKnownEvents;
    using ElleLix.AlarmGrid.UI.Shared;
    using ElleLix.AlarmGrid.UI.Shared.Util;
    using ElleLix.Visualization.GraphicLibraryPublic;
@@ -30,7 +23,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
    using System.Xml.Serialization;
    #endregion
 
-   [ToolboxItem(typeof(EACToolboxItem))]
    public partial class AlarmClient : UserControl, INotifyPropertyChanged, IWellKnownClientControl, IRuntimeEvents, IExpressionDataChangeCallback, IUndoRedo
    {
       #region Load Save
@@ -164,7 +156,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         column.Type = ColumnType.Range;
                      if (type == "Numeric")
                         column.Type = ColumnType.Numeric;
-                     if (type == this.m_xmlElm_Duration)
+                     if (type == m_xmlElm_Duration)
                         column.Type = ColumnType.Duration;
                      if (type == "AlarmState")
                         column.Type = ColumnType.AlarmState;
@@ -226,20 +218,20 @@ namespace ElleLix.AlarmGrid.UI.Grid
                foreach (Column column in MyColumnsList)
                {
                   if (column.ColumnName.Equals("Alarm_OriginationTime", StringComparison.CurrentCultureIgnoreCase)
-                     || column.ColumnName.Equals(ElleLix.AlarmGrid.Entity.Configuration.Column.COLUMN_NAME_RECEIVEDTIME, StringComparison.CurrentCultureIgnoreCase)
-                     || column.ColumnName.Equals(ElleLix.AlarmGrid.Entity.Configuration.Column.COLUMN_NAME_EVENTTIME, StringComparison.CurrentCultureIgnoreCase))
+                     || column.ColumnName.Equals(ConstStrings.ReceivedTime, StringComparison.CurrentCultureIgnoreCase)
+                     || column.ColumnName.Equals(ConstStrings.EventTime, StringComparison.CurrentCultureIgnoreCase))
                   {
                      column.Type = ColumnType.Time;
                   }
 
                   columnsList.Add(column);
 
-                  if (column.ColumnName.Equals(ElleLix.AlarmGrid.Entity.Configuration.Column.COLUMN_NAME_STATE, StringComparison.CurrentCultureIgnoreCase))
+                  if (column.ColumnName.Equals(ConstStrings.STATE, StringComparison.CurrentCultureIgnoreCase))
                   {
                      isStateColumnLoaded = true;        
                   }
-                  else if (column.ColumnName.Equals(ElleLix.AlarmGrid.Entity.Configuration.Column.COLUMN_NAME_INALARM, StringComparison.CurrentCultureIgnoreCase)
-                     || column.ColumnName.Equals(ElleLix.AlarmGrid.Entity.Configuration.Column.COLUMN_NAME_ACKSTATE, StringComparison.CurrentCultureIgnoreCase))
+                  else if (column.ColumnName.Equals(ConstStrings.INALARM, StringComparison.CurrentCultureIgnoreCase)
+                     || column.ColumnName.Equals(ConstStrings.ACKSTATE, StringComparison.CurrentCultureIgnoreCase))
                      isStatusColumnLoaded = true;
                   
                 }
@@ -250,9 +242,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
                {
                   if (isStateColumnLoaded && !isStatusColumnLoaded)
                   {
-                     columnsList.Add(new Column(Column.COLUMN_NAME_INALARM, Column.COLUMN_NAME_INALARM,
+                     columnsList.Add(new Column(ConstStrings.INALARM, ConstStrings.INALARM,
                       ColumnType.String, true, 10, iCounter++));
-                     columnsList.Add(new Column(Column.COLUMN_NAME_ACKSTATE, Column.COLUMN_NAME_ACKSTATE,
+                     columnsList.Add(new Column(ConstStrings.ACKSTATE, ConstStrings.ACKSTATE,
                       ColumnType.String, true, 10, iCounter++));
                   }
                }
@@ -487,8 +479,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
          #region Get Sort Column and Order Indicator
          int count = e.Band.SortedColumns.Count;
 
-         SortColumn sortColumn = new SortColumn(null);
-         SortOrder sortOrder = new SortOrder();
+         Properties.SortColumn sortColumn = new Properties.SortColumn(null);
+         Properties.SortOrder sortOrder = new Properties.SortOrder();
          string sortingRules = string.Empty;
 
          for (int i = 0; i < count; i++)
@@ -637,7 +629,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             # region Verify the visibility of InALarm and AckStateColumn
 
             // For some reason, the elment in list passed was not displayed on grid.
-            if (key.Equals(Column.COLUMN_NAME_INALARM, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible)
+            if (key.Equals(ConstStrings.INALARM, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible)
             {
                c.Order = visiblePosition;
                
@@ -645,7 +637,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                columnsMap.Add(c.ColumnName);
                visiblePosition = visiblePosition + 1;
             }
-            else if (key.Equals(Column.COLUMN_NAME_ACKSTATE, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible)
+            else if (key.Equals(ConstStrings.ACKSTATE, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible)
             {
                c.Order = visiblePosition;
                

@@ -9,88 +9,26 @@ using ElleLix.AlarmGrid.UI.Grid;
 using System.ComponentModel;
 using Infragistics.Win.UltraWinGrid;
 using ElleLix.AlarmGrid.Entity.Configuration;
-using ElleLix.AlarmGrid.Entity.SearchPanel;
 using ElleLix.AlarmGrid.UI.PopupWindow;
-using ElleLix.AlarmGrid.Entity.Resource;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinDataSource;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.UI.Adapter;
-using ElleLix.AlarmGrid.Common.FilterParser;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.AlarmGrid.Entity.Filter;
-using ElleLix.AlarmGrid.Entity.DBAdapter;
-using ElleLix.AlarmGrid.UI.Grid.Dialogs;
-using ElleLix.AlarmGrid.UI.AdapterInterface;
-using ElleLix.Visualization.AlarmManagement;
-using ElleLix.AlarmGrid.Entity.CommonInterfaces;
-using ElleLix.AlarmGrid.UI.PopupWindow.Util;
-using ElleLix.AlarmGrid.Entity.Enum;
 using ElleLix.Visualization.GraphicLibraryPublic;
 
-using ElleLix.AlarmGrid.UI.Grid.QueryEngine;
 using System.Security;
 using ElleLix.Visualization.SQLPORT;
 using ElleLix.SmartCardAL;
 
-using dotnetcore_oidc_service_wrapper;
-using SmartCardAuthentication.Common;
 
 namespace ElleLix.AlarmGrid.UI.Grid
 {
-    [ToolboxItem(typeof(EACToolboxItem))]
     public partial class AlarmClient : UserControl, INotifyPropertyChanged, IWellKnownClientControl, IRuntimeEvents, IExpressionDataChangeCallback, IUndoRedo
     {
-        #region Error Code Member Variable
-        public const Int32 ERROR_LOGON_FAILURE = 1326;
-        public const Int32 DEFAULT_SQLPORT = 1433;
-        #endregion
-        #region Private Member Variable
-        private AlarmStatusManager m_AlarmStatusManager;
-        private HideAlarmManager m_HideAlarmManager;
-        private EACConfiguration eacConfiguration;
-        private EACGrid grdEAC;
-        private AlarmStatusBar staAlarmStatusBar;
-        private System.Data.DataTable m_runtimetable;
-        private System.Data.DataTable m_runtimeFilteredtable;
-        private System.Data.DataTable m_bindedtable;
-        private IGridMgr gridMgr;
-        private Object lockobj;            
-        private List<int> m_previousSelectedRows;
-        private List<int> m_apiSelectedRows;
-        private bool m_ColumnFilterStatus;
-        private bool bFromQueryFav;
-        internal string m_FavoritesName;
-        internal string m_LastRunningFilterName;
-        private string m_RowSelection;
-        internal int m_currentposition = -1;
-        private String serverName;
-        #endregion
-
-        #region Internal Design Time Property
-        internal bool DesignTimeMode { get; set; }
-        internal ColumnsManager ColumnsManager { get; }
-        internal AlarmStatusManager AlarmStatusManager { get; }
-        internal RuntimeBehaviorManager RuntimeBehaviorManager { get; }
-        #endregion
-
-        #region Internal Properties
-        internal String FavoritesName { get; set; }
-        #endregion
-
-        #region Design Time Properties
-        public int MaxDatabaseRecords { get; set; }
-
-        public FilterProperty QueryFilters { get; set; }
-
-        public Database Database { get; set; }
-        public String AuthenticationToken { get; set; }
-        public String ConnectedServer { get; set; }
-        public EACConfiguration.HistorianNode HistorianServerNode{get; set;}
-        #endregion
 
       
 
@@ -551,19 +489,19 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 {
                     MessageUtil.LogTraceMessage("after CreateInitView, return false");
                     
-                    bool adminconnected = NetworkUtil.CheckSQLConnection(domain, server, dbName, "wwAdmin", Util.Util.StringToSecureConvt("wwadmin"), SQLServerAuthenticationMode.SqlServerMode, out sqlMode, out isDbExist, out historianPartner);
+                    bool adminconnected = NetworkUtil.CheckSQLConnection(domain, server, dbName, "wwAdmin", Util.StringToSecureConvt("wwadmin"), SQLServerAuthenticationMode.SqlServerMode, out sqlMode, out isDbExist, out historianPartner);
                     if (!adminconnected)
                     {
                         this.RuntimeBehaviorManager.DisplayErrorMessage(StringUtil.GetErrorMessage("Error_SqlConnection", "wwAdmin"));
                     }
-                    if (!adminconnected || !NetworkUtil.CreateInitView(domain, server, dbName, "wwAdmin", Util.Util.StringToSecureConvt("wwadmin"), SQLServerAuthenticationMode.SqlServerMode, securityControlString))
+                    if (!adminconnected || !NetworkUtil.CreateInitView(domain, server, dbName, "wwAdmin", Util.StringToSecureConvt("wwadmin"), SQLServerAuthenticationMode.SqlServerMode, securityControlString))
                     {
-                        bool wwuserConnected = NetworkUtil.CheckSQLConnection(domain, server, dbName, "wwuser", Util.Util.StringToSecureConvt("wwuser"), SQLServerAuthenticationMode.SqlServerMode, out sqlMode, out isDbExist, out historianPartner);
+                        bool wwuserConnected = NetworkUtil.CheckSQLConnection(domain, server, dbName, "wwuser", Util.StringToSecureConvt("wwuser"), SQLServerAuthenticationMode.SqlServerMode, out sqlMode, out isDbExist, out historianPartner);
                         if (!wwuserConnected)
                         {
                             this.RuntimeBehaviorManager.DisplayErrorMessage(StringUtil.GetErrorMessage("Error_SqlConnection", "wwuser"));
                         }
-                        if (!wwuserConnected || !NetworkUtil.CreateInitView(domain, server, dbName, "wwuser", Util.Util.StringToSecureConvt("wwuser"), SQLServerAuthenticationMode.SqlServerMode, securityControlString))
+                        if (!wwuserConnected || !NetworkUtil.CreateInitView(domain, server, dbName, "wwuser", Util.StringToSecureConvt("wwuser"), SQLServerAuthenticationMode.SqlServerMode, securityControlString))
                         {
                             CreateAlarmDBViewForm m_CreateInitViewForm = new CreateAlarmDBViewForm(this);
                             m_CreateInitViewForm.SetData(authenticationMode.ToString(), domain, server, dbName, userName, password, sqlMode, credentials);
@@ -749,12 +687,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
         private void grdEAC_DoubleClick(object sender, EventArgs e)
         {
             this.OnDoubleClick(e);
-        }
-
-        private struct HistoryBlocksDB
-        {
-            public string Error;
-            public string historianPartner;
         }
 
         private HistoryBlocksDB CheckHistoryBlocksConnectionAsync(String domain, String server, String dbName, String userName, SecureString password, String credentials, SQLServerAuthenticationMode authenticationMode)

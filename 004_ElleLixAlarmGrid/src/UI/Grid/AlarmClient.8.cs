@@ -19,21 +19,11 @@ using Infragistics.Win.UltraWinGrid;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.AlarmGrid.UI.Action;
 using ElleLix.AlarmGrid.UI.Grid.Properties;
-using ElleLix.AlarmGrid.UI.Grid.Alarm.Color;
-using ElleLix.AlarmGrid.UI.Grid.Report;
-using ElleLix.AlarmGrid.UI.Grid.Filter;
-using ElleLix.AlarmGrid.UI.Grid.Sorting;
-using ElleLix.AlarmGrid.UI.Grid.Column;
-using ElleLix.AlarmGrid.UI.Grid.Utility;
-using ElleLix.AlarmGrid.UI.CommonControl.Grid;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.UI.Security;
 using ElleLix.AlarmGrid.UI.PopupWindow;
 using static ElleLix.AlarmGrid.UI.CommonControl.Win32;
-using SMCProxy = ElleLix.AlarmGrid.UI.CommonControl.Win32.SMCProviderProxy;
 using StringUtil = ElleLix.AlarmGrid.Common.Util.StringUtil;
 using Column = ElleLix.AlarmGrid.Entity.Configuration.Column;
-using ElleLix.AlarmGrid.UI.CommonControl.Util;
 using System.Runtime.Serialization.Json;
 
 namespace ElleLix.AlarmGrid.UI.Grid
@@ -72,7 +62,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 // Disable the requery button while connecting
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new Action(() =>
+                    this.Invoke(new System.Action(() =>
                     {
                         staAlarmStatusBar.BtnRequery.Enabled = false;
                     }));

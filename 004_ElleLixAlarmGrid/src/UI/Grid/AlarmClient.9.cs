@@ -11,34 +11,14 @@ using ElleLix.AlarmGrid.UI.Shared;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Log;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.GRAccess;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using System.ComponentModel;
 
 using ElleLix.AlarmGrid.UI.Grid.Properties;
-using ElleLix.AlarmGrid.UI.Grid.AlarmAction;
-using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win.UltraWinTabControl;
-using ElleLix.AlarmGridHistorian.SampleDataProvider;
-using ElleLix.AlarmGrid.UI.Grid.AlarmStatus;
 using ElleLix.AlarmGrid.Common;
-using ElleLix.AlarmGrid.UI.Widgets.AlarmActionDialog;
-using ElleLix.AlarmGrid.UI.Widgets.FlashView;
-using ElleLix.AlarmGrid.ReferenceProvider;
-using ElleLix.AlarmGrid.UI.Grid.ManualTimeSelection;
-using ElleLix.AlarmGrid.UI.Widgets.AlarmListsDisplay;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
-using ElleLix.AlarmGridHistorian;
-using Infragistics.Windows.Helpers;
-using ElleLix.AlarmGrid.WindowSize;
-using ElleLix.AlarmGrid.UI.Grid.GridManager.HelperJson;
-using ElleLix.AlarmGrid.UI.Grid.GridManager.JsonModel;
-using ElleLix.AlarmGrid.UI.Grid.AlarmListsDisplay;
-using ElleLix.AlarmGrid.ReferenceProvider.ClientConfigurarion;
-using ElleLix.AlarmGrid.UI.Shared.Emum;
-using ElleLix.AlarmGrid.WindowSize.SecurityJson;
 
 
 namespace ElleLix.AlarmGrid.UI.Grid
@@ -46,7 +26,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
     /// <summary>
     /// Alarm Client
     /// </summary>
-    [ToolboxItem(typeof(EACToolboxItem))]
     public partial class AlarmClient : UserControl, INotifyPropertyChanged, IWellKnownClientControl, IRuntimeEvents, IExpressionDataChangeCallback,IUndoRedo{
 
         #region private functions
@@ -89,9 +68,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         // Only the part before the first backslash is checked, and only the first
                         // reference found is replaced.
                         String firstColumn = querys[i].Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries)[0];
-                        if (GridManager.ReferenceManager.IsStringContainRef(firstColumn))
+                        if (ReferenceManager.IsStringContainRef(firstColumn))
                         {
-                            refStr = GridManager.ReferenceManager.GetRefString(firstColumn);
+                            refStr = ReferenceManager.GetRefString(firstColumn);
                             refValue = GetRefValue(refStr);
                             // An empty or "nodata" value means the reference is not yet known, so
                             // the placeholder stays as it is and can be filled later.
@@ -103,9 +82,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     }
                     // 3.Replace Filter
                     scope = conditions[1].ToLower();
-                    if (GridManager.ReferenceManager.IsStringContainRef(scope))
+                    if (ReferenceManager.IsStringContainRef(scope))
                     {
-                        refStr = GridManager.ReferenceManager.GetRefString(scope);
+                        refStr = ReferenceManager.GetRefString(scope);
                         refValue = GetRefValue(refStr);
                         if (!String.IsNullOrEmpty(refValue) && !string.Equals(refValue, "nodata", StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -119,9 +98,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 {
                     // 4.Replace Sort
                     scope = conditions[2].ToLower();
-                    if (GridManager.ReferenceManager.IsStringContainRef(scope))
+                    if (ReferenceManager.IsStringContainRef(scope))
                     {
-                        refStr = GridManager.ReferenceManager.GetRefString(scope);
+                        refStr = ReferenceManager.GetRefString(scope);
                         refValue = GetRefValue(refStr);
                         if (!String.IsNullOrEmpty(refValue) && !string.Equals(refValue, "nodata", StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -231,7 +210,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 m_SubscribeAlarmQuery = GetQuery();
                 bool bNeedSubscribeAlarm = false;
-                if (GridManager.ReferenceManager.IsStringContainRef(m_SubscribeAlarmQuery))
+                if (ReferenceManager.IsStringContainRef(m_SubscribeAlarmQuery))
                 {
                     List<String> refStrs = GetAllRefString(m_SubscribeAlarmQuery);
                     int count = refStrs.Count;

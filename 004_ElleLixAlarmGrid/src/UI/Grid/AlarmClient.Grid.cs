@@ -19,14 +19,10 @@ using ElleLix.AlarmGrid.Logic.AlarmManager;
 using ElleLix.AlarmGrid.Logic.RestAccessManager;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
 using ElleLix.AlarmGrid.UI.PropertyControl;
-using ElleLix.AlarmGrid.UI.Utility;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using AlarmMgrDataProviderCOM;
-using GetRuntimeFiltersDelegate = ElleLix.AlarmGrid.UI.Grid.GridManager.ColumnsManager.GetRuntimeFiltersDelegate;
 using System.Threading.Tasks;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.Common.Logging;
-using ElleLix.EAC.Common.EacLoggingHelper;
 #pragma warning disable 1591
 
 namespace ElleLix.AlarmGrid.UI.Grid
@@ -39,26 +35,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
                                         IWellKnownClientControl,
                                          IRuntimeEvents, IExpressionDataChangeCallback, IUndoRedo
     {
-        #region Delegates
-
-        /// <summary>
-        /// Delegate to GetSQLDataSet
-        /// </summary>
-        /// <param name="alarmProvider"></param>
-        /// <param name="sqlScript"></param>
-        /// <param name="eventsTable"></param>
-        private delegate void AlarmListDelegate(ISQLDataProvider alarmProvider, String sqlScript, DataTable eventsTable);
-
-        private delegate Collection<ElleLix.AlarmGrid.Entity.Alarm.SlimEvent> RetrieveAlarmEventsUsingRESTDelegate(ref ConnectStatus statusCode);
-
-        private delegate void FillRESTAlarmInGridDelegate(Collection<ElleLix.AlarmGrid.Entity.Alarm.SlimEvent> composite, ConnectStatus connectStatus);
-        #endregion Delegates
-
-        private enum RequestType
-        {
-            ActiveAlarm,
-        };
-
         /// <summary>
         /// Fills one cell of the virtual data source on demand. Only top-level rows are served, and
         /// each row converts its alarm record once, then reuses the cached Alarm from the row's Tag
@@ -402,7 +378,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                             if (this.InvokeRequired)
                             {
                                 //Invoke Method 
-                                this.Invoke(new Action(() =>
+                                this.Invoke(new System.Action(() =>
                                 {
                                     foreach (SlimEvent item in alarmList)
                                     {
@@ -518,7 +494,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 this.GetAuthenticationMode(), this.m_Domain, m_Database.UserID, m_Database.SecurePassword,
                 this.m_ColumnsManager, this.ClientMode, this.AuthenticationToken);
             // ConnectedServer is updated only after a successful query against the Primary node.
-            if (statusCode == ElleLix.AlarmGrid.Common.Constants.ConnectStatus.Succeeded && HistorianServerNode == EACConfiguration.HistorianNode.Primary)
+            if (statusCode == ElleLix.AlarmGrid.Common.Constants.ConnectStatus.Connected && HistorianServerNode == EACConfiguration.HistorianNode.Primary)
                 ConnectedServer = Database.ServerName;
             return lstAlarms;
         }

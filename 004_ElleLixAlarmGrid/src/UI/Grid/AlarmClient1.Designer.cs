@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.AlarmGrid.Entity.Configuration;
-using ElleLix.AlarmGrid.Entity.Query;
 using ElleLix.AlarmGrid.Entity.Alarm;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
@@ -18,14 +17,10 @@ using ElleLix.AlarmGrid.Common.Util;
 using Infragistics.Win.UltraWinGrid;
 using ElleLix.AlarmGrid.UI.Shared.Context;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.Common.Enumerators;
 using ElleLix.Diagnostics;
-using ElleLix.AlarmGrid.Common.Exceptions;
 
 using Infragistics.Win;
 using Infragistics.Win.UltraWinDataSource;
-using Infragistics.Win.Layout;
-using ElleLix.AlarmGrid.Common.Query;
 using System.Runtime.Serialization.Json;
 
 #endregion Using directives

@@ -5,7 +5,6 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using ElleLix.AlarmGrid.UI.Common;
 using ElleLix.HistClient.Util;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.Common.Constants;
@@ -252,7 +251,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         {
             // The strip is cleared and refilled as a whole. This lets the same label and separator
             // instances move between the current and historical layouts without being added twice.
-            CurrentDispatcher.Invoke(() =>
+            System.Action initStatusBar = () =>
             {
                 this.statusStrip1.Items.Clear();
                 if (DesignTimeMode)
@@ -289,7 +288,11 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         this.BtnRequery.Visible = true;
                     }
                 }
-            });
+            };
+            if (CurrentDispatcher.CheckAccess())
+                initStatusBar();
+            else
+                CurrentDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, initStatusBar);
         }
         #endregion
         public void OnResize(object sender, EventArgs e)
@@ -336,7 +339,10 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
         private void GenerateStatusInfo()
         {
-            CurrentDispatcher.Invoke(Do_GenerateStatusInfo);
+            if (CurrentDispatcher.CheckAccess())
+                Do_GenerateStatusInfo();
+            else
+                CurrentDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, (System.Action)Do_GenerateStatusInfo);
         }
 
         internal void ResetStatusBarOverrideFields()

@@ -748,7 +748,11 @@ namespace ElleLix.AlarmGrid.UI.Grid
             /// <summary>
             /// Partner node
             /// </summary>
-            Partner
+            Partner,
+            /// <summary>
+            /// No node reachable
+            /// </summary>
+            Disconnected
         }
 
         /// <summary>
@@ -1348,7 +1352,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <value>The display name.</value>
         public string DisplayName
         {
-            get { return Properties.Resources.EAC_Name; }
+            get { return ElleLix.AlarmGrid.Properties.Resources.EAC_Name; }
         }
 
         /// <summary>
@@ -1357,7 +1361,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <value>The disabled image.</value>
         public Image DisabledImage
         {
-            get { return Properties.Resources.Alarm_Grid_Disabled_24x24; }
+            get { return ElleLix.AlarmGrid.Properties.Resources.Alarm_Grid_Disabled_24x24; }
         }
         /// <summary>
         /// Gets the enabled image.
@@ -1365,7 +1369,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <value>The enabled image.</value>
         public Image EnabledImage
         {
-            get { return Properties.Resources.Alarm_Grid_24x24; }
+            get { return ElleLix.AlarmGrid.Properties.Resources.Alarm_Grid_24x24; }
         }
     }
 }

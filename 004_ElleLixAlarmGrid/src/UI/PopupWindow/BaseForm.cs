@@ -1,6 +1,5 @@
 using ElleLix;
 using ElleLix.AlarmGrid.UI.Grid;
-using ElleLix.AlarmProvider;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

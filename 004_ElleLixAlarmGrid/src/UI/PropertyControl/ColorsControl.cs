@@ -6,7 +6,6 @@ using System.Drawing.Design;
 
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.Common.Globalization;
 using ElleLix.AlarmGrid.Entity.Configuration;
 using ElleLix.AlarmGrid.UI.Shared.Util;
 using ElleLix.AlarmGrid.UI.CommonControl;

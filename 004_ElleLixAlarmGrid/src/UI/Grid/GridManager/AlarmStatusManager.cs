@@ -1,9 +1,6 @@
 using ElleLix.AlarmGrid.Common.Constants;
-using ElleLix.AlarmGrid.Common.Logger;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.Entity.Configuration;
-using ElleLix.AlarmGrid.UI.Grid.Provider.Provider;
-using ElleLix.GEEventLog;
 using Infragistics.Win.UltraWinGrid;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.AlarmGrid.UI.RuntimeBehavior.ContextMenu;
 namespace ElleLix.AlarmGrid.UI.Grid.GridManager
 {
     public abstract class BaseManager

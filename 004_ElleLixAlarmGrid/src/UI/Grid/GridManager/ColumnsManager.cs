@@ -887,11 +887,11 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 // The Bak columns keep the raw State, Class and Type, but hold the translated
                 // AlarmComment and the TagComment as stored on the alarm, because the comment was
                 // already replaced above.
-                SetColumnValue(row, GridColumnName.StateBak.ToString(), alarm.State);
-                SetColumnValue(row, GridColumnName.ClassBak.ToString(), alarm.Class);
-                SetColumnValue(row, GridColumnName.TypeBak.ToString(), alarm.Type);
-                SetColumnValue(row, GridColumnName.TagCommentBak.ToString(), alarm.TagComment);
-                SetColumnValue(row, GridColumnName.AlarmCommentBak.ToString(), alarm.AlarmComment);
+                SetColumnValue(row, GridColumnNameBak.StateBak.ToString(), alarm.State);
+                SetColumnValue(row, GridColumnNameBak.ClassBak.ToString(), alarm.Class);
+                SetColumnValue(row, GridColumnNameBak.TypeBak.ToString(), alarm.Type);
+                SetColumnValue(row, GridColumnNameBak.TagCommentBak.ToString(), alarm.TagComment);
+                SetColumnValue(row, GridColumnNameBak.AlarmCommentBak.ToString(), alarm.AlarmComment);
 
                 #region Convert Time
 

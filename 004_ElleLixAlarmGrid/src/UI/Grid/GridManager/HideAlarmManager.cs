@@ -6,7 +6,6 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
     using System.Drawing;
     using System.Net;
     using System.Text.RegularExpressions;
-    using Infragistics.Win.UIElements;
     using Infragistics.Win.UltraWinDataSource;
     using Infragistics.Win.UltraWinGrid;
     using Constants = ElleLix.AlarmGrid.Common.Constants;
@@ -40,7 +39,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
         /// Initializes a new instance of the <see cref="HideAlarmManager"/> class.
         /// </summary>
         /// <param name="controlGrid">The control grid.</param>
-        public HideAlarmManager(UI.AlarmClient controlGrid)
+        public HideAlarmManager(UI.Grid.AlarmClient controlGrid)
         {
             this.GridControl = controlGrid;
         }

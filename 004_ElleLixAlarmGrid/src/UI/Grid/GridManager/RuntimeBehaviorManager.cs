@@ -1,8 +1,6 @@
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
-using ElleLix.AlarmGrid.UI.Grid.Provider.Provider;
 using ElleLix.AlarmGrid.UI.Shared.Util;
-using ElleLix.GEEventLog;
 using Infragistics.Win.UltraWinGrid;
 using System;
 using System.Globalization;

@@ -5,6 +5,7 @@ using Infragistics.Win.UltraWinGrid;
 using ElleLix.AlarmGrid.Common;
 using Alarm = ElleLix.AlarmGrid.Entity.Alarm;
 using Convert = System.Convert;
+using Constants = ElleLix.AlarmGrid.Common.Constants;
 
 namespace ElleLix.AlarmGrid.UI.Grid.GridManager
 {

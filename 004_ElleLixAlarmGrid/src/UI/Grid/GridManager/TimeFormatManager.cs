@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Microsoft.Win32;
+using System.Security;
 using System.Security.Permissions;
 using ElleLix.HistClient.Util;
 using ElleLix.AlarmGrid.UI.Shared.Util;

@@ -1,5 +1,4 @@
 using System;
-using ElleLix.GridControl;
 using Infragistics.Win;
 
 namespace ElleLix.AlarmGrid.UI.Grid.Properties

@@ -3,7 +3,6 @@ using System.Windows.Forms.Design;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 
-using ElleLix.GridControl;
 using System;
 
 namespace ElleLix.AlarmGrid.UI.Grid.Properties

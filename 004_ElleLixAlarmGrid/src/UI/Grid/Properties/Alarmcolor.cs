@@ -4,8 +4,6 @@ using System.Drawing.Design;
 using System.Xml;
 using System.Xml.Schema;
 using System.Windows.Forms;
-using ElleLix.GridControl;
-using ElleLix.Serialization;
 using System.Xml.Serialization;
 
 using Infragistics.Win;

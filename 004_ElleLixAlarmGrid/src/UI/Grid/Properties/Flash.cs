@@ -5,8 +5,6 @@ using System.Windows.Forms.Design;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 
-using ElleLix.GridControl;
-using ElleLix.AlarmGrid.UI.Util;
 
 namespace ElleLix.AlarmGrid.UI.Grid.Properties
 {

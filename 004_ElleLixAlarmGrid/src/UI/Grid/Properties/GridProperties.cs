@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.HistClient.UI;
+using ElleLix.HistClient.Util;
 using ElleLix.AlarmGrid.Common.Log;
 using ElleLix.AlarmGrid.UI.Action;
 

@@ -2,7 +2,6 @@ using System;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using ElleLix.AlarmGrid.Common.Constants;
-using ElleLix.Serialization;
 using ElleLix.AlarmGrid.Common.Util;
 
 namespace ElleLix.AlarmGrid.UI.Grid.Properties

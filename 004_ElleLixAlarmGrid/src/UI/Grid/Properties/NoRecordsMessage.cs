@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ElleLix.Serialization;
 using System.Resources;
 using ElleLix.AlarmGrid.Common.Util;
 

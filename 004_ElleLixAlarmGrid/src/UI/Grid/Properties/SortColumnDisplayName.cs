@@ -4,10 +4,8 @@ using System.Resources;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 
-using ElleLix.Serialization;
 
 using ElleLix.AlarmGrid.Common.Constants;
-using ElleLix.AlarmGrid.UI.Util;
 using ElleLix.AlarmGrid.Entity.Configuration;
 
 

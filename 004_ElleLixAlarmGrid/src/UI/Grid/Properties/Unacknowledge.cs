@@ -2,14 +2,11 @@ using System;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
-using ElleLix.GridControl;
 
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 
-using ElleLix.Serialization;
 using System.Resources;
-using ElleLix.AlarmGrid.UI.Util;
 using ElleLix.Visualization.GraphicLibraryPublic;
 
 namespace ElleLix.AlarmGrid.UI.Grid.Properties
