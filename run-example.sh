@@ -6,6 +6,7 @@ declare -A EXAMPLES=(
     [tagpicker]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpicker"
     [tagpickerform]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpickerform"
     [trend]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe trend"
+    [alarms]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"
