@@ -700,6 +700,7 @@ namespace ElleLix.HistClient.UI
             GraphPane pane = m_chart.GraphPane;
             pane.CurveList.Clear();
             pane.GraphObjList.Clear();
+            DrawAnnotations(pane);
             while (pane.YAxisList.Count > 1)
             {
                 pane.YAxisList.RemoveAt(1);
