@@ -7,6 +7,7 @@ install_missing() {
     command -v xvfb-run >/dev/null || need+=(xvfb)
     command -v xauth >/dev/null || need+=(xauth)
     ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || need+=(postgresql)
+    command -v gcc >/dev/null || need+=(gcc)
     if [ ${#need[@]} -gt 0 ]; then
         apt-get update -qq
         DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null

@@ -1,8 +1,16 @@
 // The host's part for the alarm grid: the editor's part (a grid configured at design time and saved)
 // and the viewer's part (a new grid that the host loads with that configuration and runs), showing
 // the current alarms of the alarm manager stand-in's sample file (ellelix-alarms.txt).
+// Options after the mode: --query Q (the saved query), --set NAME=VALUE (a value the host gives an
+// expression, e.g. $Operator or Me.Area), --language LCID (the host switches to that language 5 s
+// after the start; alarm-comments-1031.xml translates to 1031).
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using ElleLix.AlarmGrid;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.Visualization.GraphicLibraryPublic;
@@ -19,7 +27,78 @@ namespace ElleLixHost
         /// <summary>A new alarm grid; the host loads it with SavedConfiguration.</summary>
         public static Control CreateAlarmClient()
         {
-            return new AlarmClient();
+            AlarmClient grid = new AlarmClient();
+            HostLanguage language = new HostLanguage();
+            grid.Startup += delegate
+            {
+                grid.Consumer = language;
+                foreach (string value in Options("--set"))
+                {
+                    int split = value.IndexOf('=');
+                    ((GraphicSite)grid.m_graphicSite).Expressions.SetValue(value.Substring(0, split), value.Substring(split + 1));
+                }
+                foreach (string lcid in Options("--language"))
+                {
+                    Timer timer = new Timer { Interval = 5000 };
+                    timer.Tick += delegate
+                    {
+                        timer.Dispose();
+                        language.Switch(grid, uint.Parse(lcid));
+                    };
+                    timer.Start();
+                }
+            };
+            return grid;
+        }
+
+        /// <summary>The values given to a command-line option.</summary>
+        private static IEnumerable<string> Options(string name)
+        {
+            string[] args = Environment.GetCommandLineArgs();
+            for (int i = 1; i + 1 < args.Length; i++)
+            {
+                if (args[i] == name)
+                {
+                    yield return args[i + 1];
+                }
+            }
+        }
+
+        /// <summary>The host's language and its alarm-comment translation files (alarm-comments-LCID.xml).</summary>
+        private sealed class HostLanguage : IAlarmClientConsumer
+        {
+            private uint m_current = 1033;
+
+            public uint GetDefaultLanguageID()
+            {
+                return 1033;
+            }
+
+            public uint GetCurrentLanguageID()
+            {
+                return m_current;
+            }
+
+            public string GetAlarmTranslationFilePath(int localeId)
+            {
+                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "alarm-comments-" + localeId + ".xml");
+                return File.Exists(file) ? file : "";
+            }
+
+            /// <summary>Switches the grid to a language: its alarm texts and its localizable strings (headers).</summary>
+            public void Switch(AlarmClient grid, uint lcid)
+            {
+                m_current = lcid;
+                grid.Consumer = this;
+                string file = GetAlarmTranslationFilePath((int)lcid);
+                Dictionary<string, string> texts = file.Length == 0 ? new Dictionary<string, string>()
+                    : XDocument.Load(file).Root.Elements("Text").Where(t => t.Attribute("Default") != null)
+                        .ToDictionary(t => (string)t.Attribute("Default"), t => t.Value);
+                Dictionary<int, string> content;
+                ((IWellKnownClientControl)grid).GetLocalizedContent(out content);
+                ((IWellKnownClientControl)grid).SetLocalizedContent(content.ToDictionary(
+                    c => c.Key, c => texts.ContainsKey(c.Value) ? texts[c.Value] : c.Value));
+            }
         }
 
         /// <summary>What the editor saves for the grid: current alarms of the sample query, default columns.</summary>
@@ -31,7 +110,7 @@ namespace ElleLixHost
             {
                 ((IWellKnownClientControl)design).Initialize(new GraphicSite(true, "ElleLixHost.alarms"));
                 design.ClientMode = (int)AlarmControlType.CurrentAlarms;
-                design.AlarmQuery = SampleQuery;
+                design.AlarmQuery = Options("--query").DefaultIfEmpty(SampleQuery).Last();
                 ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
                 writer.Flush();
                 return stream.ToArray();

@@ -159,7 +159,11 @@ namespace ElleLix.Visualization.GraphicLibraryPublic
         /// <summary>No value yet.</summary>
         Initializing,
         /// <summary>Good value.</summary>
-        Good
+        Good,
+        /// <summary>The value cannot be read.</summary>
+        Bad,
+        /// <summary>The value may be stale or out of range.</summary>
+        Uncertain
     }
 
     /// <summary>A value of an expression.</summary>

@@ -1,6 +1,8 @@
 // Stand-in for the graphics host's expression services (IExpressionCreator, IExpressionSubscription):
 // an expression is a reference name; the host sets the value of a name with SetValue, and every
 // active subscription of an expression with that name is told through IExpressionDataChangeCallback.
+// The stand-in serves one application: a name qualified by an application or provider (App:Name)
+// also reads the value the host set for Name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,8 +41,9 @@ namespace ElleLix.Visualization.Hosting
             }
             subscription.Active = true;
             HostExpression.Reading reading;
-            if (subscription.Expression.ExpressionString != null
-                && m_values.TryGetValue(subscription.Expression.ExpressionString, out reading))
+            string name = subscription.Expression.ExpressionString;
+            if (name != null && (m_values.TryGetValue(name, out reading)
+                || m_values.TryGetValue(name.Substring(name.IndexOf(':') + 1), out reading)))
             {
                 subscription.Expression.Current = reading;
                 subscription.Callback.OnExpressionDataChange(subscription.UserData);
@@ -63,15 +66,16 @@ namespace ElleLix.Visualization.Hosting
             m_subscriptions.Remove(handle);
         }
 
-        /// <summary>Sets the value of a reference name with good quality and reports it to the active subscriptions.</summary>
-        public void SetValue(string name, object value)
+        /// <summary>Sets the value of a reference name with its quality and reports it to the active subscriptions.</summary>
+        public void SetValue(string name, object value, DataQuality quality = DataQuality.Good)
         {
-            HostExpression.Reading reading = new HostExpression.Reading(value, DataQuality.Good);
+            HostExpression.Reading reading = new HostExpression.Reading(value, quality);
             m_values[name] = reading;
             foreach (Subscription subscription in new List<Subscription>(m_subscriptions.Values))
             {
-                if (subscription.Active
-                    && string.Equals(subscription.Expression.ExpressionString, name, StringComparison.OrdinalIgnoreCase))
+                string subscribed = subscription.Expression.ExpressionString ?? "";
+                if (subscription.Active && (string.Equals(subscribed, name, StringComparison.OrdinalIgnoreCase)
+                    || subscribed.EndsWith(":" + name, StringComparison.OrdinalIgnoreCase)))
                 {
                     subscription.Expression.Current = reading;
                     subscription.Callback.OnExpressionDataChange(subscription.UserData);
