@@ -1,16 +1,22 @@
 // The host's part for the alarm grid: the editor's part (a grid configured at design time and saved)
 // and the viewer's part (a new grid that the host loads with that configuration and runs), showing
-// the current alarms of the alarm manager stand-in's sample file (ellelix-alarms.txt).
+// the current alarms of the alarm manager stand-in's sample file (ellelix-alarms.txt), or the alarm
+// history of the historian stand-in's database (stubs/historian).
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.UI.Grid;
+using ElleLix.HistClient.Util;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.Visualization.Hosting;
 
 namespace ElleLixHost
 {
-    /// <summary>The mode "alarms".</summary>
+    /// <summary>The modes "alarms" and "alarms-history".</summary>
     public static class AlarmModes
     {
         /// <summary>The groups of the sample file's providers, as an alarm query.</summary>
@@ -32,6 +38,55 @@ namespace ElleLixHost
                 ((IWellKnownClientControl)design).Initialize(new GraphicSite(true, "ElleLixHost.alarms"));
                 design.ClientMode = (int)AlarmControlType.CurrentAlarms;
                 design.AlarmQuery = SampleQuery;
+                ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
+                writer.Flush();
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// What the editor saves for the grid of the mode "alarms-history": historical alarms of
+        /// the last day from the historian stand-in's alarm database, 10 rows a page, read with a
+        /// SQL login (the user and password of ELLELIX_PG). Arguments after the mode change it:
+        /// server=NAME, user=NAME, password=TEXT, hours=N (the last N hours), filter=TEXT (a filter
+        /// on the alarm columns), events (historical events instead of alarms).
+        /// </summary>
+        public static byte[] SavedHistoryConfiguration()
+        {
+            Dictionary<string, string> options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string arg in Environment.GetCommandLineArgs().Skip(2))
+            {
+                int equals = arg.IndexOf('=');
+                options[equals < 0 ? arg : arg.Substring(0, equals)] = equals < 0 ? "" : arg.Substring(equals + 1);
+            }
+            DbConnectionStringBuilder login = new DbConnectionStringBuilder();
+            login.ConnectionString = Environment.GetEnvironmentVariable("ELLELIX_PG") ?? "";
+            string value;
+            using (AlarmClient design = new AlarmClient())
+            using (MemoryStream stream = new MemoryStream())
+            using (BinaryWriter writer = new BinaryWriter(stream))
+            {
+                ((IWellKnownClientControl)design).Initialize(new GraphicSite(true, "ElleLixHost.alarms-history"));
+                design.ClientMode = (int)(options.ContainsKey("events") ? AlarmControlType.HistoricalEvents : AlarmControlType.HistoricalAlarms);
+                design.Database.ServerName = options.TryGetValue("server", out value) ? value : "HISTORIAN1";
+                design.Database.Name = "A2ALMDB";
+                design.Database.Authentication = "SQL Server";
+                design.Database.UserID = options.TryGetValue("user", out value) ? value : login.ContainsKey("Username") ? (string)login["Username"] : "";
+                design.Database.Password = options.TryGetValue("password", out value) ? value : login.ContainsKey("Password") ? (string)login["Password"] : "";
+                design.MaxDatabaseRecords = 10;
+                if (options.TryGetValue("hours", out value))
+                {
+                    design.UpdateToCurrentTime = true;
+                    design.TimeSelector.DurationMS = double.Parse(value) * 3600000;
+                }
+                else
+                {
+                    design.TimeSelector.TimeDuration = (int)aaTimeRangeEnumeration.aaTime_Last24;
+                }
+                if (options.TryGetValue("filter", out value))
+                {
+                    design.QueryFilters.DefaultFilter.FilterCriteria = value;
+                }
                 ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
                 writer.Flush();
                 return stream.ToArray();

@@ -97,13 +97,15 @@ CREATE TABLE AlarmEvent (
 );
 CREATE INDEX AlarmEvent_UTCTime ON AlarmEvent (UTCTime);
 
--- The alarm database's view (SQL path of the alarm grid).
-CREATE VIEW v_NewAlarmEventHistoryInternal AS
+-- The alarm database's detailed alarm history, and the grid's view of it (made as the grid's
+-- view script makes it when it is missing).
+CREATE VIEW v_AlarmEventHistory AS
 SELECT ID AS AlarmID, UTCTime, MilliSec, UTCTime AS TimeLCT, TimeOAT, TagName, TagComment,
        AreaName AS "group", Node, Provider, Priority, Class, Type, State, Value,
        LimitValue AS "limit", Operator, OperatorDomain, OperatorFullName, OperatorNode,
        AlarmComment, User1, User2, User3, AlarmDuration, UnAckDuration
 FROM AlarmEvent;
+CREATE VIEW v_NewAlarmEventHistoryInternal AS SELECT * FROM v_AlarmEventHistory;
 
 -- The historian's event view (alarm grid over the historian's SQL interface).
 CREATE VIEW Events AS
@@ -131,3 +133,8 @@ FROM AlarmEvent;
 CREATE FUNCTION bool_eq_int(boolean, integer) RETURNS boolean
     LANGUAGE sql IMMUTABLE AS 'SELECT $1 = ($2 <> 0)';
 CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bool_eq_int);
+
+-- A login that may read the alarm history but not create views in it (the alarm grid then asks
+-- for a login that may create its view).
+CREATE ROLE alarmviewer LOGIN PASSWORD 'alarmviewer';
+GRANT SELECT ON ALL TABLES IN SCHEMA public TO alarmviewer;

@@ -1,7 +1,7 @@
 -- Sample data of the historian stand-in: tags of each type for two plant areas, a replicated tag,
 -- a private group, and history values and alarms over the last three days, generated here.
 
-INSERT INTO SystemParameter (Name, Value) VALUES ('HistorianVersion', '20.1.000');
+INSERT INTO SystemParameter (Name, Value) VALUES ('HistorianVersion', '20.1.000'), ('HistorianPartner', 'HISTORIAN2');
 
 INSERT INTO Tag (TagName, Description, TagType, IOAddress, HierarchicalName) VALUES
     ('Reactor1.Temp',      'Reactor 1 temperature',      1, '\\PLC1\Reactor1\TT101',  'Plant.Area1.Reactor1.Temp'),
@@ -65,8 +65,9 @@ SELECT ts, 'Batch.Recipe', 'Recipe-' || (extract(epoch FROM ts)::bigint / 3600 %
 FROM generate_series(date_trunc('hour', localtimestamp) - interval '3 days',
                      date_trunc('hour', localtimestamp), interval '1 hour') AS ts;
 
--- Alarms and events: a high alarm on Reactor1.Temp every two hours (raised, then acknowledged)
--- and a shift-change event every eight hours, over the same three days (UTC).
+-- Alarms and events over the same three days (UTC): a high alarm on Reactor1.Temp every two hours
+-- (raised, then acknowledged), a high-high alarm on Reactor2.Pressure every three hours and a
+-- shift-change event every eight hours.
 INSERT INTO AlarmEvent (ID, IsAlarm, UTCTime, MilliSec, TimeOAT, TagName, TagComment, AreaName, Node,
                         Provider, Priority, Class, Type, State, Value, LimitValue, Operator,
                         OperatorDomain, OperatorFullName, OperatorNode, AlarmComment, User1,
@@ -79,6 +80,17 @@ FROM generate_series(date_trunc('hour', now() AT TIME ZONE 'UTC') - interval '3 
                      date_trunc('hour', now() AT TIME ZONE 'UTC'), interval '2 hours') AS ts,
      (VALUES ('UNACK_ALM', interval '0', '', '', '', ''),
              ('ACK_ALM', interval '5 minutes', 'operator1', 'PLANT', 'Operator One', 'NODE1')) AS s (state, delay, operator, domain, fullname, opnode);
+
+-- A high-high pressure alarm on Reactor2.Pressure every three hours, returning to normal unacknowledged.
+INSERT INTO AlarmEvent (ID, IsAlarm, UTCTime, MilliSec, TimeOAT, TagName, TagComment, AreaName, Node,
+                        Provider, Priority, Class, Type, State, Value, LimitValue, AlarmComment, User1,
+                        AlarmDuration, UnAckDuration)
+SELECT md5('hihi' || ts || s.state)::uuid, true, ts + s.delay, 0, ts, 'Reactor2.Pressure',
+       'Reactor 2 pressure', 'Area2', 'NODE2', 'Galaxy', 100, 'VALUE', 'HIHI', s.state, s.value, '9.5',
+       'Pressure high high', 100, extract(epoch FROM s.delay)::bigint * 1000, extract(epoch FROM s.delay)::bigint * 1000
+FROM generate_series(date_trunc('hour', now() AT TIME ZONE 'UTC') - interval '3 days' + interval '30 minutes',
+                     now() AT TIME ZONE 'UTC' - interval '15 minutes', interval '3 hours') AS ts,
+     (VALUES ('UNACK_ALM', interval '0', '9.8'), ('UNACK_RTN', interval '10 minutes', '9.1')) AS s (state, delay, value);
 
 INSERT INTO AlarmEvent (ID, IsAlarm, UTCTime, MilliSec, TimeOAT, TagName, TagComment, AreaName, Node,
                         Provider, Priority, Class, Type, State, Value, AlarmComment, User1)

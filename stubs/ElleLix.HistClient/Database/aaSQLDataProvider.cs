@@ -1,10 +1,16 @@
 // Stand-in for the historian client library's SQL data provider (ElleLix.HistClient.Database):
 // ISQLDataProvider / aaSQLDataProvider run the alarm grid's given T-SQL, translated, on the
-// PostgreSQL database "historian" named by ELLELIX_PG, whatever server and database names are set.
+// PostgreSQL database "historian" named by ELLELIX_PG, whatever database name is set. The server
+// names that answer (before any ",port", ":port" or "\instance") are this computer's names and those
+// in HistorianServers.txt, less the names in the setting ELLELIX_HISTORIAN_DOWN (comma separated);
+// any other name does not resolve.
 // A SQL login (IntegratedSecurity false) is checked by PostgreSQL; integrated security, with or
 // without impersonation, uses ELLELIX_PG's user.
 using System;
 using System.Data;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security;
 using Npgsql;
 
@@ -128,6 +134,17 @@ namespace ElleLix.HistClient.Database
 
         private NpgsqlConnection Open()
         {
+            string host = (ServerName ?? "").Split(',', ':', '\\')[0].Trim();
+            IPAddress address;
+            bool local = host.Length == 0 || host == "." || string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase)
+                || string.Equals(host, Environment.MachineName, StringComparison.OrdinalIgnoreCase)
+                || (IPAddress.TryParse(host, out address) && IPAddress.IsLoopback(address));
+            string[] down = (Environment.GetEnvironmentVariable("ELLELIX_HISTORIAN_DOWN") ?? "").Split(',').Select(n => n.Trim()).ToArray();
+            if (!(local || aaServers.ReadSettings().Contains(host, StringComparer.OrdinalIgnoreCase))
+                || down.Contains(host, StringComparer.OrdinalIgnoreCase))
+            {
+                throw new SocketException((int)SocketError.HostNotFound);
+            }
             return HistorianDb.Open(HistorianDb.ConnectionString(IntegratedSecurity ? null : (UserName ?? ""), Password, LoginTimeout, QueryTimeout));
         }
     }

@@ -410,7 +410,7 @@ namespace ElleLix.HistClient.Database
             }
         }
 
-        private static IEnumerable<string> ReadSettings()
+        internal static IEnumerable<string> ReadSettings()
         {
             // CodeBase is the assembly's own folder even when a test runner runs a shadow copy.
             string folder = Path.GetDirectoryName(new Uri(typeof(aaServers).Assembly.CodeBase).LocalPath);

@@ -689,10 +689,18 @@ namespace Infragistics.Win.UltraWinGrid
             m_grid = grid;
         }
 
-        /// <summary>The region's rectangle (the grid's client area, scroll bars included).</summary>
+        /// <summary>
+        /// The region's rectangle: the grid's client area below the column headers, scroll bars
+        /// included (its top and bottom right corners are where the row scroll bar's arrows stand).
+        /// </summary>
         public Rectangle Rect
         {
-            get { return m_grid.ClientRectangle; }
+            get
+            {
+                Rectangle client = m_grid.ClientRectangle;
+                int header = m_grid.ColumnHeadersVisible ? m_grid.ColumnHeadersHeight : 0;
+                return Rectangle.FromLTRB(client.Left, client.Top + header, client.Right, client.Bottom);
+            }
         }
 
         /// <summary>Scrolls the columns.</summary>

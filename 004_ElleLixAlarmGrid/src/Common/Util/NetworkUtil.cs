@@ -32,16 +32,16 @@ namespace ElleLix.AlarmGrid.Common.Util
 
         /// <summary>
         /// Connects to the database and finds how it holds alarm history. Returns false when the
-        /// connection fails (isDbExist is then true only for a refused log on, where the server
-        /// was reached) or when the database has none of the alarm history views (sqlMode
-        /// Error). historianPartner is the host of the historian's HistorianPartner setting, or
-        /// "" when the database has none.
+        /// connection fails (sqlMode is then Detailed, and isDbExist true only for a refused log
+        /// on, where the server was reached) or when the database has none of the alarm history
+        /// views (sqlMode Error). historianPartner is the host of the historian's HistorianPartner
+        /// setting, or "" when the database has none.
         /// </summary>
         public static bool CheckSQLConnection(string domain, string server, string dbName, string userName,
             SecureString password, SQLServerAuthenticationMode authenticationMode,
             out SQLMode sqlMode, out bool isDbExist, out string historianPartner)
         {
-            sqlMode = SQLMode.Error;
+            sqlMode = SQLMode.Detailed;
             isDbExist = false;
             historianPartner = "";
             using (ISQLDataProvider dataProvider = CreateDataProvider(domain, server, dbName, userName, password, authenticationMode))
@@ -61,6 +61,8 @@ namespace ElleLix.AlarmGrid.Common.Util
                         sqlMode = SQLMode.Detailed;
                     else if (views.Contains(VIEW_CONSOLIDATED))
                         sqlMode = SQLMode.Consolidated;
+                    else
+                        sqlMode = SQLMode.Error;
                 }
                 catch (System.Exception ex)
                 {

@@ -56,7 +56,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 strQueryScript = "select * from Events";
             }
-            else
+            else if (this.MaxTotalRetrievalCount <= 0)
             {
                 strQueryScript = "select * from v_NewAlarmEventHistoryInternal";
             }

@@ -1037,6 +1037,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             // DoNotVerify returns the path even if the folder does not exist yet. WriteListToFile
             // creates it when needed.
             basePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments, System.Environment.SpecialFolderOption.DoNotVerify);
+            if (basePath.Length == 0) basePath = System.IO.Path.GetTempPath();
 
             // The result is CommonDocuments\<company name>\<product name>, and the XML file lives
             // directly inside it.
@@ -1083,9 +1084,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         {
             string partnerForPrimayServer = string.Empty;
             isPrimaryServerExists = false;
-            // This spells the name "EACserver.xml", while the writers use "EACServer.xml". Windows
-            // file names are not case-sensitive, so both refer to the same file.
-            string filePath = System.IO.Path.Combine(GetDataFilePath(), "EACserver.xml");
+            string filePath = System.IO.Path.Combine(GetDataFilePath(), "EACServer.xml");
 
             if (string.IsNullOrEmpty(filePath))
                 return partnerForPrimayServer;
@@ -1136,7 +1135,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 // The scan continues past a match that has no partner element and stops at the
                 // first match that has one.
-                if (string.Equals(server.Attributes["NAME"].Value, primaryServerName))
+                if (string.Equals(server.Attributes["NAME"].Value, primaryServerName, StringComparison.OrdinalIgnoreCase))
                 {
                     isPrimaryServerExists = true;
                     XmlNode partnerNode = server.SelectSingleNode("partner");
