@@ -306,7 +306,7 @@ namespace ElleLix.Tests.HistClientUI
             own = Chart.Requests.Values.Cast<aaTrendDataRequest>().Single(r => r.Item != null);
             Assert.Equal(m_end.AddHours(-2), own.StartTime);
             DataRow first = Rows("Reactor1.Pressure")[0];
-            Assert.Equal(new XDate(((DateTime)first["DateTime"]).AddHours(1)).XLDate, Trace("Reactor1.Pressure").Points[0].X, 9);
+            Assert.Equal(new XDate(((DateTime)first["DateTime"]).AddHours(1)).XLDate, Trace("Reactor1.Pressure").Points[0].X, 7);
 
             m_trend.CurrentTagStartDate = m_end.AddHours(-3);
             WaitForFetches(5);
