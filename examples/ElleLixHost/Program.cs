@@ -21,6 +21,7 @@ namespace ElleLixHost
                 { "tagpickerform", TagPickerModes.ShowTagPickerForm },
                 { "trend", TrendModes.CreateTrend },
                 { "alarms", AlarmModes.CreateAlarmClient },
+                { "alarms-config", AlarmModes.CreateAlarmConfig },
             };
 
         /// <summary>The configurations saved for the controls of some modes.</summary>

@@ -94,8 +94,15 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
         {
             if (m_gridControl == null)
                 return;
+            SaveSortOrder(m_gridControl.SortColumn_Internal, m_gridControl.SortOrder);
+        }
+
+        /// <summary>
+        /// Writes the chosen keys and orders to the given sort columns and orders.
+        /// </summary>
+        internal void SaveSortOrder(Grid.Properties.SortColumn sortColumn, Grid.Properties.SortOrder sortOrder)
+        {
             string[] columns = GetColumnNames();
-            Grid.Properties.SortColumn sortColumn = m_gridControl.SortColumn_Internal;
             // The later keys are cleared first, so the grid never holds one column twice while
             // the keys are written one by one.
             sortColumn.Fourth = string.Empty;
@@ -106,7 +113,6 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
             sortColumn.Third = columns[2];
             sortColumn.Fourth = columns[3];
 
-            Grid.Properties.SortOrder sortOrder = m_gridControl.SortOrder;
             sortOrder.First = cmbFirstOrder.SelectedIndex == ORDER_DESCENDING;
             sortOrder.Second = cmbSecondOrder.SelectedIndex == ORDER_DESCENDING;
             sortOrder.Third = cmbThirdOrder.SelectedIndex == ORDER_DESCENDING;

@@ -226,7 +226,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
             // Time Zone
             attribute = doc.CreateAttribute(XmlTimeZone);
-            attribute.Value = m_TimeZone.TimeZone;
+            // An empty zone (the client's own) stays empty, as in the binary stream.
+            attribute.Value = string.IsNullOrEmpty(m_TimeZone.m_TimeZone) ? string.Empty : m_TimeZone.TimeZone;
             nodeIn.Attributes.SetNamedItem(attribute);
 
             // Time Format
@@ -552,11 +553,18 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 node = node1.SelectSingleNode(XMLColumnDetails);
                 if (node != null)
                 {
+                    // The saved columns are laid over the default ones, which a new run-time grid
+                    // does not have yet.
+                    ConfigInformation config = m_UIContext.GetParameter(ContextKey.ConfigInfo.ToString()) as ConfigInformation;
+                    if (config == null || config.ColumnList == null || config.ColumnList.Count == 0)
+                        GetDefaultColumnList();
                     // The column list is added to the context before the sort columns are loaded
                     // from the same node. Keep this order.
                     List<Column> columnList = (List<Column>)LoadXMLColumnList(node);
                     m_ColumnsManager.AddColumnListToContext(columnList);
                     LoadXMLSortColumns(node);
+                    HideInAlarmAndAckStateColumns();
+                    m_ColumnsManager.BindColumns();
                 }
                 
                 node = node1.SelectSingleNode(XMLQueryFilter);

@@ -13,7 +13,8 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
 {
     /// <summary>
     /// Settings page of the alarm mode: current or historical alarms and events, the alarm query,
-    /// and the historian database with its login and record limit. While the page is open the
+    /// the historian database with its login, record limit and time range, and the default
+    /// acknowledge comment. While the page is open the
     /// chosen mode is kept in the grid's UI context (ContextKey.TempClientModeEntity, counted from
     /// 0) so the other pages follow it; Commit writes the settings to the grid as one undoable
     /// change.
@@ -47,6 +48,10 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
         private TextBox txtDomain;
         private Label lblMaxRecords;
         private TextBox txtMaxRecords;
+        private ElleLix.HistClient.UI.aaTimeRangePicker tmrTimeRange;
+        private CheckBox chkUpdateToCurrentTime;
+        private CheckBox chkDefaultAckComment;
+        private TextBox txtAckComment;
         private IContainer components = null;
 
         /// <summary>
@@ -167,6 +172,10 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             txtPassword.Text = m_Entity.Database.Password;
             txtDomain.Text = m_Entity.Domain;
             txtMaxRecords.Text = m_Entity.MaxDatabaseRecords.ToString();
+            chkUpdateToCurrentTime.Checked = m_Entity.UpdateToCurrentTime;
+            tmrTimeRange.SetStartAndEndTimes(m_Entity.TimeRangePicker.m_StartDate, m_Entity.TimeRangePicker.m_EndDate, m_Entity.TimeRangePicker.TimeDuration);
+            chkDefaultAckComment.Checked = m_Entity.AckComment.UseDefault;
+            txtAckComment.Text = m_Entity.AckComment.DefaultValue;
             m_haserror = false;
         }
 
@@ -191,6 +200,12 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             m_Entity.Database.Password = txtPassword.Text;
             m_Entity.Domain = txtDomain.Text.Trim();
             m_Entity.MaxDatabaseRecords = int.Parse(txtMaxRecords.Text.Trim());
+            m_Entity.UpdateToCurrentTime = chkUpdateToCurrentTime.Checked;
+            tmrTimeRange.GetStartAndEndTimes(out m_Entity.TimeRangePicker.m_StartDate, out m_Entity.TimeRangePicker.m_EndDate);
+            m_Entity.TimeRangePicker.m_TimeDuration = (int)tmrTimeRange.TimeDuration;
+            m_Entity.TimeRangePicker.m_DurationMS = tmrTimeRange.DurationMS;
+            m_Entity.AckComment.UseDefault = chkDefaultAckComment.Checked;
+            m_Entity.AckComment.DefaultValue = txtAckComment.Text;
             m_gridControl.UIContext.DeleteParameter(ContextKey.TempClientModeEntity.ToString());
             m_gridControl.AlarmModeEntity = m_Entity;
             m_Entity = (AlarmModeEntity)m_Entity.Clone();
@@ -204,6 +219,10 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             int records;
             if (!StringUtil.IsInteger(txtMaxRecords.Text.Trim(), out records) || records <= 0)
                 return StringUtil.GetErrorMessage("Error_PositiveInteger", lblMaxRecords.Text.TrimEnd(':'));
+            DateTime start, end;
+            tmrTimeRange.GetStartAndEndTimes(out start, out end);
+            if (start >= end)
+                return StringUtil.GetErrorMessage("Error_Less", start.ToString(), end.ToString());
             return string.Empty;
         }
 
@@ -251,6 +270,10 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.txtDomain = new TextBox();
             this.lblMaxRecords = new Label();
             this.txtMaxRecords = new TextBox();
+            this.tmrTimeRange = new ElleLix.HistClient.UI.aaTimeRangePicker();
+            this.chkUpdateToCurrentTime = new CheckBox();
+            this.chkDefaultAckComment = new CheckBox();
+            this.txtAckComment = new TextBox();
             this.grpDatabase.SuspendLayout();
             this.SuspendLayout();
             resources.ApplyResources(this.lblPageName, "lblPageName");
@@ -291,6 +314,14 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.lblMaxRecords.Name = "lblMaxRecords";
             resources.ApplyResources(this.txtMaxRecords, "txtMaxRecords");
             this.txtMaxRecords.Name = "txtMaxRecords";
+            resources.ApplyResources(this.tmrTimeRange, "tmrTimeRange");
+            this.tmrTimeRange.Name = "tmrTimeRange";
+            resources.ApplyResources(this.chkUpdateToCurrentTime, "chkUpdateToCurrentTime");
+            this.chkUpdateToCurrentTime.Name = "chkUpdateToCurrentTime";
+            resources.ApplyResources(this.chkDefaultAckComment, "chkDefaultAckComment");
+            this.chkDefaultAckComment.Name = "chkDefaultAckComment";
+            resources.ApplyResources(this.txtAckComment, "txtAckComment");
+            this.txtAckComment.Name = "txtAckComment";
             resources.ApplyResources(this.grpDatabase, "grpDatabase");
             this.grpDatabase.Name = "grpDatabase";
             this.grpDatabase.TabStop = false;
@@ -306,6 +337,8 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.grpDatabase.Controls.Add(this.txtDomain);
             this.grpDatabase.Controls.Add(this.lblMaxRecords);
             this.grpDatabase.Controls.Add(this.txtMaxRecords);
+            this.grpDatabase.Controls.Add(this.tmrTimeRange);
+            this.grpDatabase.Controls.Add(this.chkUpdateToCurrentTime);
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Font;
             this.Controls.Add(this.lblPageName);
@@ -314,6 +347,8 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.Controls.Add(this.lblQuery);
             this.Controls.Add(this.txtQuery);
             this.Controls.Add(this.grpDatabase);
+            this.Controls.Add(this.chkDefaultAckComment);
+            this.Controls.Add(this.txtAckComment);
             this.Name = "AlarmModeControl";
             this.grpDatabase.ResumeLayout(false);
             this.grpDatabase.PerformLayout();

@@ -250,7 +250,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
 		/// </summary>
 		public void Validate()
 		{
-
+            m_haserror = !ValidateItems();
 		}
 
 		/// <summary>

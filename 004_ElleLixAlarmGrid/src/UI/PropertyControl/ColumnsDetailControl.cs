@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.Entity.Configuration;
+using ElleLix.AlarmGrid.UI.CommonControl;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.UI.Shared.Util;
 using ElleLix.AlarmGrid.UI.UnredoEntity;
@@ -13,8 +14,8 @@ using ElleLix.Visualization.GraphicLibraryPublic;
 namespace ElleLix.AlarmGrid.UI.PropertyControl
 {
     /// <summary>
-    /// Settings page of the grid's columns: which are shown, their heading texts and widths, in
-    /// the grid's order. Commit writes them, with the grid's sort keys, to the grid as one
+    /// Settings page of the grid's columns: which are shown, their heading texts and widths, their
+    /// order (moved up and down), and the sort keys. Commit writes them to the grid as one
     /// undoable change and binds the columns again.
     /// </summary>
     internal class ColumnsDetailControl : UserControl, IBaseControl, ICustomConfigurationControl
@@ -30,6 +31,9 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
         private DataGridViewTextBoxColumn colName;
         private DataGridViewTextBoxColumn colDisplayName;
         private DataGridViewTextBoxColumn colWidth;
+        private Button btnUp;
+        private Button btnDown;
+        private SortingControl sortingControl;
         private IContainer components = null;
 
         /// <summary>
@@ -133,6 +137,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             {
                 dgColumns.Rows.Add(column.IsVisible, column.ColumnName, column.DisplayName, column.Width.ToString());
             }
+            sortingControl.GridControl = m_gridControl;
             m_haserror = false;
         }
 
@@ -161,6 +166,8 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
                 column.Width = int.Parse(CellText(row, ColumnWidth));
                 column.Order = row.Index;
             }
+            entity.ColumnList.Sort((a, b) => a.Order.CompareTo(b.Order));
+            sortingControl.SaveSortOrder(entity.SortColumn, entity.SortOrder);
             m_gridControl.ColumnsDetailEntity = entity;
             m_gridControl.ColumnsManager.BindColumns();
         }
@@ -188,7 +195,21 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             }
             if (!anyVisible && dgColumns.Rows.Count > 0)
                 return StringUtil.GetErrorMessage("Error_AtLeastOneColumnSelected");
-            return string.Empty;
+            return sortingControl.ValidateSortOrder();
+        }
+
+        /// <summary>
+        /// Moves the current row one place up (step -1) or down (step 1).
+        /// </summary>
+        private void MoveRow(int step)
+        {
+            DataGridViewRow row = dgColumns.CurrentRow;
+            if (row == null || row.Index + step < 0 || row.Index + step >= dgColumns.Rows.Count)
+                return;
+            int index = row.Index + step;
+            dgColumns.Rows.Remove(row);
+            dgColumns.Rows.Insert(index, row);
+            dgColumns.CurrentCell = row.Cells[ColumnName];
         }
 
         /// <summary>
@@ -218,6 +239,9 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.colName = new DataGridViewTextBoxColumn();
             this.colDisplayName = new DataGridViewTextBoxColumn();
             this.colWidth = new DataGridViewTextBoxColumn();
+            this.btnUp = new Button();
+            this.btnDown = new Button();
+            this.sortingControl = new SortingControl();
             ((ISupportInitialize)(this.dgColumns)).BeginInit();
             this.SuspendLayout();
             resources.ApplyResources(this.lblPageName, "lblPageName");
@@ -241,10 +265,21 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.dgColumns.Columns.AddRange(new DataGridViewColumn[] { this.colVisible, this.colName, this.colDisplayName, this.colWidth });
             resources.ApplyResources(this.dgColumns, "dgColumns");
             this.dgColumns.Name = "dgColumns";
+            resources.ApplyResources(this.btnUp, "btnUp");
+            this.btnUp.Name = "btnUp";
+            this.btnUp.Click += delegate { MoveRow(-1); };
+            resources.ApplyResources(this.btnDown, "btnDown");
+            this.btnDown.Name = "btnDown";
+            this.btnDown.Click += delegate { MoveRow(1); };
+            resources.ApplyResources(this.sortingControl, "sortingControl");
+            this.sortingControl.Name = "sortingControl";
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Font;
             this.Controls.Add(this.lblPageName);
             this.Controls.Add(this.dgColumns);
+            this.Controls.Add(this.btnUp);
+            this.Controls.Add(this.btnDown);
+            this.Controls.Add(this.sortingControl);
             this.Name = "ColumnsDetailControl";
             ((ISupportInitialize)(this.dgColumns)).EndInit();
             this.ResumeLayout(false);

@@ -1449,7 +1449,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
       /// </summary>
       public void Validate()
       {
-         this.m_haserror = !this.m_Queries.Validate();
+         this.m_haserror = !this.m_Queries.Validate() || this.m_Queries.Exists(query => string.IsNullOrWhiteSpace(query.FilterName));
       }
 
       /// <summary>
