@@ -8,6 +8,7 @@ declare -A EXAMPLES=(
     [trend]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe trend"
     [alarms]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms"
     [alarms-history]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-history"
+    [alarms-config]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-config"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"

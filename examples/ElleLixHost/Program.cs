@@ -22,6 +22,7 @@ namespace ElleLixHost
                 { "trend", TrendModes.CreateTrend },
                 { "alarms", AlarmModes.CreateAlarmClient },
                 { "alarms-history", AlarmModes.CreateAlarmClient },
+                { "alarms-config", AlarmModes.CreateAlarmConfig },
             };
 
         /// <summary>The configurations saved for the controls of some modes.</summary>
