@@ -823,12 +823,19 @@ namespace AlarmMgrDataProviderCOM
             });
         }
 
-        /// <summary>True if the hidden list has an entry at the index.</summary>
+        /// <summary>The hidden alarm of the subscription at the index (0..hidden count-1); false past the end.</summary>
         public bool GetSupressedAlarmRecord(ref SupressAlarmRecord record, int index)
         {
             lock (AlarmStore.Lock)
             {
-                return index >= 0 && index < m_suppressed.Count;
+                List<AlarmRecord> hidden = Matching().Where(r => m_suppressed.Contains(r.AlarmHandle)).ToList();
+                if (index < 0 || index >= hidden.Count) return false;
+                record.SupressedAlarmHandle = (int)hidden[index].AlarmHandle;
+                record.ProviderName = hidden[index].ProviderName;
+                record.GroupName = hidden[index].GroupName;
+                record.AlarmName = hidden[index].AlarmName;
+                record.Priority = hidden[index].ar_wPri;
+                return true;
             }
         }
 
@@ -840,9 +847,10 @@ namespace AlarmMgrDataProviderCOM
 
         private bool Suppress(List<AlarmRecord> records)
         {
-            foreach (AlarmRecord r in records.Where(r => !m_suppressed.Contains(r.AlarmHandle)))
+            // A record passed by identity only (its GUID) is resolved to the current alarm's handle.
+            foreach (long handle in records.Select(r => m_store.Find(r.ar_AlarmID) != null ? m_store.Find(r.ar_AlarmID).Record.AlarmHandle : r.AlarmHandle))
             {
-                m_suppressed.Add(r.AlarmHandle);
+                if (!m_suppressed.Contains(handle)) m_suppressed.Add(handle);
             }
             m_changeCount++;
             return true;

@@ -182,9 +182,19 @@ namespace AlarmMgrDataProviderCOM
         public long AlarmDuration;
     }
 
-    /// <summary>One manually suppressed (hidden) alarm; the callers read nothing from it.</summary>
+    /// <summary>One manually suppressed (hidden) alarm, as the hidden-alarms dialog lists it.</summary>
     public struct SupressAlarmRecord
     {
+        /// <summary>The handle that UnSupressSupressedAlarm takes.</summary>
+        public int SupressedAlarmHandle;
+        /// <summary>\\node\provider or \provider.</summary>
+        public string ProviderName;
+        /// <summary>Alarm group.</summary>
+        public string GroupName;
+        /// <summary>Tag (alarm) name.</summary>
+        public string AlarmName;
+        /// <summary>Priority 1..999.</summary>
+        public short Priority;
     }
 
     /// <summary>Result of GetActiveAlarmsAsync.</summary>

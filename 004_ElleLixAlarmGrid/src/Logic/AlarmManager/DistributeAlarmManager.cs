@@ -215,6 +215,17 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
 
         public void DismissAlarm(Entity.Alarm.Alarm alarm)
         {   
+            if (String.IsNullOrEmpty(alarm.TagName) || String.IsNullOrEmpty(alarm.Group) || String.IsNullOrEmpty(alarm.Provider))
+            {
+                throw new ArgumentException();
+            }
+            if (String.Equals(alarm.OperatorDomain, Environment.MachineName, StringComparison.InvariantCultureIgnoreCase)) alarm.OperatorDomain = ".";
+            // The alarm travels as a one-record list, which the provider resolves by its GUID.
+            List<AlarmMgrDataProviderCOM.AlarmRecord> records = new List<AlarmMgrDataProviderCOM.AlarmRecord> { AlarmDataHelper.ConvertAlarmToAlarmRecord(alarm) };
+            if (!dataProvider.DismissSelectedAlarms(records, alarm.Operator, alarm.OperatorDomain, alarm.OperatorFullName, alarm.AlarmComment, 1, false))
+            {
+                throw new LogicException();
+            }
         }
 
         public void DismissAlarms(List<Entity.Alarm.Alarm> alarmList)
@@ -544,17 +555,40 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
             return strProvier;
         }
 
+        /// <summary>
+        /// The alarm of the provider's current list whose AlarmID equals query, or null.
+        /// </summary>
         public Entity.Alarm.Alarm QueryAlarm(string query)
         {
+            uint count = 0;
+            if (!dataProvider.SFCreateSnapshot(0, ref count)) return null;
+            for (int i = 0; i < count; i++)
+            {
+                AlarmMgrDataProviderCOM.AlarmRecord record = dataProvider.GetAlarm(i);
+                if (String.Equals(record.ar_AlarmID.ToString(), query, StringComparison.OrdinalIgnoreCase))
+                {
+                    return AlarmDataHelper.ConvertAlarmRecordToAlarm(record);
+                }
+            }
             return null;
         }
 
+        /// <summary>
+        /// Hides (suppresses) the alarm with that GUID. An alarmID not in GUID form throws.
+        /// </summary>
         public void HideAlarmByID(string alarmID)
         {
+            AlarmMgrDataProviderCOM.AlarmRecord record = new AlarmMgrDataProviderCOM.AlarmRecord();
+            record.ar_AlarmID = new Guid(alarmID);
+            this.HideSelectedAlarms(new List<AlarmMgrDataProviderCOM.AlarmRecord> { record }, 1, false);
         }
 
+        /// <summary>
+        /// Hides (suppresses) one alarm, addressed by its GUID.
+        /// </summary>
         public void HideAlarm(Entity.Alarm.Alarm alarm)
         {
+            this.HideAlarmByID(alarm.AlarmID);
         }
 
         /// <summary>

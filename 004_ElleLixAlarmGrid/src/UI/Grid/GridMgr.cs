@@ -1852,7 +1852,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 			if (m_AlarmControlGrid.QueryFilters != null)
 			{
 				if (m_AlarmControlGrid.QueryFilters.GetFilterByName(filtername) != null)
-					m_AlarmControlGrid.FavoritesName = filtername;
+					m_AlarmControlGrid.Favorite = filtername;
 			}
 		}
 

@@ -20,8 +20,8 @@ namespace ElleLix.AlarmGrid.UI.ImageButtonCell
 
         /// <summary>
         /// Gets or sets whether the button can be used; a change resets the state to normal (or
-        /// disabled) and redraws the cell. Setting the same value does nothing, as the grid's
-        /// paint handlers set it on every paint.
+        /// disabled). The cell is not redrawn here: the grid's paint handlers set it on every
+        /// paint, and the grid's handlers invalidate the cell where a change must show at once.
         /// </summary>
         public bool Enabled
         {
@@ -32,12 +32,11 @@ namespace ElleLix.AlarmGrid.UI.ImageButtonCell
                     return;
                 m_Enabled = value;
                 m_ButtonState = value ? PushButtonState.Normal : PushButtonState.Disabled;
-                Redraw();
             }
         }
 
         /// <summary>
-        /// Gets or sets how the button is drawn (normal, hot, pressed); a change redraws the cell.
+        /// Gets or sets how the button is drawn (normal, hot, pressed) at its next paint.
         /// </summary>
         public PushButtonState ButtonState
         {
@@ -47,7 +46,6 @@ namespace ElleLix.AlarmGrid.UI.ImageButtonCell
                 if (m_ButtonState == value)
                     return;
                 m_ButtonState = value;
-                Redraw();
             }
         }
 
@@ -97,15 +95,6 @@ namespace ElleLix.AlarmGrid.UI.ImageButtonCell
                 else
                     ControlPaint.DrawImageDisabled(graphics, m_ButtonImage, x, y, cellStyle.BackColor);
             }
-        }
-
-        /// <summary>
-        /// Asks the grid to draw this cell again.
-        /// </summary>
-        private void Redraw()
-        {
-            if (DataGridView != null && RowIndex >= 0 && ColumnIndex >= 0)
-                DataGridView.InvalidateCell(this);
         }
     }
 }

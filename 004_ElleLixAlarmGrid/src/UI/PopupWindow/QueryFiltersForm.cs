@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 
+using ElleLix.AlarmGrid.Entity.Configuration;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.UI.PropertyControl;
 
@@ -56,8 +59,18 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
         private void btnOK_Click(object sender, EventArgs e)
         {
             queryFiltersControl.SaveData();
-            if (!queryFiltersControl.HasErrors)
-                DialogResult = DialogResult.OK;
+            if (queryFiltersControl.HasErrors)
+                return;
+            // At run time the chosen query and filters are run at once.
+            if (!GridControl.DesignTimeMode)
+            {
+                Filter query = GridControl.QueryFilters.GetSelectedQuery();
+                if (query != null)
+                    GridControl.Favorite = query.FilterName;
+                List<Filter> filters = GridControl.QueryFilters.GetSelectedFilters();
+                GridControl.SelectFilters(filters == null ? "" : string.Join(",", filters.Select(f => f.FilterName)));
+            }
+            DialogResult = DialogResult.OK;
         }
 
         protected override void Dispose(bool disposing)

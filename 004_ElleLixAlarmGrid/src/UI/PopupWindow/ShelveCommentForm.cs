@@ -85,8 +85,7 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
         }
 
         /// <summary>
-        /// Gets the duration in minutes as typed; 0 or empty shelves until unshelved. Empty for an
-        /// unshelve.
+        /// Gets the duration in minutes as typed (more than 0 to shelve). Empty for an unshelve.
         /// </summary>
         public string DurationString
         {
@@ -178,8 +177,9 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
             if (m_bShelveMode)
             {
                 double minutes;
-                if (DurationString.Length > 0 && (!double.TryParse(DurationString, NumberStyles.Float, CultureInfo.CurrentCulture, out minutes) || minutes < 0))
-                    return StringUtil.GetErrorMessage("Error_Decimal");
+                // An empty or zero duration would unshelve (the unshelve path sends no duration).
+                if (!double.TryParse(DurationString, NumberStyles.Float, CultureInfo.CurrentCulture, out minutes) || minutes <= 0)
+                    return StringUtil.GetErrorMessage("SHELVE_DURATION_EMPTY");
                 if (Reason.Length == 0)
                     return StringUtil.GetErrorMessage("SHELVE_REASON_EMPTY");
             }

@@ -128,9 +128,14 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
             CheckAndSubstitueEmptyComment(comment, currentAlarm);
             alarmMatchList.Add(currentAlarm);
          }
+         // Each visible alarm goes by its tag, so the duration and reason apply and an empty
+         // duration (the unshelve path) unshelves.
+         foreach (Alarm.Alarm alarm in alarmMatchList)
+         {
+            ShelveRowsEx(Constants.ShelveRuleType.Tag, alarm.Provider, alarm.Group, alarm.TagName, alarm.Priority, alarm.Priority, comment, duration, reason, 0);
+         }
          if (alarmMatchList.Count > 0)
          {
-            ShelveAlarms(alarmMatchList);
             GridControl.RebindForHide();
          }
       }
