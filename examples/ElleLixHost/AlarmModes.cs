@@ -22,6 +22,63 @@ namespace ElleLixHost
             return new AlarmClient();
         }
 
+        /// <summary>The historian's REST service of the mode "alarms-rest" (its stand-in).</summary>
+        private static HistorianRest.HistorianRestServer s_restService;
+
+        /// <summary>Stops the service of the mode "alarms-rest" when the argument stop=N asks for it.</summary>
+        private static System.Threading.Timer s_restServiceStop;
+
+        /// <summary>
+        /// A new alarm grid for the mode "alarms-rest", after starting the historian's REST service
+        /// (10 events a page). Arguments after the mode: stopped (the service stops at once) or
+        /// stop=N (it stops after N seconds, before the operator's Requery), filter=TEXT (a filter
+        /// on the alarm columns), events (historical events), all (alarms and events).
+        /// </summary>
+        public static Control CreateRestAlarmClient()
+        {
+            string[] args = System.Environment.GetCommandLineArgs();
+            s_restService = new HistorianRest.HistorianRestServer(10);
+            string stop = System.Array.Find(args, a => a.StartsWith("stop="));
+            if (System.Array.IndexOf(args, "stopped") >= 0)
+            {
+                s_restService.Dispose();
+            }
+            else if (stop != null)
+            {
+                s_restServiceStop = new System.Threading.Timer(state => s_restService.Dispose(), null, int.Parse(stop.Substring(5)) * 1000, -1);
+            }
+            return new AlarmClient();
+        }
+
+        /// <summary>
+        /// What the editor saves for the grid of the mode "alarms-rest": historical alarms of the
+        /// last day from the history blocks, read over the historian's REST service.
+        /// </summary>
+        public static byte[] SavedRestConfiguration()
+        {
+            string[] args = System.Environment.GetCommandLineArgs();
+            string filter = System.Array.Find(args, a => a.StartsWith("filter="));
+            using (AlarmClient design = new AlarmClient())
+            using (MemoryStream stream = new MemoryStream())
+            using (BinaryWriter writer = new BinaryWriter(stream))
+            {
+                ((IWellKnownClientControl)design).Initialize(new GraphicSite(true, "ElleLixHost.alarms-rest"));
+                design.Database.ServerName = s_restService.ServerName;
+                design.Database.Name = "History Blocks";
+                design.Database.Authentication = "Windows Integrated";
+                design.ClientMode = (int)(System.Array.IndexOf(args, "events") >= 0 ? AlarmControlType.HistoricalEvents
+                    : System.Array.IndexOf(args, "all") >= 0 ? AlarmControlType.HistoricalAlarmsAndEvents : AlarmControlType.HistoricalAlarms);
+                design.TimeSelector.TimeDuration = (int)ElleLix.HistClient.Util.aaTimeRangeEnumeration.aaTime_Last24;
+                if (filter != null)
+                {
+                    design.QueryFilters.DefaultFilter.FilterCriteria = filter.Substring(7);
+                }
+                ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
+                writer.Flush();
+                return stream.ToArray();
+            }
+        }
+
         /// <summary>What the editor saves for the grid: current alarms of the sample query, default columns.</summary>
         public static byte[] SavedConfiguration()
         {

@@ -44,7 +44,7 @@ namespace ElleLix.Tests.AlarmGrid
             Assert.True(connected);
             Assert.True(dbExists);
             Assert.Equal(SQLMode.Detailed, mode);
-            Assert.Equal("", partner);
+            Assert.Equal("HISTORIAN2", partner);
             Assert.True(NetworkUtil.CreateInitView("", "localhost", "A2ALMDB", "", null,
                 SQLServerAuthenticationMode.WindowsIntegratedMode, "this script is not run"));
         }

@@ -1037,6 +1037,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             // DoNotVerify returns the path even if the folder does not exist yet. WriteListToFile
             // creates it when needed.
             basePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments, System.Environment.SpecialFolderOption.DoNotVerify);
+            if (basePath.Length == 0) basePath = System.IO.Path.GetTempPath();
 
             // The result is CommonDocuments\<company name>\<product name>, and the XML file lives
             // directly inside it.

@@ -46,13 +46,16 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 this.m_statusBar.SetStatusBarType((ElleLix.AlarmGrid.Common.Constants.AlarmControlType)this.GridControl.ClientMode);
                 StatusBarMessages statusBarMsg = (this.GridControl.UIContext.GetParameter(ContextKey.StatuBarMessages.ToString()) as StatusBarMessages);
                 this.m_statusBar.SetLocalizedStatuBarMessages(statusBarMsg);
-                // Toolkit viewers show server, database and connection state. All other modes show
-                // live alarm counts, the query and the filter.
+                // Toolkit viewers and the historical modes show server, database and connection
+                // state. The live modes show alarm counts, the query and the filter.
                 switch (this.GridControl.ClientMode)
                 {
                     case (int)AlarmControlType.TOOLKITCURRENTALARMVIEWER:
                     case (int)AlarmControlType.TOOLKITINSVIEWER:
                     case (int)AlarmControlType.TOOLKITPTVIEWER:
+                    case (int)AlarmControlType.HistoricalAlarms:
+                    case (int)AlarmControlType.HistoricalEvents:
+                    case (int)AlarmControlType.HistoricalAlarmsAndEvents:
                         SetDBAlarmsData();
                         break;
                     default:

@@ -1,0 +1,62 @@
+-- The historian REST service's data dictionary of events (Datadictionary/Event): the properties
+-- of the event records, their captions, descriptions and kinds of value.
+CREATE TABLE EventProperty (
+    PropertyName varchar(64)  PRIMARY KEY,
+    DisplayName  varchar(64)  NOT NULL,
+    Description  varchar(256) NOT NULL DEFAULT '',
+    DataType     varchar(16)  NOT NULL
+);
+
+INSERT INTO EventProperty (PropertyName, DisplayName, Description, DataType) VALUES
+    ('ID', 'ID', 'The identity of the event record.', 'Guid'),
+    ('EventTime', 'Event Time', 'When the event happened.', 'Time'),
+    ('ReceivedTime', 'Received Time', 'When the historian received the event.', 'Time'),
+    ('EventTimeUTCOffsetMins', 'Event Time UTC Offset', 'The offset from UTC of the event time, in minutes.', 'Numeric'),
+    ('IsAlarm', 'Is Alarm', 'True for an alarm, False for an event.', 'Boolean'),
+    ('Severity', 'Severity', 'The severity of the alarm or event.', 'Numeric'),
+    ('Comment', 'Comment', 'The comment of the alarm or event.', 'String'),
+    ('InTouchType', 'Source Type', 'The kind of record as its source names it.', 'String'),
+    ('ValueString', 'Value', 'The value when the event happened.', 'String'),
+    ('PreviousValueString', 'Previous Value', 'The value before the event.', 'String'),
+    ('Alarm_ID', 'Alarm ID', 'The identity of the alarm.', 'Guid'),
+    ('Alarm_State', 'Alarm State', 'The state of the alarm (UNACK_ALM, ACK_RTN, ...).', 'String'),
+    ('Alarm_Class', 'Alarm Class', 'The class of the alarm.', 'String'),
+    ('Alarm_Type', 'Alarm Type', 'The type of the alarm.', 'String'),
+    ('Alarm_TagType', 'Alarm Tag Type', 'The type of the tag in alarm.', 'String'),
+    ('Alarm_InAlarm', 'In Alarm', 'True while the alarm condition holds.', 'String'),
+    ('Alarm_Acknowledged', 'Acknowledged', 'True once the alarm is acknowledged.', 'String'),
+    ('Alarm_Condition', 'Alarm Condition', 'The condition the alarm watches.', 'String'),
+    ('Alarm_LimitString', 'Alarm Limit', 'The limit the value crossed.', 'String'),
+    ('Alarm_OriginationTime', 'Origination Time', 'When the alarm first went into alarm.', 'Time'),
+    ('Alarm_DurationMs', 'Alarm Duration (ms)', 'How long the alarm was in alarm, in milliseconds.', 'Numeric'),
+    ('Alarm_UnAckDurationMs', 'Unacknowledged Duration (ms)', 'How long the alarm stayed unacknowledged, in milliseconds.', 'Numeric'),
+    ('Alarm_IsSilenced', 'Silenced', 'True while the alarm is silenced.', 'String'),
+    ('Alarm_IsShelved', 'Shelved', 'True while the alarm is shelved.', 'String'),
+    ('Alarm_ShelveStartTime', 'Shelve Start Time', 'When the alarm was shelved.', 'Time'),
+    ('Alarm_ShelveDurationMs', 'Shelve Duration (ms)', 'How long the alarm is shelved, in milliseconds.', 'Numeric'),
+    ('Alarm_ShelveReason', 'Shelve Reason', 'Why the alarm was shelved.', 'String'),
+    ('Provider_System', 'Provider', 'The system that reported the record.', 'String'),
+    ('Provider_SystemVersion', 'Provider Version', 'The version of the reporting system.', 'String'),
+    ('Provider_ApplicationName', 'Provider Application', 'The application that reported the record.', 'String'),
+    ('Provider_InstanceName', 'Provider Instance', 'The instance of the reporting application.', 'String'),
+    ('Provider_NodeName', 'Provider Node', 'The computer the record came from.', 'String'),
+    ('Source_ProcessVariable', 'Source Variable', 'The tag or attribute of the record.', 'String'),
+    ('Source_ConditionVariable', 'Source Condition', 'The condition variable of the record.', 'String'),
+    ('Source_Units', 'Source Units', 'The engineering units of the value.', 'String'),
+    ('Source_Object', 'Source Object', 'The object the record belongs to.', 'String'),
+    ('Source_HierarchicalObject', 'Source Object Path', 'The hierarchical name of the object.', 'String'),
+    ('Source_Area', 'Source Area', 'The area (alarm group) of the record.', 'String'),
+    ('Source_HierarchicalArea', 'Source Area Path', 'The hierarchical name of the area.', 'String'),
+    ('Source_Engine', 'Source Engine', 'The engine that hosts the object.', 'String'),
+    ('Source_Platform', 'Source Platform', 'The platform that hosts the engine.', 'String'),
+    ('User_Account', 'User Account', 'The account of the operator.', 'String'),
+    ('User_Name', 'User Name', 'The full name of the operator.', 'String'),
+    ('User_NodeName', 'User Node', 'The computer of the operator.', 'String'),
+    ('User_Agent', 'User Agent', 'The application the operator used.', 'String'),
+    ('Verifier_Account', 'Verifier Account', 'The account of the verifier.', 'String'),
+    ('Verifier_Name', 'Verifier Name', 'The full name of the verifier.', 'String'),
+    ('Verifier_NodeName', 'Verifier Node', 'The computer of the verifier.', 'String'),
+    ('Verifier_Agent', 'Verifier Agent', 'The application the verifier used.', 'String');
+
+-- The partner historian the service names in its settings (SystemParameters).
+INSERT INTO SystemParameter (Name, Value) VALUES ('HistorianPartner', 'HISTORIAN2') ON CONFLICT (Name) DO NOTHING;
