@@ -9,6 +9,7 @@ declare -A EXAMPLES=(
     [alarms]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms"
     [alarms-history]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-history"
     [alarms-config]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-config"
+    [alarms-rest]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-rest"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"

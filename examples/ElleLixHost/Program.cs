@@ -23,6 +23,7 @@ namespace ElleLixHost
                 { "alarms", AlarmModes.CreateAlarmClient },
                 { "alarms-history", AlarmModes.CreateAlarmClient },
                 { "alarms-config", AlarmModes.CreateAlarmConfig },
+                { "alarms-rest", AlarmModes.CreateRestAlarmClient },
             };
 
         /// <summary>The configurations saved for the controls of some modes.</summary>
@@ -31,6 +32,7 @@ namespace ElleLixHost
             {
                 { "alarms", AlarmModes.SavedConfiguration },
                 { "alarms-history", AlarmModes.SavedHistoryConfiguration },
+                { "alarms-rest", AlarmModes.SavedRestConfiguration },
             };
 
         /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>
