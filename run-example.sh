@@ -7,6 +7,7 @@ declare -A EXAMPLES=(
     [tagpickerform]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe tagpickerform"
     [trend]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe trend"
     [alarms]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms"
+    [alarms-recent]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-recent"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"

@@ -21,6 +21,7 @@ namespace ElleLixHost
                 { "tagpickerform", TagPickerModes.ShowTagPickerForm },
                 { "trend", TrendModes.CreateTrend },
                 { "alarms", AlarmModes.CreateAlarmClient },
+                { "alarms-recent", AlarmModes.CreateAlarmClient },
             };
 
         /// <summary>The configurations saved for the controls of some modes.</summary>
@@ -28,6 +29,7 @@ namespace ElleLixHost
             new Dictionary<string, Func<byte[]>>(StringComparer.OrdinalIgnoreCase)
             {
                 { "alarms", AlarmModes.SavedConfiguration },
+                { "alarms-recent", AlarmModes.SavedRecentConfiguration },
             };
 
         /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>

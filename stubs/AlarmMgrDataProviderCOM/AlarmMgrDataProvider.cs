@@ -54,13 +54,13 @@ namespace AlarmMgrDataProviderCOM
 
         #region Subscription
 
-        /// <summary>Subscribes to the alarms of the query (space separated \\node\provider!group!tag terms) in a priority range.</summary>
+        /// <summary>Subscribes to the alarms of the query (space separated \\node\provider!group!tag terms) in a priority range; false if the query is malformed or the alarm list could not be loaded.</summary>
         public bool SubscribeAlarm(int clientId, string clientName, string query, short fromPriority, short toPriority,
             eQueryType queryType, eSortFlags sortFlags, eAlarmFilterState filterState, bool retainHiddenAlarms)
         {
             lock (AlarmStore.Lock)
             {
-                if (!SetQuery(query, fromPriority, toPriority, queryType, filterState)) return false;
+                if (!m_store.Loaded || !SetQuery(query, fromPriority, toPriority, queryType, filterState)) return false;
                 if (!retainHiddenAlarms) m_suppressed.Clear();
                 m_selected.Clear();
                 if (!m_store.Listeners.Contains(this)) m_store.Listeners.Add(this);

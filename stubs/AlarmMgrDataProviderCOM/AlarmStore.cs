@@ -55,19 +55,23 @@ namespace AlarmMgrDataProviderCOM
         private DateTime m_start;
         private DateTime m_done;
         private long m_handle;
+        private string m_path;
 
-        /// <summary>The store, loaded on first use. Callers hold Lock.</summary>
+        /// <summary>False when the data file could not be read: the alarm manager is not running.</summary>
+        public readonly bool Loaded;
+
+        /// <summary>The store, loaded on first use and again when ELLELIX_ALARMS names another file. Callers hold Lock.</summary>
         public static AlarmStore Instance
         {
             get
             {
-                if (m_instance == null)
+                string path = Environment.GetEnvironmentVariable("ELLELIX_ALARMS");
+                if (string.IsNullOrEmpty(path))
                 {
-                    string path = Environment.GetEnvironmentVariable("ELLELIX_ALARMS");
-                    if (string.IsNullOrEmpty(path))
-                    {
-                        path = Path.Combine(Path.GetDirectoryName(typeof(AlarmStore).Assembly.Location), "ellelix-alarms.txt");
-                    }
+                    path = Path.Combine(Path.GetDirectoryName(typeof(AlarmStore).Assembly.Location), "ellelix-alarms.txt");
+                }
+                if (m_instance == null || m_instance.m_path != path)
+                {
                     m_instance = new AlarmStore(path);
                 }
                 return m_instance;
@@ -76,6 +80,7 @@ namespace AlarmMgrDataProviderCOM
 
         private AlarmStore(string path)
         {
+            m_path = path;
             m_start = DateTime.Now;
             m_done = m_start;
             if (!File.Exists(path))
@@ -108,6 +113,7 @@ namespace AlarmMgrDataProviderCOM
                     Logger.LogWarning("AlarmMgrDataProvider: line not understood: " + line + " (" + ex.Message + ")");
                 }
             }
+            Loaded = true;
             m_steps.Sort((a, b) => a.Item1.CompareTo(b.Item1));
             foreach (var step in m_steps.Where(s => s.Item1 < 0).ToList())
             {
