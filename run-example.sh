@@ -10,6 +10,7 @@ declare -A EXAMPLES=(
     [alarms-history]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-history"
     [alarms-config]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-config"
     [alarms-rest]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-rest"
+    [alarms-recent]="$ROOT/examples/ElleLixHost/bin/Debug/ElleLixHost.exe alarms-recent"
 )
 if [ -z "$1" ] || [ -z "${EXAMPLES[$1]}" ]; then
     echo "usage: $0 NAME [ARGS]"

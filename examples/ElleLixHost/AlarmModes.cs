@@ -1,6 +1,7 @@
 // The host's part for the alarm grid: the editor's part (a grid configured at design time and saved)
 // and the viewer's part (a new grid that the host loads with that configuration and runs), showing
-// the current alarms of the alarm manager stand-in's sample file (ellelix-alarms.txt), or the alarm
+// the current alarms (in "alarms-recent": the recent alarms and events) of the alarm manager
+// stand-in's sample file (ellelix-alarms.txt), or the alarm
 // history of the historian stand-in's database (stubs/historian).
 // Options after the mode "alarms": --query Q (the saved query), --set NAME=VALUE (a value the host
 // gives an expression, e.g. $Operator or Me.Area), --language LCID (the host switches to that language
@@ -22,7 +23,7 @@ using ElleLix.Visualization.Hosting;
 
 namespace ElleLixHost
 {
-    /// <summary>The modes "alarms", "alarms-history", "alarms-rest" and "alarms-config".</summary>
+    /// <summary>The modes "alarms", "alarms-recent", "alarms-history", "alarms-rest" and "alarms-config".</summary>
     public static class AlarmModes
     {
         /// <summary>The groups of the sample file's providers, as an alarm query.</summary>
@@ -326,16 +327,28 @@ namespace ElleLixHost
             }
         }
 
-        /// <summary>What the editor saves for the grid: current alarms of the sample query, default columns.</summary>
+        /// <summary>What the editor saves for the grid: current alarms of the sample query, default columns, unacknowledged alarms flashing.</summary>
         public static byte[] SavedConfiguration()
+        {
+            return SavedConfiguration(AlarmControlType.CurrentAlarms);
+        }
+
+        /// <summary>The mode "alarms-recent": the same grid showing the recent alarms and events.</summary>
+        public static byte[] SavedRecentConfiguration()
+        {
+            return SavedConfiguration(AlarmControlType.RecentAlarmsAndEvents);
+        }
+
+        private static byte[] SavedConfiguration(AlarmControlType mode)
         {
             using (AlarmClient design = new AlarmClient())
             using (MemoryStream stream = new MemoryStream())
             using (BinaryWriter writer = new BinaryWriter(stream))
             {
                 ((IWellKnownClientControl)design).Initialize(new GraphicSite(true, "ElleLixHost.alarms"));
-                design.ClientMode = (int)AlarmControlType.CurrentAlarms;
+                design.ClientMode = (int)mode;
                 design.AlarmQuery = Options("--query").DefaultIfEmpty(SampleQuery).Last();
+                design.FlashUnAckAlarms = true;
                 ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
                 writer.Flush();
                 return stream.ToArray();

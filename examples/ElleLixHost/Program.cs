@@ -24,6 +24,7 @@ namespace ElleLixHost
                 { "alarms-history", AlarmModes.CreateAlarmClient },
                 { "alarms-config", AlarmModes.CreateAlarmConfig },
                 { "alarms-rest", AlarmModes.CreateRestAlarmClient },
+                { "alarms-recent", AlarmModes.CreateAlarmClient },
             };
 
         /// <summary>The configurations saved for the controls of some modes.</summary>
@@ -33,6 +34,7 @@ namespace ElleLixHost
                 { "alarms", AlarmModes.SavedConfiguration },
                 { "alarms-history", AlarmModes.SavedHistoryConfiguration },
                 { "alarms-rest", AlarmModes.SavedRestConfiguration },
+                { "alarms-recent", AlarmModes.SavedRecentConfiguration },
             };
 
         /// <summary>Hosts the control named by args[0]; with no or an unknown name prints the modes.</summary>

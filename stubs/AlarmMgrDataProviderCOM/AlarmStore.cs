@@ -57,6 +57,9 @@ namespace AlarmMgrDataProviderCOM
         private long m_handle;
         private readonly string m_path;
 
+        /// <summary>False when the data file could not be read: the alarm manager is not running.</summary>
+        public readonly bool Loaded;
+
         /// <summary>The store, loaded on first use and again when ELLELIX_ALARMS names another file. Callers hold Lock.</summary>
         public static AlarmStore Instance
         {
@@ -110,6 +113,7 @@ namespace AlarmMgrDataProviderCOM
                     Logger.LogWarning("AlarmMgrDataProvider: line not understood: " + line + " (" + ex.Message + ")");
                 }
             }
+            Loaded = true;
             m_steps.Sort((a, b) => a.Item1.CompareTo(b.Item1));
             foreach (var step in m_steps.Where(s => s.Item1 < 0).ToList())
             {
