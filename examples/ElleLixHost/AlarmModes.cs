@@ -4,7 +4,8 @@
 // history of the historian stand-in's database (stubs/historian).
 // Options after the mode "alarms": --query Q (the saved query), --set NAME=VALUE (a value the host
 // gives an expression, e.g. $Operator or Me.Area), --language LCID (the host switches to that language
-// 5 s after the start; alarm-comments-1031.xml translates to 1031).
+// 5 s after the start; alarm-comments-1031.xml translates to 1031), --sign (acknowledge, dismiss and
+// shelve ask for a signature: a user of the sign-in stand-in's ellelix-users.txt and its password).
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -336,6 +337,7 @@ namespace ElleLixHost
                 ((IWellKnownClientControl)design).Initialize(new GraphicSite(true, "ElleLixHost.alarms"));
                 design.ClientMode = (int)AlarmControlType.CurrentAlarms;
                 design.AlarmQuery = Options("--query").DefaultIfEmpty(SampleQuery).Last();
+                design.AckSignature.Required = design.RequiresShelveSignature = Environment.GetCommandLineArgs().Contains("--sign");
                 ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
                 writer.Flush();
                 return stream.ToArray();

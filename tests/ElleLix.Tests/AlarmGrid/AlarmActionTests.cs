@@ -25,7 +25,7 @@ namespace ElleLix.Tests.AlarmGrid
             "alarm||Plant|Tanks|T2.LevelLo|LO|VALUE|900|1|1|0|t|d|raise@-100 rtn@-50\n";
 
         /// <summary>A grid saved in the editor with the query of both groups, then loaded, started and shown by a viewer form.</summary>
-        private sealed class Hosted : IDisposable
+        internal sealed class Hosted : IDisposable
         {
             public readonly Form Form = new Form();
             public readonly AlarmClient Grid = new AlarmClient();

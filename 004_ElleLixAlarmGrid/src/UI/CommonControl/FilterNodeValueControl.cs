@@ -4,11 +4,13 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
     using System.ComponentModel;
     using System.Windows.Forms;
 
+    using ElleLix.AlarmGrid.Common.Util;
     using ElleLix.AlarmGrid.Entity.Filter;
+    using ElleLix.AlarmGrid.UI.Shared.Util;
 
     /// <summary>
     /// Shows the value of one condition of a filter tree and writes an edited value back to the
-    /// condition when the box is left.
+    /// condition when the box is left, if the condition's column takes it.
     /// </summary>
     internal class FilterNodeValueControl : UserControl
     {
@@ -46,12 +48,29 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
         }
 
         /// <summary>
-        /// Writes the box's text to the condition.
+        /// Writes the box's text to the condition when the condition's column takes it (an empty
+        /// value is taken); otherwise reports it and returns false, leaving the condition as it was.
         /// </summary>
-        private void txtValue_Validated(object sender, EventArgs e)
+        public bool ApplyValue()
         {
-            if (m_CurrentNode != null && m_CurrentNode.NodeValue != txtValue.Text)
-                m_CurrentNode.NodeValue = txtValue.Text;
+            if (m_CurrentNode == null || m_CurrentNode.NodeValue == txtValue.Text)
+                return true;
+            string value = txtValue.Text.Replace("'", "").Trim();
+            if (value.Length > 0 && m_CurrentNode.Validation != null && !m_CurrentNode.Validation.Validate((object)value))
+            {
+                MessageUtil.DisplayErrorDialog(StringUtil.GetErrorMessage("Error_InvalidFilterCriteria"));
+                return false;
+            }
+            m_CurrentNode.NodeValue = txtValue.Text;
+            return true;
+        }
+
+        /// <summary>
+        /// Keeps the focus in the box while its text is not a value of the condition's column.
+        /// </summary>
+        private void txtValue_Validating(object sender, CancelEventArgs e)
+        {
+            e.Cancel = !ApplyValue();
         }
 
         protected override void Dispose(bool disposing)
@@ -73,7 +92,7 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
             this.lblValue.Name = "lblValue";
             resources.ApplyResources(this.txtValue, "txtValue");
             this.txtValue.Name = "txtValue";
-            this.txtValue.Validated += new EventHandler(this.txtValue_Validated);
+            this.txtValue.Validating += new CancelEventHandler(this.txtValue_Validating);
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Font;
             this.Controls.Add(this.lblValue);

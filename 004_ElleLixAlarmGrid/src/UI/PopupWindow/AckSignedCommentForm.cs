@@ -94,6 +94,8 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow {
         public AckSignedCommentForm(bool bIsSmartCard,bool bMultipleAlarmsSelect,EAUTHMODE securityMode,bool bDismiss=false) {
             InitializeComponent();
             SuspendLayout();
+            // Only a sign-in that succeeds closes the dialog: btnOK_Click sets DialogResult itself.
+            btnOK.DialogResult = DialogResult.None;
             
             //Disable the short cut keys in secure password textbox
             txtbPassword.ShortcutsEnabled = false;
@@ -287,6 +289,10 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow {
         /// not the one passed to the constructor.
         /// </summary>
         private void btnUseSmartCard_Click(object sender, EventArgs e) {
+            if (0 == m_nReadersCount) {
+                MessageUtil.DisplayErrorDialog(StringUtil.GetErrorMessage("ACK_No_Smart_Card_Readers"));
+                return;
+            }
             SuspendLayout();
             m_bIsSmartCard = true;
             LayoutForSmartCardConfigured();
@@ -419,9 +425,8 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow {
                         MessageUtil.LogWarningMessage(StringUtil.GetErrorMessage("ACK_Login_Fail"));
                         txtbPassword.Text = string.Empty;
                         txtbPassword.Focus();
-                        // btnOK has DialogResult OK, so the click would close the form. This flag
-                        // makes FormClosing cancel that close, and the operator stays in the
-                        // dialog to retry.
+                        // Should a close follow this click, this flag makes FormClosing cancel
+                        // it, and the operator stays in the dialog to retry.
                         m_bDialogOpen = true;
                         return;
                     }

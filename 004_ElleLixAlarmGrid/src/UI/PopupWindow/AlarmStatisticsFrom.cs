@@ -1,15 +1,18 @@
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 
 using ElleLix.AlarmGrid.Common.Util;
+using ElleLix.AlarmGrid.Entity.Alarm;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.UI.Grid.GridManager;
 
 namespace ElleLix.AlarmGrid.UI.PopupWindow
 {
     /// <summary>
-    /// Shows each source of the grid's alarm query with how much of the query is retrieved, in
-    /// percent.
+    /// Shows how many of the grid's alarms are in each state and at each priority, and how much of
+    /// the grid's alarm query is retrieved.
     /// </summary>
     public class AlarmStatisticsFrom : BaseForm
     {
@@ -33,22 +36,31 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
         }
 
         /// <summary>
-        /// Lists one row per query source.
+        /// Lists the number of the grid's alarms in each state and at each priority, then the
+        /// total and how much of the query is retrieved, in percent.
         /// </summary>
         private void LoadStatistics()
         {
             lstStatistics.Items.Clear();
             if (GridControl == null)
                 return;
-            string percent = new QueryStatisticsManager(GridControl).GetQueryPerc().ToString();
-            foreach (string source in StringUtil.SplitQuerys(GridControl.AlarmQuery))
-            {
-                if (source.Trim().Length == 0)
-                    continue;
-                ListViewItem item = new ListViewItem(source.Trim());
-                item.SubItems.Add(percent);
-                lstStatistics.Items.Add(item);
-            }
+            List<Alarm> alarms = GridControl.GetAllAlarms() ?? new List<Alarm>();
+            foreach (IGrouping<string, Alarm> state in alarms.GroupBy(a => a.State).OrderBy(g => g.Key))
+                AddRow(StringUtil.GetLocalizationString("State") + " " + state.Key, state.Count().ToString());
+            foreach (IGrouping<int, Alarm> priority in alarms.GroupBy(a => a.Priority).OrderBy(g => g.Key))
+                AddRow(StringUtil.GetLocalizationString("Priority") + " " + priority.Key, priority.Count().ToString());
+            AddRow(StringUtil.GetLocalizationString("Total"), alarms.Count.ToString());
+            AddRow(GridControl.AlarmQuery, new QueryStatisticsManager(GridControl).GetQueryPerc() + "%");
+        }
+
+        /// <summary>
+        /// Adds one row of the list.
+        /// </summary>
+        private void AddRow(string name, string value)
+        {
+            ListViewItem item = new ListViewItem(name);
+            item.SubItems.Add(value);
+            lstStatistics.Items.Add(item);
         }
 
         protected override void Dispose(bool disposing)

@@ -2,17 +2,21 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
+using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
 using ElleLix.AlarmGrid.Entity.Configuration;
 using ElleLix.AlarmGrid.Entity.Filter;
+using ElleLix.AlarmGrid.UI.CommonControl;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.UI.Shared.Util;
 
 namespace ElleLix.AlarmGrid.UI.PopupWindow
 {
     /// <summary>
-    /// Edits the name and the criteria text of a query or filter. OK parses the text in the filter
-    /// language against the grid's columns; the parsed tree becomes Root, whose NodeName is the
+    /// Edits the name and the criteria of a query or filter, as a tree (add a condition, switch a
+    /// group between AND and OR, remove a node, move a node out of its group; a condition's value
+    /// must suit its column) or as text in the filter language; each shows the other. OK parses
+    /// the text against the grid's columns; the parsed tree becomes Root, whose NodeName is the
     /// new name. A name used by another query or filter, or text that does not parse, is reported
     /// and the dialog stays open.
     /// </summary>
@@ -24,7 +28,24 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
         private TextBox txtCriteria;
         private Button btnOK;
         private Button btnCancel;
+        private TreeView tvFilter;
+        private ComboBox cmbColumn;
+        private ComboBox cmbOperator;
+        private FilterNodeValueControl valueControl;
+        private Button btnAdd;
+        private Button btnAndOr;
+        private Button btnRemove;
+        private Button btnMoveOut;
         private IContainer components = null;
+
+        /// <summary>
+        /// The operators a new condition can take, in the order of cmbOperator.
+        /// </summary>
+        private static readonly FilterOperator[] s_Operators = { FilterOperator.EqualTo, FilterOperator.NotEqualTo,
+            FilterOperator.LargeThan, FilterOperator.LargeOrEqualTo, FilterOperator.SmallThan, FilterOperator.SmallOrEqualTo,
+            FilterOperator.Like, FilterOperator.NotLike, FilterOperator.IsNull };
+
+        private FilterRootNode m_Tree = null;
 
         private AlarmClient m_gridControl = null;
         private Filter m_Filter = null;
@@ -92,13 +113,143 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
         }
 
         /// <summary>
-        /// The Default query keeps its name.
+        /// The Default query keeps its name. Shows a copy of Root as the tree, and the grid's
+        /// columns and the operators for new conditions.
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
             txtName.ReadOnly = m_Filter != null
                 && string.Equals(m_Filter.FilterName, Common.Constants.ConstValues.DEFAULT_FILTER_NAME, StringComparison.OrdinalIgnoreCase);
+            cmbColumn.DisplayMember = "DisplayName";
+            if (m_gridControl != null)
+                cmbColumn.Items.AddRange(m_gridControl.ColumnsManager.GetColumnList().ToArray());
+            foreach (FilterOperator oper in s_Operators)
+                cmbOperator.Items.Add(EnumDescriptionAttribute.GetEnumNameValue(oper).Description);
+            cmbColumn.SelectedIndex = cmbColumn.Items.Count > 0 ? 0 : -1;
+            cmbOperator.SelectedIndex = 0;
+            ShowTree(m_Root == null ? new FilterRootNode() : (FilterRootNode)m_Root.Clone());
+        }
+
+        /// <summary>
+        /// Shows the tree and its text.
+        /// </summary>
+        private void ShowTree(FilterRootNode tree)
+        {
+            m_Tree = tree;
+            tvFilter.Nodes.Clear();
+            tvFilter.Nodes.Add(m_Tree);
+            TreeChanged();
+        }
+
+        /// <summary>
+        /// Shows the edited tree expanded and writes its text.
+        /// </summary>
+        private void TreeChanged()
+        {
+            tvFilter.ExpandAll();
+            txtCriteria.Text = m_Tree.GetScriptForSave();
+        }
+
+        /// <summary>
+        /// The selected node, or the root when none is selected.
+        /// </summary>
+        private FilterNode SelectedNode
+        {
+            get { return tvFilter.SelectedNode as FilterNode ?? m_Tree; }
+        }
+
+        /// <summary>
+        /// Adds a condition on the chosen column with the chosen operator: to the selected group,
+        /// joined by AND with the selected condition, or to the root; then selects it for its value.
+        /// </summary>
+        private void btnAdd_Click(object sender, EventArgs e)
+        {
+            if (!valueControl.ApplyValue() || cmbColumn.SelectedItem == null)
+                return;
+            FilterCompareNode node = new FilterCompareNode((Column)((Column)cmbColumn.SelectedItem).Clone());
+            node.Oper = new CompareOper(s_Operators[cmbOperator.SelectedIndex]);
+            SelectedNode.AddChild(node);
+            TreeChanged();
+            tvFilter.SelectedNode = node;
+        }
+
+        /// <summary>
+        /// Switches the selected group, or the group of the selected condition, between AND and OR.
+        /// </summary>
+        private void btnAndOr_Click(object sender, EventArgs e)
+        {
+            FilterAndOrNode group = SelectedNode as FilterAndOrNode ?? SelectedNode.ParentNode as FilterAndOrNode;
+            if (!valueControl.ApplyValue() || group == null)
+                return;
+            group.Oper = new AndOrOper(group.Oper.Operator == FilterOperator.And ? FilterOperator.Or : FilterOperator.And);
+            TreeChanged();
+        }
+
+        /// <summary>
+        /// Removes the selected node with its children; a group left with one child gives way to it.
+        /// </summary>
+        private void btnRemove_Click(object sender, EventArgs e)
+        {
+            if (SelectedNode == m_Tree)
+                return;
+            valueControl.CurrentNode = null;
+            SelectedNode.Delete();
+            TreeChanged();
+        }
+
+        /// <summary>
+        /// Moves the selected node out of its group into the group above.
+        /// </summary>
+        private void btnMoveOut_Click(object sender, EventArgs e)
+        {
+            FilterNode node = SelectedNode;
+            if (!valueControl.ApplyValue() || node.ParentNode == null || node.ParentNode.ParentNode == null)
+                return;
+            node.MoveTo(node.ParentNode.ParentNode);
+            TreeChanged();
+            tvFilter.SelectedNode = node;
+        }
+
+        /// <summary>
+        /// Keeps the selection while the shown condition's value does not suit its column.
+        /// </summary>
+        private void tvFilter_BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            e.Cancel = !valueControl.ApplyValue();
+            if (!e.Cancel)
+                TreeChanged();
+        }
+
+        /// <summary>
+        /// Shows the selected condition's value.
+        /// </summary>
+        private void tvFilter_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            valueControl.CurrentNode = e.Node as FilterCompareNode;
+        }
+
+        /// <summary>
+        /// Shows edited text as the tree when it parses; OK reports text that does not.
+        /// </summary>
+        private void txtCriteria_Validated(object sender, EventArgs e)
+        {
+            try
+            {
+                ShowTree(Parse(txtName.Text.Trim()));
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// The tree of the criteria text, named name.
+        /// </summary>
+        private FilterRootNode Parse(string name)
+        {
+            return FilterNodeFactory.CreateInstance().GetFilterNode(name, txtCriteria.Text.Trim(),
+                m_gridControl.ColumnsManager.GetColumnList());
         }
 
         /// <summary>
@@ -120,11 +271,13 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
                 return;
             }
 
+            if (!valueControl.ApplyValue())
+                return;
+            TreeChanged();
             FilterRootNode root;
             try
             {
-                root = FilterNodeFactory.CreateInstance().GetFilterNode(name, txtCriteria.Text.Trim(),
-                    m_gridControl.ColumnsManager.GetColumnList());
+                root = Parse(name);
                 if (!root.Validate())
                 {
                     MessageUtil.DisplayErrorDialog(StringUtil.GetErrorMessage("Error_InvalidFilterCriteria"));
@@ -158,7 +311,40 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
             this.txtCriteria = new TextBox();
             this.btnOK = new Button();
             this.btnCancel = new Button();
+            this.tvFilter = new TreeView();
+            this.cmbColumn = new ComboBox();
+            this.cmbOperator = new ComboBox();
+            this.valueControl = new FilterNodeValueControl();
+            this.btnAdd = new Button();
+            this.btnAndOr = new Button();
+            this.btnRemove = new Button();
+            this.btnMoveOut = new Button();
             this.SuspendLayout();
+            resources.ApplyResources(this.tvFilter, "tvFilter");
+            this.tvFilter.HideSelection = false;
+            this.tvFilter.Name = "tvFilter";
+            this.tvFilter.BeforeSelect += new TreeViewCancelEventHandler(this.tvFilter_BeforeSelect);
+            this.tvFilter.AfterSelect += new TreeViewEventHandler(this.tvFilter_AfterSelect);
+            resources.ApplyResources(this.cmbColumn, "cmbColumn");
+            this.cmbColumn.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cmbColumn.Name = "cmbColumn";
+            resources.ApplyResources(this.cmbOperator, "cmbOperator");
+            this.cmbOperator.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cmbOperator.Name = "cmbOperator";
+            resources.ApplyResources(this.valueControl, "valueControl");
+            this.valueControl.Name = "valueControl";
+            resources.ApplyResources(this.btnAdd, "btnAdd");
+            this.btnAdd.Name = "btnAdd";
+            this.btnAdd.Click += new EventHandler(this.btnAdd_Click);
+            resources.ApplyResources(this.btnAndOr, "btnAndOr");
+            this.btnAndOr.Name = "btnAndOr";
+            this.btnAndOr.Click += new EventHandler(this.btnAndOr_Click);
+            resources.ApplyResources(this.btnRemove, "btnRemove");
+            this.btnRemove.Name = "btnRemove";
+            this.btnRemove.Click += new EventHandler(this.btnRemove_Click);
+            resources.ApplyResources(this.btnMoveOut, "btnMoveOut");
+            this.btnMoveOut.Name = "btnMoveOut";
+            this.btnMoveOut.Click += new EventHandler(this.btnMoveOut_Click);
             resources.ApplyResources(this.lblName, "lblName");
             this.lblName.Name = "lblName";
             resources.ApplyResources(this.txtName, "txtName");
@@ -167,6 +353,7 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
             this.lblCriteria.Name = "lblCriteria";
             resources.ApplyResources(this.txtCriteria, "txtCriteria");
             this.txtCriteria.Name = "txtCriteria";
+            this.txtCriteria.Validated += new EventHandler(this.txtCriteria_Validated);
             resources.ApplyResources(this.btnOK, "btnOK");
             this.btnOK.Name = "btnOK";
             this.btnOK.UseVisualStyleBackColor = true;
@@ -184,6 +371,14 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
             this.Controls.Add(this.txtCriteria);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.tvFilter);
+            this.Controls.Add(this.cmbColumn);
+            this.Controls.Add(this.cmbOperator);
+            this.Controls.Add(this.valueControl);
+            this.Controls.Add(this.btnAdd);
+            this.Controls.Add(this.btnAndOr);
+            this.Controls.Add(this.btnRemove);
+            this.Controls.Add(this.btnMoveOut);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.ShowInTaskbar = false;
