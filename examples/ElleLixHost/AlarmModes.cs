@@ -5,7 +5,8 @@
 // history of the historian stand-in's database (stubs/historian).
 // Options after the mode "alarms": --query Q (the saved query), --set NAME=VALUE (a value the host
 // gives an expression, e.g. $Operator or Me.Area), --language LCID (the host switches to that language
-// 5 s after the start; alarm-comments-1031.xml translates to 1031).
+// 5 s after the start; alarm-comments-1031.xml translates to 1031), --sign (acknowledge, dismiss and
+// shelve ask for a signature: a user of the sign-in stand-in's ellelix-users.txt and its password).
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -349,6 +350,7 @@ namespace ElleLixHost
                 design.ClientMode = (int)mode;
                 design.AlarmQuery = Options("--query").DefaultIfEmpty(SampleQuery).Last();
                 design.FlashUnAckAlarms = true;
+                design.AckSignature.Required = design.RequiresShelveSignature = Environment.GetCommandLineArgs().Contains("--sign");
                 ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
                 writer.Flush();
                 return stream.ToArray();
