@@ -137,6 +137,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
 
                 string strAppPath = string.Empty;
 
+                SE.Utilities.SafeLoadModule.AIFolderPath.GetApplicationFolder(SE.Utilities.SafeLoadModule.AIFolderPath.AALLFolders.AALLF_PFINTOUCH, out strAppPath);
                 if (string.IsNullOrEmpty(strAppPath))
                 {
                     return string.Empty;
@@ -237,6 +238,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
 
             string strAppPath = string.Empty;
 
+            SE.Utilities.SafeLoadModule.AIFolderPath.GetApplicationFolder(SE.Utilities.SafeLoadModule.AIFolderPath.AALLFolders.AALLF_PFINTOUCH, out strAppPath);
             if (string.IsNullOrEmpty(strAppPath))
             {
                 return string.Empty;
