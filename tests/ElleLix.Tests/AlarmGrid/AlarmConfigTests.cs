@@ -85,6 +85,27 @@ namespace ElleLix.Tests.AlarmGrid
         }
 
         [Fact]
+        public void AlarmModeQuery_BecomesTheDefaultQuery_ThroughSaveAndLoad()
+        {
+            List<object> saved;
+            using (AlarmClient grid = DesignGrid())
+            {
+                grid.AlarmQuery = @"\Plant!Boilers \Plant!Tanks";
+                ICustomConfigurationControl[] pages = Enumerable.Range(0, 6).Select(i => Page(grid, i)).ToArray();
+                Field<TextBox>(pages[0], "txtQuery").Text = @"\Plant!Tanks";
+                Assert.All(pages, page => Assert.True(Apply(page)));
+                saved = SaveBinary(grid);
+            }
+            using (AlarmClient loaded = new AlarmClient())
+            {
+                ((IWellKnownClientControl)loaded).Initialize(new GraphicSite(false, "Tests.AlarmConfig"));
+                LoadBinary(loaded, saved);
+                Assert.Equal(@"\Plant!Tanks", loaded.AlarmQuery);
+                Assert.Equal("(Provider = 'Plant' AND Group = 'Tanks')", loaded.QueryFilters.DefaultFilter.FilterCriteria);
+            }
+        }
+
+        [Fact]
         public void ColorsPage_CommitsABandsColourAndLimit()
         {
             using (AlarmClient grid = DesignGrid())

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.Common.Util;
+using ElleLix.AlarmGrid.Entity.Configuration;
+using ElleLix.AlarmGrid.Entity.Filter;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.AlarmGrid.UI.Shared.Util;
 using ElleLix.AlarmGrid.UI.UnredoEntity;
@@ -240,6 +242,26 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             m_gridControl.UIContext.AddParameter(ContextKey.TempClientModeEntity.ToString(), pending);
         }
 
+        /// <summary>
+        /// Hands a changed, valid alarm query to the Query Filters page as the temporary Default
+        /// query in the UI context, converted as that page converts the grid's alarm query; any
+        /// other text withdraws it.
+        /// </summary>
+        private void txtQuery_TextChanged(object sender, EventArgs e)
+        {
+            if (m_gridControl == null || m_Entity == null)
+                return;
+            m_gridControl.UIContext.DeleteParameter(ContextKey.TempDefaultFilter.ToString());
+            string query = txtQuery.Text.Trim();
+            QueryFilterConverter converter = new QueryFilterConverter(m_gridControl.ColumnsManager.GetColumnList());
+            if (query != m_Entity.AlarmQuery && query.Length > 0 && converter.ValidateQueries(query))
+            {
+                m_gridControl.UIContext.AddParameter(ContextKey.TempDefaultFilter.ToString(), new Filter("Default",
+                    converter.ConvertQuery(query).GetScriptForSave(), m_gridControl.ColumnsManager.GetColumnList(), false, false));
+                m_gridControl.AlaramQueryChangeAtDesignTime = true;
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -289,6 +311,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             this.lblQuery.Name = "lblQuery";
             resources.ApplyResources(this.txtQuery, "txtQuery");
             this.txtQuery.Name = "txtQuery";
+            this.txtQuery.TextChanged += new EventHandler(this.txtQuery_TextChanged);
             resources.ApplyResources(this.lblServer, "lblServer");
             this.lblServer.Name = "lblServer";
             resources.ApplyResources(this.txtServer, "txtServer");
