@@ -712,13 +712,27 @@ namespace AlarmMgrDataProviderCOM
 
         #region Shelve
 
-        /// <summary>Shelves one alarm until it is unshelved; false if it is not in the list or shelved already.</summary>
-        public bool AlarmShelveByGUID(Guid alarmId, string comment, string operatorName, string operatorNode, string domainName, string operatorFullName)
+        /// <summary>Shelves one alarm for duration minutes with a reason (no duration: until it is unshelved);
+        /// false if it is not in the list or shelved already.</summary>
+        public bool AlarmShelveByGUID(Guid alarmId, string comment, string operatorName, string operatorNode, string domainName, string operatorFullName,
+            string reason = "", string duration = "")
         {
             return Do(() =>
             {
                 AlarmEntry e = m_store.Find(alarmId);
-                return e != null && m_store.Shelve(e, 0, comment, "", operatorName, operatorNode, domainName, operatorFullName, DateTime.Now);
+                double minutes;
+                double.TryParse(duration, NumberStyles.Float, CultureInfo.CurrentCulture, out minutes);
+                return e != null && m_store.Shelve(e, minutes, comment, reason, operatorName, operatorNode, domainName, operatorFullName, DateTime.Now);
+            });
+        }
+
+        /// <summary>Unshelves one alarm, recording the operator; false if it is not in the list or not shelved.</summary>
+        public bool AlarmUnshelveByGUID(Guid alarmId, string comment, string operatorName, string operatorNode, string domainName, string operatorFullName)
+        {
+            return Do(() =>
+            {
+                AlarmEntry e = m_store.Find(alarmId);
+                return e != null && m_store.Unshelve(e, DateTime.Now, comment, operatorName, operatorNode, domainName, operatorFullName);
             });
         }
 

@@ -267,14 +267,15 @@ namespace AlarmMgrDataProviderCOM
             return true;
         }
 
-        /// <summary>Unshelves a shelved alarm; false if it is not shelved.</summary>
-        public bool Unshelve(AlarmEntry e, DateTime t)
+        /// <summary>Unshelves a shelved alarm, recording the operator when one is given; false if it is not shelved.</summary>
+        public bool Unshelve(AlarmEntry e, DateTime t, string comment = null, string op = null, string node = null, string domain = null, string fullName = null)
         {
             AlmSTATE s = e.Record.ar_State;
             AlmSTATE to = s == AlmSTATE.SHELVE_UNACK ? AlmSTATE.UNACK_ALM : s == AlmSTATE.SHELVE_ACK ? AlmSTATE.ACK_ALM
                 : s == AlmSTATE.SHELVE_UNACK_RTN ? AlmSTATE.UNACK_RTN : s;
             e.ShelveEnd = DateTime.MaxValue;
             if (to == s) return false;
+            if (op != null) SetOperator(e, comment, op, node, domain, fullName);
             SetState(e, to, t, false);
             return true;
         }

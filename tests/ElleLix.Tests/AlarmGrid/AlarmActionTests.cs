@@ -30,13 +30,13 @@ namespace ElleLix.Tests.AlarmGrid
             public readonly Form Form = new Form();
             public readonly AlarmClient Grid = new AlarmClient();
 
-            public Hosted()
+            public Hosted(string alarms = Alarms)
             {
                 string dir = Path.Combine(Path.GetTempPath(), "ellelix-tests-actions");
                 Directory.CreateDirectory(dir);
                 Environment.SetEnvironmentVariable("localappdata", dir);
                 string file = Path.Combine(dir, Guid.NewGuid() + ".txt");
-                File.WriteAllText(file, Alarms);
+                File.WriteAllText(file, alarms);
                 Environment.SetEnvironmentVariable("ELLELIX_ALARMS", file);
                 byte[] saved;
                 using (AlarmClient design = new AlarmClient())
@@ -57,7 +57,7 @@ namespace ElleLix.Tests.AlarmGrid
                 Form.Show();
                 ((IRuntimeEvents)Grid).OnStartup();
                 ((IRuntimeEvents)Grid).OnShow();
-                Wait(a => a.Count == 4);
+                Wait(a => a.Count == alarms.Split('\n').Length - 1);
             }
 
             /// <summary>The grid's alarms once they satisfy done (or after the given seconds).</summary>

@@ -141,6 +141,54 @@ namespace ElleLix.Tests.AlarmGrid
         }
 
         [Fact]
+        public void SignedShelveVisible_ShelvesTheVisibleAlarmsWithTheSigner_UnshelveVisibleUnshelvesThem()
+        {
+            // Newest first, so the alarms acted on stay at the top; the oldest alarm has the tag and
+            // priority of the newest, and is not visible.
+            using (Hosted h = new Hosted(
+                "alarm||Plant|Tanks|T1.Level|HIHI|VALUE|300|1|1|0|t|d|raise@-100\n" +
+                "alarm||Plant|Tanks|T4.Level|HI|VALUE|300|1|1|0|t|d|raise@-90\n" +
+                "alarm||Plant|Tanks|T3.Level|HI|VALUE|300|1|1|0|t|d|raise@-80\n" +
+                "alarm||Plant|Tanks|T2.Level|HI|VALUE|300|1|1|0|t|d|raise@-70\n" +
+                "alarm||Plant|Tanks|T1.Level|HI|VALUE|300|1|1|0|t|d|raise@-60\n"))
+            {
+                h.Grid.RequiresShelveSignature = true;
+                h.Grid.SetSortCriteria("TimeLCT:-1");
+                var region = h.Grid.GetGridEAC().ActiveRowScrollRegion;
+                int row = region.FirstRow.Height;
+                h.Grid.Height += 42 + 3 * row + row / 2 - region.Height;
+                h.Wait(x => false, 0.5);
+                string duration = "0.05";
+                Action<ShelveCommentForm> sign = f =>
+                {
+                    if (Find<TextBox>(f, "txtDuration").Visible)
+                    {
+                        Find<TextBox>(f, "txtDuration").Text = duration;
+                        Find<TextBox>(f, "txtReason").Text = "maintenance";
+                    }
+                    Find<TextBox>(f, "txtUser").Text = "operator";
+                    Find<TextBox>(f, "txtPassword").Text = "operator1";
+                    Find<Button>(f, "btnOK").PerformClick();
+                };
+                WithDialog(() => new RuntimeAction(h.Grid).ShelveVisible(), sign);
+                List<Alarm> a = h.Wait(x => x.Count(y => y.State == "SHELVE_UNACK") == 3);
+                List<Alarm> shelved = a.Where(x => x.State == "SHELVE_UNACK").ToList();
+                Assert.Equal(new[] { "T1.Level", "T2.Level", "T3.Level" }, shelved.Select(x => x.TagName).OrderBy(x => x));
+                Assert.All(shelved, x => Assert.Equal("operator", x.Operator));
+                Assert.All(shelved, x => Assert.StartsWith("maintenance: ", x.AlarmComment));
+                Assert.Equal("UNACK", a.Single(x => x.Type == "HIHI").State);
+                // Shelved for three seconds, they come back by themselves.
+                Assert.All(h.Wait(x => x.All(y => y.State == "UNACK")), x => Assert.Equal("UNACK", x.State));
+
+                duration = "30";
+                WithDialog(() => new RuntimeAction(h.Grid).ShelveVisible(), sign);
+                h.Wait(x => x.Count(y => y.State == "SHELVE_UNACK") == 3);
+                WithDialog(() => new RuntimeAction(h.Grid).UnshelveVisible(), sign);
+                Assert.All(h.Wait(x => x.All(y => y.State == "UNACK")), x => Assert.Equal("UNACK", x.State));
+            }
+        }
+
+        [Fact]
         public void Statistics_CountsTheGridsAlarmsByStateAndPriority()
         {
             using (Hosted h = new Hosted())

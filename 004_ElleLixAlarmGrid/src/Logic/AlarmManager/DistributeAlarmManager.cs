@@ -380,9 +380,20 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
                 throw new ArgumentException();
             }
             String strProvider = CombineProvider(alarm);
+            // The duration and reason come on the alarm; a duration at or below zero unshelves it,
+            // as the _UnshelveUponFirstUnshelved actions do.
+            string duration = alarm.ShelveDuration;
+            if (CheckUnshelveDuration(ref duration))
+            {
+                if (!dataProvider.AlarmUnshelveByGUID(new Guid(alarm.AlarmID), alarm.AlarmComment, alarm.Operator, WTSUtil.GetMachineName(), alarm.OperatorDomain, alarm.OperatorFullName))
+                {
+                    throw new LogicException();
+                }
+                return;
+            }
             // Here the operator domain is forwarded as stored on the alarm. The local-machine "."
             // substitution is not applied on this path.
-            bool bSuccess = dataProvider.AlarmShelveByGUID(new Guid(alarm.AlarmID), alarm.AlarmComment, alarm.Operator, WTSUtil.GetMachineName(), alarm.OperatorDomain, alarm.OperatorFullName);
+            bool bSuccess = dataProvider.AlarmShelveByGUID(new Guid(alarm.AlarmID), alarm.AlarmComment, alarm.Operator, WTSUtil.GetMachineName(), alarm.OperatorDomain, alarm.OperatorFullName, alarm.Alarm_ShelveReason, duration);
 
             // A false result from the provider is raised as a LogicException, as in AckAlarm.
             if (!bSuccess)

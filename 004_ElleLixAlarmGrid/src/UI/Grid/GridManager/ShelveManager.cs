@@ -69,6 +69,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
       /// </summary>
       public void ShelveVisible(string comment, string duration, string reason)
       {
+         CheckAndExtractDurationAndResolution(ref comment, ref duration, ref reason);
          Alarm.Alarm currentAlarm = null;
          List<Alarm.Alarm> alarmMatchList = new List<Alarm.Alarm>();
 
@@ -126,16 +127,15 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
             }
 
             CheckAndSubstitueEmptyComment(comment, currentAlarm);
+            // The duration and reason travel on the alarm, as the operator does in ShelveAlarms;
+            // an empty or zero duration (the unshelve path) unshelves it.
+            currentAlarm.ShelveDuration = duration;
+            currentAlarm.Alarm_ShelveReason = reason;
             alarmMatchList.Add(currentAlarm);
-         }
-         // Each visible alarm goes by its tag, so the duration and reason apply and an empty
-         // duration (the unshelve path) unshelves.
-         foreach (Alarm.Alarm alarm in alarmMatchList)
-         {
-            ShelveRowsEx(Constants.ShelveRuleType.Tag, alarm.Provider, alarm.Group, alarm.TagName, alarm.Priority, alarm.Priority, comment, duration, reason, 0);
          }
          if (alarmMatchList.Count > 0)
          {
+            ShelveAlarms(alarmMatchList);
             GridControl.RebindForHide();
          }
       }
