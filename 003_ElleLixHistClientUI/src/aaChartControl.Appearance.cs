@@ -1,18 +1,26 @@
 namespace ElleLix.HistClient.UI
 {
+    using System;
     using System.ComponentModel;
     using System.Drawing;
     using System.Drawing.Drawing2D;
+    using System.IO;
+    using ElleLix.Diagnostics;
     using ElleLix.HistClient.Util;
+    using ZedGraph;
 
     /// <summary>The appearance and the settings of the chart.</summary>
     public partial class aaChartControl
     {
         private aaTrendGradientType m_backGradient;
         private Color m_backGradientEndColor;
+        private string m_backImage;
+        private Fill m_backImageFill;
         private Color m_backgroundColor;
         private Color m_borderColor;
+        private aaDashStyle m_borderStyle;
         private int m_borderWidth;
+        private int m_cyclicRows;
         private aaDataPointLabelingType m_dataPointLabelType;
         private Color m_deltaCursorColor;
         private Color m_gridColor;
@@ -25,6 +33,7 @@ namespace ElleLix.HistClient.UI
         private int m_highlightPenWidth;
         private bool m_limitsVisible;
         private int m_numDataPointLabels;
+        private int m_numMarkerSizes;
         private int m_numTimeAxisGridPerValue;
         private int m_numTimeAxisValues;
         private int m_numValueAxisGridPerValue;
@@ -32,12 +41,17 @@ namespace ElleLix.HistClient.UI
         private Color m_plotColor;
         private aaTrendGradientType m_plotGradient;
         private Color m_plotGradientEndColor;
+        private string m_plotImage;
+        private Fill m_plotImageFill;
+        private bool m_publicAnnotationsVisible;
         private bool m_showTimeAxisCursorDifference;
         private bool m_showTimeAxisCursors;
         private bool m_showValueAxisCursors;
         private bool m_showValuesAtCursors;
         private bool m_singleTagMode;
         private bool m_stackTraces;
+        private Color m_targetRegionExcursionColor;
+        private aaTargetRegionExcursionType m_targetRegionExcursionType;
         private int m_targetRegionOpacity;
         private aaPenProperties m_timeAxisCursor1Pen;
         private aaPenProperties m_timeAxisCursor2Pen;
@@ -55,7 +69,7 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool AllowFreeze { get; set; }
 
-        /// <summary>Whether the user may edit the list of items.</summary>
+        /// <summary>Whether the user may edit the list of items: with it, the Delete key in the list removes the selected item.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool AllowGridEditing { get; set; }
 
@@ -67,7 +81,11 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool AlwaysUseFullForXYScatterPlots { get; set; }
 
-        /// <summary>What the chart redraws by itself when new values come.</summary>
+        /// <summary>
+        /// What the chart redraws by itself in live mode: None nothing (the time span stays where it
+        /// is), Chart and All the time span and the traces with the new values, LimitsOnly the time
+        /// span and the limits while the traces that have values keep them.
+        /// </summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public aaTrendRefreshMode AutoRefreshMode { get; set; }
 
@@ -99,9 +117,18 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>File of the background image (empty: none).</summary>
+        /// <summary>File of the image that fills the chart background in place of its colour (empty, or a file that cannot be read: none).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public string BackImage { get; set; }
+        public string BackImage
+        {
+            get { return m_backImage; }
+            set
+            {
+                m_backImage = value;
+                m_backImageFill = ImageFill(value);
+                Redraw();
+            }
+        }
 
         /// <summary>Colour of the chart background.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -139,9 +166,17 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Number of rows of a delta trend when positive.</summary>
+        /// <summary>When positive, the number of rows a delta trend shows: the trace of an item of trend type ValueDelta shows its last values only.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int CyclicRows { get; set; }
+        public int CyclicRows
+        {
+            get { return m_cyclicRows; }
+            set
+            {
+                m_cyclicRows = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Which data points get a label with their value.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -343,9 +378,17 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Size of the data point markers.</summary>
+        /// <summary>Size of the markers on the data points of the traces in points (0: no markers).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public int NumMarkerSizes { get; set; }
+        public int NumMarkerSizes
+        {
+            get { return m_numMarkerSizes; }
+            set
+            {
+                m_numMarkerSizes = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Number of time grid lines per time label.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -463,9 +506,18 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>File of the plot area's image (empty: none).</summary>
+        /// <summary>File of the image that fills the plot area in place of its colour (empty, or a file that cannot be read: none).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public string PlotImage { get; set; }
+        public string PlotImage
+        {
+            get { return m_plotImage; }
+            set
+            {
+                m_plotImage = value;
+                m_plotImageFill = ImageFill(value);
+                Redraw();
+            }
+        }
 
         /// <summary>Depth of the points of the 3D view.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -475,11 +527,11 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public int PointGapDepth3D { get; set; }
 
-        /// <summary>Whether a print marks the selected item.</summary>
+        /// <summary>Whether a print shows the selected item's tag name and description below its title.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool PrintShowActiveTag { get; set; }
 
-        /// <summary>Whether a print shows the data point markers.</summary>
+        /// <summary>Whether a print shows the data point markers (see <see cref="NumMarkerSizes"/>).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool PrintShowMarkers { get; set; }
 
@@ -495,9 +547,17 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool PrintTrendItemsList { get; set; }
 
-        /// <summary>Whether public annotations are shown.</summary>
+        /// <summary>Whether the annotations (all public ones) are shown.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool PublicAnnotationsVisible { get; set; }
+        public bool PublicAnnotationsVisible
+        {
+            get { return m_publicAnnotationsVisible; }
+            set
+            {
+                m_publicAnnotationsVisible = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Items of a real-time trend whose data is retrieved.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -595,17 +655,37 @@ namespace ElleLix.HistClient.UI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool SummaryDataMode { get; set; }
 
-        /// <summary>Whether errors are logged only, not shown.</summary>
+        /// <summary>Whether errors are logged only, not shown in a message box.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool SuppressErrors { get; set; }
 
         /// <summary>Colour of a trace outside its target region.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Color TargetRegionExcursionColor { get; set; }
+        public Color TargetRegionExcursionColor
+        {
+            get { return m_targetRegionExcursionColor; }
+            set
+            {
+                m_targetRegionExcursionColor = value;
+                Redraw();
+            }
+        }
 
-        /// <summary>How a trace outside its target region is marked.</summary>
+        /// <summary>
+        /// How a trace outside its shown target region is marked: Color draws those parts again in the
+        /// excursion colour, Hashcross hatches the item's band in that colour over their times, ALL
+        /// does both.
+        /// </summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public aaTargetRegionExcursionType TargetRegionExcursionType { get; set; }
+        public aaTargetRegionExcursionType TargetRegionExcursionType
+        {
+            get { return m_targetRegionExcursionType; }
+            set
+            {
+                m_targetRegionExcursionType = value;
+                Redraw();
+            }
+        }
 
         /// <summary>Opacity of target regions in percent.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -762,9 +842,35 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Pen style of the plot area's border.</summary>
+        /// <summary>Pen style of the plot area's border: its dash style (PS_SOLID to PS_DASHDOTDOT are DashStyle Solid to DashDotDot).</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public new aaDashStyle BorderStyle { get; set; }
+        public new aaDashStyle BorderStyle
+        {
+            get { return m_borderStyle; }
+            set
+            {
+                m_borderStyle = value;
+                Redraw();
+            }
+        }
+
+        /// <summary>A fill with the image of the file, or null for an empty name or a file that cannot be read as an image (logged).</summary>
+        private static Fill ImageFill(string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName))
+            {
+                return null;
+            }
+            try
+            {
+                return new Fill(Image.FromStream(new MemoryStream(File.ReadAllBytes(fileName))), WrapMode.Tile);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogWarning("aaChartControl -- image " + fileName + " not shown: " + ex.Message);
+                return null;
+            }
+        }
 
         /// <summary>The first time cursor.</summary>
         [Browsable(false)]

@@ -164,7 +164,7 @@ namespace ElleLix.HistClient.UI
                 foreach (aaTag tag in request.Tags)
                 {
                     ITrendItemImpl item = FindItem(tag);
-                    if (item == null)
+                    if (item == null || (m_liveMode && AutoRefreshMode == aaTrendRefreshMode.LimitsOnly && m_values.ContainsKey(item)))
                     {
                         continue;
                     }

@@ -51,7 +51,10 @@ namespace ElleLix.HistClient.UI
             "HighlightCurrentTag", "HighlightColor", "HighlightPenWidth", "TraceGradientType",
             "TraceGradientStartingPercentage", "TraceGradientEndingPercentage", "DataPointLabelType", "NumDataPointLabels",
             "TargetRegionOpacity", "PanPercentage", "TimeAxisZoomOutPercentage", "ItemsListVisible", "TagListRows",
-            "RetrieveAnnotations", "PrintTitle", "PrintTitleVisible", "PrintTrendItemsList"
+            "RetrieveAnnotations", "PrintTitle", "PrintTitleVisible", "PrintTrendItemsList",
+            "BackImage", "PlotImage", "BorderStyle", "SuppressErrors", "AutoRefreshMode", "PublicAnnotationsVisible",
+            "PrintShowActiveTag", "PrintShowMarkers", "NumMarkerSizes", "CyclicRows", "TargetRegionExcursionType",
+            "TargetRegionExcursionColor"
         };
 
         private List<aaTrendAnnotation> m_annotations = new List<aaTrendAnnotation>();
@@ -365,12 +368,16 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Tells the user of a failure; gives back whether the job was done.</summary>
+        /// <summary>Logs a failure and tells the user of it unless errors are suppressed; gives back whether the job was done.</summary>
         private bool Report(bool done, string failure)
         {
             if (!done)
             {
-                aaSandBox.MessageBox(this, failure, "Trend Control", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                Logger.LogWarning("aaChartControl -- " + failure);
+                if (!SuppressErrors)
+                {
+                    aaSandBox.MessageBox(this, failure, "Trend Control", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
             }
             return done;
         }
@@ -543,21 +550,32 @@ namespace ElleLix.HistClient.UI
 
         #region Print
 
-        /// <summary>Gives the printed pages the print title and the list of items while the chart prints.</summary>
+        /// <summary>Gives the printed pages the print look while the chart prints on a printer (a preview without one ends with no EndPrint).</summary>
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            PrintDocument.BeginPrint += delegate { SetPrintLook(true); };
+            PrintDocument.BeginPrint += delegate { SetPrintLook(PrintDocument.PrinterSettings.IsValid); };
             PrintDocument.EndPrint += delegate { SetPrintLook(false); };
         }
 
-        /// <summary>While printing: the print title above the chart (when it is shown and not empty) and the items with their colours (when the list is printed).</summary>
+        /// <summary>
+        /// While printing: above the chart the print title (when it is shown) and the selected item's
+        /// tag name and description (when the active tag is printed), the items with their colours
+        /// (when the list is printed), and the data point markers only when they are printed.
+        /// </summary>
         private void SetPrintLook(bool printing)
         {
             GraphPane pane = m_chart.GraphPane;
-            pane.Title.Text = PrintTitle ?? "";
-            pane.Title.IsVisible = printing && PrintTitleVisible && !string.IsNullOrEmpty(PrintTitle);
+            string title = PrintTitleVisible ? PrintTitle ?? "" : "";
+            if (PrintShowActiveTag && m_selectedItem != null)
+            {
+                title = (title + "\n" + m_selectedItem.Tag.Name + "  " + m_selectedItem.Tag.Description).Trim();
+            }
+            pane.Title.Text = title;
+            pane.Title.IsVisible = printing && title.Length > 0;
             pane.Legend.IsVisible = printing && PrintTrendItemsList;
+            m_printing = printing;
+            UpdateTrend(false);
         }
 
         /// <summary>
@@ -589,7 +607,7 @@ namespace ElleLix.HistClient.UI
             catch (Exception ex)
             {
                 Logger.LogError("aaChartControl.Print -- " + ex.ToString());
-                aaSandBox.MessageBox(this, "The trend could not be printed: " + ex.Message, "Trend Control", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                Report(false, "The trend could not be printed: " + ex.Message);
             }
             finally
             {
@@ -777,13 +795,13 @@ namespace ElleLix.HistClient.UI
         }
 
         /// <summary>
-        /// Draws the annotations within the time span, when annotations are retrieved: a dashed
+        /// Draws the annotations within the time span, when annotations are retrieved and shown: a dashed
         /// line at the time in the colour of the item (grey when it is not on the chart) with the
         /// text at its top.
         /// </summary>
         private void DrawAnnotations(GraphPane pane)
         {
-            if (!RetrieveAnnotations)
+            if (!RetrieveAnnotations || !PublicAnnotationsVisible)
             {
                 return;
             }

@@ -103,6 +103,7 @@ namespace ElleLix.HistClient.UI
         private ITrendContainer m_trendContainer;
         private bool m_fetching;
         private bool m_refetch;
+        private bool m_printing;
         private Timer m_liveTimer = new Timer();
 
         /// <summary>Raised after an item is added.</summary>
@@ -148,6 +149,7 @@ namespace ElleLix.HistClient.UI
             GridHorizontal = true;
             GridVertical = true;
             TrendFont = Control.DefaultFont;
+            AutoRefreshMode = aaTrendRefreshMode.All;
             m_liveTimer.Tick += new EventHandler(m_liveTimer_Tick);
             InitializeComponent();
             InitializeScaling();
@@ -188,6 +190,7 @@ namespace ElleLix.HistClient.UI
             m_itemsList.Columns.Add("Units", 60);
             m_itemsList.Columns.Add("Server", 100);
             m_itemsList.SelectedIndexChanged += new EventHandler(m_itemsList_SelectedIndexChanged);
+            m_itemsList.KeyDown += new KeyEventHandler(m_itemsList_KeyDown);
             m_itemsSplitter.Name = "itemsSplitter";
 
             Controls.Add(m_chart);
@@ -450,6 +453,14 @@ namespace ElleLix.HistClient.UI
             }
         }
 
+        private void m_itemsList_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (AllowGridEditing && e.KeyCode == Keys.Delete)
+            {
+                DeleteCurrentTag();
+            }
+        }
+
         #endregion
 
         #region Time span and mode
@@ -589,6 +600,10 @@ namespace ElleLix.HistClient.UI
         /// </summary>
         private void m_liveTimer_Tick(object sender, EventArgs e)
         {
+            if (AutoRefreshMode == aaTrendRefreshMode.None)
+            {
+                return;
+            }
             DateTime now = DateUtil.GetLocalCurrentTime();
             DateTime endTime = InReplayMode ? m_endTime.AddMilliseconds(m_liveTimer.Interval * m_options.PlaybackSpeed.Speed) : now;
             if (endTime > now)
@@ -724,10 +739,11 @@ namespace ElleLix.HistClient.UI
             {
                 pane.YAxisList.RemoveAt(1);
             }
-            pane.Fill = CreateFill(BackgroundColor, BackGradient, BackGradientEndColor);
-            pane.Chart.Fill = CreateFill(PlotColor, PlotGradient, PlotGradientEndColor);
+            pane.Fill = m_backImageFill ?? CreateFill(BackgroundColor, BackGradient, BackGradientEndColor);
+            pane.Chart.Fill = m_plotImageFill ?? CreateFill(PlotColor, PlotGradient, PlotGradientEndColor);
             pane.Chart.Border.Color = BorderColor;
             pane.Chart.Border.Width = BorderWidth;
+            pane.Chart.Border.Style = (DashStyle)BorderStyle;
 
             double days = Math.Max(TimeSpan.TotalDays, 1e-6);
             Scale time = pane.XAxis.Scale;
@@ -785,6 +801,12 @@ namespace ElleLix.HistClient.UI
             {
                 values = new PointPairList();
             }
+            if (CyclicRows > 0 && item.InternalTrendType == aaTrendType.ValueDelta && values.Count > CyclicRows)
+            {
+                PointPairList last = new PointPairList();
+                last.AddRange(values.GetRange(values.Count - CyclicRows, CyclicRows));
+                values = last;
+            }
             PointPairList points = new PointPairList();
             foreach (PointPair value in values)
             {
@@ -797,7 +819,9 @@ namespace ElleLix.HistClient.UI
             }
             else
             {
-                LineItem line = pane.AddCurve(item.Tag.Name, points, item.PenColor, SymbolType.None);
+                LineItem line = pane.AddCurve(item.Tag.Name, points, item.PenColor,
+                    NumMarkerSizes <= 0 || (m_printing && !PrintShowMarkers) ? SymbolType.None : SymbolType.Circle);
+                line.Symbol.Size = NumMarkerSizes;
                 line.Line.Width = item.PenWidth;
                 line.Line.Style = item.PenDashStyle;
                 line.Line.StepType = IsStepped(item) ? StepType.ForwardStep : StepType.NonStep;
@@ -823,6 +847,7 @@ namespace ElleLix.HistClient.UI
             {
                 AddBand(pane, Color.FromArgb(Math.Max(0, Math.Min(100, TargetRegionOpacity)) * 255 / 100, item.PenColor), false,
                     Position(item, trendItem.TargetRegionLow, band, bands), Position(item, trendItem.TargetRegionHigh, band, bands));
+                MarkExcursions(pane, trendItem, values, points, band, bands);
             }
             if (DataPointLabelType != aaDataPointLabelingType.None)
             {
@@ -875,6 +900,33 @@ namespace ElleLix.HistClient.UI
                 box.Border.IsVisible = false;
                 box.ZOrder = ZOrder.E_BehindCurves;
                 pane.GraphObjList.Add(box);
+            }
+        }
+
+        /// <summary>Marks where the item's values lie outside its target region, as <see cref="TargetRegionExcursionType"/> says.</summary>
+        private void MarkExcursions(GraphPane pane, aaTrendItem item, PointPairList values, PointPairList points, int band, int bands)
+        {
+            bool hatch = TargetRegionExcursionType == aaTargetRegionExcursionType.Hashcross || TargetRegionExcursionType == aaTargetRegionExcursionType.ALL;
+            PointPairList outside = new PointPairList();
+            for (int i = 0; i < values.Count; i++)
+            {
+                bool excursion = !values[i].IsMissing && (values[i].Y < item.TargetRegionLow || values[i].Y > item.TargetRegionHigh);
+                outside.Add(points[i].X, excursion ? points[i].Y : PointPair.Missing);
+                if (excursion && hatch)
+                {
+                    double end = i + 1 < points.Count ? points[i + 1].X : pane.XAxis.Scale.Max;
+                    BoxObj box = new BoxObj(points[i].X, 100.0 * (band + 1) / bands, end - points[i].X, 100.0 / bands, Color.Empty, Color.Empty);
+                    box.Fill = new Fill(new HatchBrush(HatchStyle.DiagonalCross, TargetRegionExcursionColor, Color.Transparent));
+                    box.Border.IsVisible = false;
+                    box.ZOrder = ZOrder.E_BehindCurves;
+                    pane.GraphObjList.Add(box);
+                }
+            }
+            if (TargetRegionExcursionType == aaTargetRegionExcursionType.Color || TargetRegionExcursionType == aaTargetRegionExcursionType.ALL)
+            {
+                LineItem line = new LineItem("", outside, TargetRegionExcursionColor, SymbolType.None, item.PenWidth);
+                line.Line.StepType = IsStepped(item) ? StepType.ForwardStep : StepType.NonStep;
+                pane.CurveList.Insert(0, line);
             }
         }
 

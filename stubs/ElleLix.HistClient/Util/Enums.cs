@@ -18,7 +18,15 @@ namespace ElleLix.HistClient.Util
     public enum aaDashStyle
     {
         /// <summary>A solid line.</summary>
-        PS_SOLID = 0
+        PS_SOLID = 0,
+        /// <summary>A dashed line.</summary>
+        PS_DASH = 1,
+        /// <summary>A dotted line.</summary>
+        PS_DOT = 2,
+        /// <summary>Dashes and dots.</summary>
+        PS_DASHDOT = 3,
+        /// <summary>Dashes and double dots.</summary>
+        PS_DASHDOTDOT = 4
     }
 
     /// <summary>

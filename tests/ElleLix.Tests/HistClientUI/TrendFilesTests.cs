@@ -359,6 +359,55 @@ namespace ElleLix.Tests.HistClientUI
         }
 
         [Fact]
+        public void SupressErrors_AFailedPrintIsLoggedWithNoMessage_WithoutItAMessageShows()
+        {
+            string log = Environment.GetEnvironmentVariable("ELLELIX_LOG");
+            int shown = 0;
+            OnDialog("MessageBoxForm", dialog => { shown++; dialog.Close(); });
+            m_trend.Trend.PrintDocument.PrinterSettings.PrintFileName = FilePath("missing/print.png");
+            Environment.SetEnvironmentVariable("ELLELIX_LOG", FilePath("trend.log"));
+            try
+            {
+                m_trend.SupressErrors = true;
+                m_trend.PrintGraph();
+                Assert.Equal(0, shown);
+                m_trend.SupressErrors = false;
+                m_trend.PrintGraph();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ELLELIX_LOG", log);
+            }
+
+            Assert.Equal(1, shown);
+            Assert.Equal(2, File.ReadAllLines(FilePath("trend.log")).Count(l => l.Contains("The trend could not be printed")));
+        }
+
+        [Fact]
+        public void BackImage_AnImageFileFillsThePane_AMissingFileNone()
+        {
+            using (Bitmap image = new Bitmap(4, 4))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.Magenta);
+                image.Save(FilePath("back.png"), System.Drawing.Imaging.ImageFormat.Png);
+            }
+            GraphPane pane = ((ZedGraphControl)m_trend.Trend.ChartImplementation).GraphPane;
+
+            m_trend.BackImage = FilePath("back.png");
+            using (Bitmap drawn = pane.GetImage(400, 300, 96f))
+            {
+                Assert.Equal(Color.Magenta.ToArgb(), drawn.GetPixel(5, 5).ToArgb());
+                Assert.Equal(Color.Magenta.ToArgb(), drawn.GetPixel(394, 294).ToArgb());
+            }
+            m_trend.BackImage = FilePath("missing.png");
+            using (Bitmap drawn = pane.GetImage(400, 300, 96f))
+            {
+                Assert.NotEqual(Color.Magenta.ToArgb(), drawn.GetPixel(5, 5).ToArgb());
+            }
+        }
+
+        [Fact]
         public void AddAnnotation_AtTheCursorOfTheSelectedItem_IsDrawnListedAndKeptInTheTrendFile()
         {
             Assert.False(m_trend.Trend.CanAddAnnotation());
