@@ -47,22 +47,43 @@ namespace ElleLix.HistClient.UI
         /// The retrieval options of the request's item, or of the chart's options when it has none:
         /// the mode of the chosen retrieval style, else the retrieval mode; cycles from the cycle
         /// count, or slots of the resolution when it is used; automatic cycles are one per pixel of
-        /// the chart's width.
+        /// the chart's width; the row limit, interpolation, deadbands and quality rule of the item, else
+        /// of the options. With delta retrieval enabled, a span no longer than the delta minutes of
+        /// each tag's kind (analog or discrete) is retrieved in Delta, at most the maximum samples
+        /// per tag; an XY scatter plot that always uses full data retrieves every stored value.
         /// </summary>
         public aaRetrievalOptions GetRetrievalOptions(aaChartControl chart)
         {
             aaTrendOptions options = chart.Options;
             aaRetrievalOptions retrievalOptions = new aaRetrievalOptions();
+            retrievalOptions.RowLimit = Item != null ? Item.ItemRowLimit : options.RowLimit;
+            retrievalOptions.InterpolationType = Item != null ? Item.ItemInterpolationType : options.InterpolationType;
+            retrievalOptions.TimeDeadband = Item != null ? Item.ItemTimeDeadband : options.TimeDeadband;
+            retrievalOptions.ValueDeadband = Item != null ? Item.ItemValueDeadband : options.ValueDeadband;
+            retrievalOptions.QualityRule = Item != null ? Item.ItemQualityRule : options.QualityRule;
             if (Item != null)
             {
                 retrievalOptions.RetrievalMode = Item.EffectiveRetrievalMode;
                 retrievalOptions.Resolution = Item.ItemUseResolution ? Item.ItemResolution : 0;
                 retrievalOptions.Cycles = Item.ItemUseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : Item.ItemCycleCount;
-                return retrievalOptions;
             }
-            retrievalOptions.RetrievalMode = aaChartControl.GetStyleRetrievalMode(options.StyleSelection) ?? options.RetrievalMode;
-            retrievalOptions.Resolution = options.UseResolution ? options.Resolution : 0;
-            retrievalOptions.Cycles = options.UseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : options.CycleCount;
+            else
+            {
+                retrievalOptions.RetrievalMode = aaChartControl.GetStyleRetrievalMode(options.StyleSelection) ?? options.RetrievalMode;
+                retrievalOptions.Resolution = options.UseResolution ? options.Resolution : 0;
+                retrievalOptions.Cycles = options.UseAutoCycles ? Math.Max(1, chart.ChartImplementation.Width) : options.CycleCount;
+            }
+            double minutes = (EndTime - StartTime).TotalMinutes;
+            if (options.EnableDeltaRetrieval && Array.TrueForAll(Tags, t => minutes <= (t.TypeAsTagType == aaTagType.Analog ? options.MaxMinutesForDeltaAnalog
+                : t.TypeAsTagType == aaTagType.Discrete ? options.MaxMinutesForDeltaDiscrete : -1)))
+            {
+                retrievalOptions.RetrievalMode = aaRetrievalMode.Delta;
+                retrievalOptions.MaxSamplesPerTag = options.MaxSamplesPerTag;
+            }
+            if (chart.ChartType == aaChartType.XYScatterPlot && chart.AlwaysUseFullForXYScatterPlots)
+            {
+                retrievalOptions.RetrievalMode = aaRetrievalMode.Volume;
+            }
             return retrievalOptions;
         }
     }

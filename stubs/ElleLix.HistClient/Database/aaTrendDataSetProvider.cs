@@ -1,8 +1,8 @@
 // Stand-in for the historian client library's trend data retrieval (ElleLix.HistClient.Database):
 // the retrieval enums, aaRetrievalOptions, ITrendDataSetProvider / ITrendAlarmDataSetProvider and
 // aaTrendDataSetProvider, which reads the History table and the alarm history view of the
-// PostgreSQL database "historian" on the caller's thread (the trend asks from a background worker)
-// and raises the completed events before it returns.
+// PostgreSQL database "historian" on the caller's thread (the trend asks from a background worker),
+// applies the retrieval options in their plainest form, and raises the completed events before it returns.
 using System;
 using System.Data;
 using Npgsql;
@@ -42,7 +42,7 @@ namespace ElleLix.HistClient.Database
         aaTimeStampRulesNone = 2,
     }
 
-    /// <summary>How quality is taken into account.</summary>
+    /// <summary>How quality is taken into account: the simple rules take only good values (Quality 0), the others every value.</summary>
     public enum aaQualityRules
     {
         /// <summary>Extended test.</summary>
@@ -114,6 +114,24 @@ namespace ElleLix.HistClient.Database
 
         /// <summary>Number of slots over the time range when Resolution is 0 (0: 100).</summary>
         public int Cycles { get; set; }
+
+        /// <summary>Maximum number of rows of the request (0: no limit).</summary>
+        public int RowLimit { get; set; }
+
+        /// <summary>Maximum number of rows per tag (0: no limit).</summary>
+        public int MaxSamplesPerTag { get; set; }
+
+        /// <summary>How First gives analog values between stored values: held (stair step) or on the line to the next one.</summary>
+        public aaInterpolationType InterpolationType { get; set; }
+
+        /// <summary>In Delta, a value follows the last one kept only after this many milliseconds.</summary>
+        public int TimeDeadband { get; set; }
+
+        /// <summary>In Delta, a value is kept only if it differs from the last one kept by more than this percentage of its tag's range.</summary>
+        public double ValueDeadband { get; set; }
+
+        /// <summary>Which values count, by their quality.</summary>
+        public aaQualityRules QualityRule { get; set; }
     }
 
     /// <summary>Arguments of a completed trend data request.</summary>
@@ -211,11 +229,14 @@ namespace ElleLix.HistClient.Database
             string sql;
             if (options.RetrievalMode == aaRetrievalMode.First)
             {
-                sql = "select s.ts as DateTime, n.TagName, h.Value, h.vValue, h.Quality"
+                sql = "select s.ts as DateTime, n.TagName, coalesce(h.Value + (l.Value - h.Value) * extract(epoch from s.ts - h.DateTime)"
+                    + " / extract(epoch from l.DateTime - h.DateTime), h.Value) as Value, h.vValue, h.Quality"
                     + " from generate_series(@p1::timestamp, @p2::timestamp, @p3 * interval '1 millisecond') s(ts)"
                     + " cross join unnest(@p0::varchar[]) n(TagName)"
-                    + " left join lateral (select Value, vValue, Quality from History x where x.TagName = n.TagName and x.DateTime <= s.ts"
-                    + " order by x.DateTime desc limit 1) h on true";
+                    + " left join lateral (select Value, vValue, Quality, DateTime from History x where x.TagName = n.TagName and x.DateTime <= s.ts"
+                    + " order by x.DateTime desc limit 1) h on true"
+                    + " left join lateral (select Value, DateTime from History x where x.TagName = n.TagName and x.DateTime > s.ts"
+                    + " order by x.DateTime limit 1) l on n.TagName = any(@p4)";
             }
             else if (options.RetrievalMode == aaRetrievalMode.LastOfSlot)
             {
@@ -238,13 +259,15 @@ namespace ElleLix.HistClient.Database
             }
             sql = "select DateTime as \"DateTime\", TagName as \"TagName\", Value as \"Value\", vValue as \"vValue\","
                 + " Quality as \"Quality\" from (" + sql + ") v order by 2, 1";
-            Start(requestId, server, sql, "History", false, TagNames(tags), startTime, endTime, SlotMilliseconds(options, startTime, endTime));
+            string[] linear = options.InterpolationType == aaInterpolationType.aaInterpolationTypeLinear
+                ? TagNames(Array.FindAll(tags, t => t.TypeAsTagType == aaTagType.Analog)) : new string[0];
+            Start(requestId, server, sql, "History", false, options, tags, TagNames(tags), startTime, endTime, SlotMilliseconds(options, startTime, endTime), linear);
         }
 
         /// <summary>Starts running a user query (T-SQL) on the server; tags and times are for the query to name.</summary>
         public void GetHistorianDataSet(int requestId, IServerInterface server, string query, aaTag[] tags, DateTime startTime, DateTime endTime)
         {
-            Start(requestId, server, HistorianDb.Translate(query), "History", false);
+            Start(requestId, server, HistorianDb.Translate(query), "History", false, null, null);
         }
 
         /// <summary>Starts retrieving the tags' alarms and events over the time range.</summary>
@@ -252,10 +275,10 @@ namespace ElleLix.HistClient.Database
         {
             Start(requestId, server,
                 "select * from v_NewAlarmEventHistoryInternal where TagName = any(@p0) and UTCTime >= @p1 and UTCTime <= @p2 order by UTCTime",
-                "Alarms", true, TagNames(tags), ToUtc(startTime), ToUtc(endTime));
+                "Alarms", true, null, null, TagNames(tags), ToUtc(startTime), ToUtc(endTime));
         }
 
-        private void Start(int requestId, IServerInterface server, string sql, string tableName, bool alarms, params object[] values)
+        private void Start(int requestId, IServerInterface server, string sql, string tableName, bool alarms, aaRetrievalOptions options, aaTag[] tags, params object[] values)
         {
             DataSet dataSet = null;
             Exception error = null;
@@ -266,6 +289,10 @@ namespace ElleLix.HistClient.Database
                 {
                     dataSet = new DataSet();
                     dataSet.Tables.Add(HistorianDb.Fill(command, tableName));
+                    if (options != null)
+                    {
+                        ApplyOptions(dataSet.Tables[0], options, tags);
+                    }
                 }
             }
             catch (Exception ex)
@@ -300,6 +327,46 @@ namespace ElleLix.HistClient.Database
                 names[i] = tags[i].Name;
             }
             return names;
+        }
+
+        // Drops, from rows ordered by tag and time: values the quality rule does not take; in Delta,
+        // values within the time or value deadband of the tag's last kept value; rows past the
+        // maximum per tag, then past the row limit.
+        private static void ApplyOptions(DataTable table, aaRetrievalOptions options, aaTag[] tags)
+        {
+            bool goodOnly = options.QualityRule == aaQualityRules.aaQualityRulesSimpleTest || options.QualityRule == aaQualityRules.aaQualityRulesSimple;
+            DataRow kept = null;
+            int tagRows = 0;
+            int rows = 0;
+            foreach (DataRow row in table.Select())
+            {
+                if (kept != null && !Equals(kept["TagName"], row["TagName"]))
+                {
+                    kept = null;
+                    tagRows = 0;
+                }
+                bool keep = (!goodOnly || Equals(row["Quality"], 0))
+                    && (options.MaxSamplesPerTag <= 0 || tagRows < options.MaxSamplesPerTag)
+                    && (options.RowLimit <= 0 || rows < options.RowLimit);
+                if (keep && kept != null && options.RetrievalMode == aaRetrievalMode.Delta)
+                {
+                    aaTag tag = Array.Find(tags, t => t.Name == (string)row["TagName"]);
+                    keep = ((DateTime)row["DateTime"] - (DateTime)kept["DateTime"]).TotalMilliseconds >= options.TimeDeadband
+                        && (options.ValueDeadband <= 0 || row["Value"] is DBNull || kept["Value"] is DBNull
+                            || Math.Abs((double)row["Value"] - (double)kept["Value"]) > options.ValueDeadband * (tag.MaxEU - tag.MinEU) / 100);
+                }
+                if (keep)
+                {
+                    kept = row;
+                    tagRows++;
+                    rows++;
+                }
+                else
+                {
+                    row.Delete();
+                }
+            }
+            table.AcceptChanges();
         }
 
         private static double SlotMilliseconds(aaRetrievalOptions options, DateTime startTime, DateTime endTime)

@@ -2,6 +2,7 @@
 // fetched by the control's background worker from the historian stand-in (PostgreSQL named by
 // ELLELIX_PG), drawn as ZedGraph traces; navigation and live mode requery.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
@@ -86,6 +87,11 @@ namespace ElleLix.Tests.HistClientUI
         private aaTrendDataRequest Request()
         {
             return Assert.Single(m_trend.Trend.Requests.Values.Cast<aaTrendDataRequest>());
+        }
+
+        private double[] FetchedValues()
+        {
+            return Request().DataSet.Tables[0].Rows.Cast<DataRow>().Select(r => (double)r["Value"]).ToArray();
         }
 
         [Fact]
@@ -207,6 +213,36 @@ namespace ElleLix.Tests.HistClientUI
             WaitForFetches(2);
             Assert.Equal(Request().DataSet.Tables[0].Rows.Count, Traces()[0].Points.Count);
             Assert.InRange(Traces()[0].Points.Count, 50, 61);
+        }
+
+        [Fact]
+        public void DeltaRetrievalOverAShortSpan_ValueDeadbandAndRowLimit_DropTheValuesTheyExclude()
+        {
+            DateTime start = DateTime.Now.AddHours(-3);
+            m_trend.SetDates(start, start.AddHours(1));
+            m_trend.EnableDeltaRetrieval = true;
+            AddTags("Reactor1.Temp");
+            WaitForFetches(1);
+            double[] stored = FetchedValues();
+            Assert.InRange(stored.Length, 50, 61);
+
+            m_trend.RetrievalOptionsValueDeadband = 2;
+            WaitForFetches(2);
+            List<double> kept = new List<double> { stored[0] };
+            foreach (double value in stored)
+            {
+                if (Math.Abs(value - kept[kept.Count - 1]) > 4)
+                {
+                    kept.Add(value);
+                }
+            }
+            Assert.InRange(kept.Count, 2, stored.Length / 2);
+            Assert.Equal(kept, FetchedValues());
+            Assert.Equal(kept.Count, Traces()[0].Points.Count);
+
+            m_trend.RetrievalOptionsRowLimit = 2;
+            WaitForFetches(3);
+            Assert.Equal(kept.Take(2), FetchedValues());
         }
 
         [Fact]
