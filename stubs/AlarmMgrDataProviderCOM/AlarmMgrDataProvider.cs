@@ -712,10 +712,10 @@ namespace AlarmMgrDataProviderCOM
 
         #region Shelve
 
-        /// <summary>Shelves one alarm for duration minutes with a reason (no duration: until it is unshelved);
+        /// <summary>Shelves one alarm for duration minutes with a reason (0 or none: until it is unshelved);
         /// false if it is not in the list or shelved already.</summary>
         public bool AlarmShelveByGUID(Guid alarmId, string comment, string operatorName, string operatorNode, string domainName, string operatorFullName,
-            string reason = "", string duration = "")
+            string reason, string duration)
         {
             return Do(() =>
             {
