@@ -194,7 +194,8 @@ namespace ElleLix.HistClient.UI
         /// options, the appearance, the annotations and the time span. In relative date mode the
         /// span keeps its length and ends now. An element that is not a trend, or has no valid
         /// time span, leaves the trend as it is and gives false; a setting that cannot be read is
-        /// skipped. The loaded trend counts as unchanged.
+        /// skipped. The items' data is asked for once they have their settings. The loaded trend
+        /// counts as unchanged.
         /// </summary>
         public bool LoadSettings(XmlElement trend, aaTimeRangeEnumeration timeRange)
         {
@@ -255,6 +256,8 @@ namespace ElleLix.HistClient.UI
                 tags.Add(tag);
                 itemElements.Add(element);
             }
+            bool fetching = m_fetching;
+            m_fetching = true;
             AddTags(tags.ToArray());
             for (int i = 0; i < tags.Count; i++)
             {
@@ -262,6 +265,7 @@ namespace ElleLix.HistClient.UI
                 ReadProperties(itemElements[i], item, SettingNames(item));
                 SetTrendPen(item);
             }
+            m_fetching = fetching;
             XmlElement items = trend["Items"];
             int selectedIndex;
             if (items != null && int.TryParse(items.GetAttribute("SelectedIndex"), out selectedIndex))
@@ -285,6 +289,11 @@ namespace ElleLix.HistClient.UI
                 }
             }
             UpdateTrend(false);
+            if (m_refetch && !m_fetching)
+            {
+                m_refetch = false;
+                RefreshData();
+            }
             Dirty = false;
             return true;
         }

@@ -903,7 +903,10 @@ namespace ElleLix.HistClient.UI
             }
         }
 
-        /// <summary>Marks where the item's values lie outside its target region, as <see cref="TargetRegionExcursionType"/> says.</summary>
+        /// <summary>
+        /// Marks where the item's values lie outside its target region, as <see cref="TargetRegionExcursionType"/>
+        /// says: the colour draws each value outside as a dot and joins consecutive ones.
+        /// </summary>
         private void MarkExcursions(GraphPane pane, aaTrendItem item, PointPairList values, PointPairList points, int band, int bands)
         {
             bool hatch = TargetRegionExcursionType == aaTargetRegionExcursionType.Hashcross || TargetRegionExcursionType == aaTargetRegionExcursionType.ALL;
@@ -924,7 +927,8 @@ namespace ElleLix.HistClient.UI
             }
             if (TargetRegionExcursionType == aaTargetRegionExcursionType.Color || TargetRegionExcursionType == aaTargetRegionExcursionType.ALL)
             {
-                LineItem line = new LineItem("", outside, TargetRegionExcursionColor, SymbolType.None, item.PenWidth);
+                LineItem line = new LineItem("", outside, TargetRegionExcursionColor, SymbolType.Circle, item.PenWidth);
+                line.Symbol.Fill = new Fill(TargetRegionExcursionColor);
                 line.Line.StepType = IsStepped(item) ? StepType.ForwardStep : StepType.NonStep;
                 pane.CurveList.Insert(0, line);
             }

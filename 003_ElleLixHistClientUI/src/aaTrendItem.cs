@@ -166,7 +166,8 @@ namespace ElleLix.HistClient.UI
     /// <summary>
     /// A tag on the chart: its pen, its value scale (the tag's engineering units at first), its
     /// values and its retrieval settings; the settings that reach a request (style, mode, cycles,
-    /// resolution) are the chart's until the item is given its own.
+    /// resolution, row limit, interpolation, deadbands, quality rule) are the chart's until the item
+    /// is given its own.
     /// </summary>
     public class aaTrendItem : ITrendItemImpl
     {
@@ -181,6 +182,11 @@ namespace ElleLix.HistClient.UI
         private bool? m_useResolution;
         private int? m_cycleCount;
         private int? m_resolution;
+        private int? m_rowLimit;
+        private aaInterpolationType? m_interpolationType;
+        private int? m_timeDeadband;
+        private double? m_valueDeadband;
+        private aaQualityRules? m_qualityRule;
 
         /// <summary>Creates the item of the tag with the chart's defaults.</summary>
         public aaTrendItem(aaTag tag, aaTrendOptions options)
@@ -196,13 +202,8 @@ namespace ElleLix.HistClient.UI
             BottomY = IsNumeric ? tag.MinEU : 0;
             TopY = IsNumeric ? tag.MaxEU : 1;
             XAxisTrendItemIndex = -1;
-            ItemRowLimit = options.RowLimit;
-            ItemInterpolationType = options.InterpolationType;
-            ItemTimeDeadband = options.TimeDeadband;
-            ItemValueDeadband = options.ValueDeadband;
             ItemHistoryVersion = options.HistoryVersion;
             ItemTimeStampRule = options.TimeStampRule;
-            ItemQualityRule = options.QualityRule;
             ItemStateCalculation = options.StateCalculation;
             ItemState = options.State;
             FormatChanged = false;
@@ -419,7 +420,8 @@ namespace ElleLix.HistClient.UI
             get
             {
                 return m_styleSelection != null || m_retrievalMode.HasValue || m_useAutoCycles.HasValue
-                    || m_useResolution.HasValue || m_cycleCount.HasValue || m_resolution.HasValue;
+                    || m_useResolution.HasValue || m_cycleCount.HasValue || m_resolution.HasValue || m_rowLimit.HasValue
+                    || m_interpolationType.HasValue || m_timeDeadband.HasValue || m_valueDeadband.HasValue || m_qualityRule.HasValue;
             }
         }
 
@@ -444,7 +446,11 @@ namespace ElleLix.HistClient.UI
         }
 
         /// <summary>Maximum number of rows retrieved for the item.</summary>
-        public int ItemRowLimit { get; set; }
+        public int ItemRowLimit
+        {
+            get { return m_rowLimit ?? m_options.RowLimit; }
+            set { m_rowLimit = value; }
+        }
 
         /// <summary>Whether the number of cycles is chosen from the chart's width.</summary>
         public bool ItemUseAutoCycles
@@ -475,13 +481,25 @@ namespace ElleLix.HistClient.UI
         }
 
         /// <summary>Interpolation between stored values.</summary>
-        public aaInterpolationType ItemInterpolationType { get; set; }
+        public aaInterpolationType ItemInterpolationType
+        {
+            get { return m_interpolationType ?? m_options.InterpolationType; }
+            set { m_interpolationType = value; }
+        }
 
         /// <summary>Time deadband in milliseconds.</summary>
-        public int ItemTimeDeadband { get; set; }
+        public int ItemTimeDeadband
+        {
+            get { return m_timeDeadband ?? m_options.TimeDeadband; }
+            set { m_timeDeadband = value; }
+        }
 
         /// <summary>Value deadband in percent of the scale.</summary>
-        public double ItemValueDeadband { get; set; }
+        public double ItemValueDeadband
+        {
+            get { return m_valueDeadband ?? m_options.ValueDeadband; }
+            set { m_valueDeadband = value; }
+        }
 
         /// <summary>Which version of the stored values is read.</summary>
         public aaRetrievalVersion ItemHistoryVersion { get; set; }
@@ -490,7 +508,11 @@ namespace ElleLix.HistClient.UI
         public aaTimeStampRules ItemTimeStampRule { get; set; }
 
         /// <summary>How quality is taken into account.</summary>
-        public aaQualityRules ItemQualityRule { get; set; }
+        public aaQualityRules ItemQualityRule
+        {
+            get { return m_qualityRule ?? m_options.QualityRule; }
+            set { m_qualityRule = value; }
+        }
 
         /// <summary>State calculation of state summaries.</summary>
         public aaStateCalculation ItemStateCalculation { get; set; }

@@ -246,6 +246,25 @@ namespace ElleLix.Tests.HistClientUI
         }
 
         [Fact]
+        public void CurrentTagRowLimit_OnOneOfTwoTags_LimitsThatTagOnly()
+        {
+            m_trend.RetrievalOptionsRetrievalMode = aaRetrievalMode.Delta;
+            DateTime end = DateTime.Now;
+            Assert.True(m_trend.SetDates(end.AddHours(-1), end));
+            AddTags("Reactor1.Temp", "Reactor1.Level");
+            WaitForFetches(1);
+            Assert.Equal("Reactor1.Level", m_trend.CurrentTagName);
+
+            m_trend.CurrentTagRowLimit = 3;
+            WaitForFetches(2);
+
+            Assert.Equal(3, m_trend.CurrentTagRowLimit);
+            Assert.Equal(2, m_trend.Trend.Requests.Count);
+            Assert.Equal(3, Traces().Single(c => c.Label.Text == "Reactor1.Level").Points.Count);
+            Assert.InRange(Traces().Single(c => c.Label.Text == "Reactor1.Temp").Points.Count, 50, 61);
+        }
+
+        [Fact]
         public void ServerNotLoggedOn_NothingIsAsked_TheTracesAreEmpty()
         {
             AddTags("Reactor1.Temp");

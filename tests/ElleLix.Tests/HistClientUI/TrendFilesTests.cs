@@ -210,6 +210,27 @@ namespace ElleLix.Tests.HistClientUI
         }
 
         [Fact]
+        public void FileOpenEx_AnItemWithItsOwnRowLimit_DrawsTheValuesARefreshAfterItDraws()
+        {
+            AddTags("Reactor1.Temp", "Reactor1.Level");
+            m_trend.CurrentTagRowLimit = 3;
+            Run(() => Traces(m_trend)[1].Points.Count == 3);
+            Assert.True(m_trend.FileSaveEx(FilePath("own.xml")));
+
+            aaTrendControl fresh = Host();
+            int fetched = 0;
+            fresh.OnDataSetForTrendFetched += delegate { fetched++; };
+            Assert.True(fresh.FileOpenEx(FilePath("own.xml")));
+            WaitForValues(fresh);
+            double[][] opened = Traces(fresh).Select(c => Enumerable.Range(0, c.Points.Count).Select(i => c.Points[i].Y).ToArray()).ToArray();
+            Assert.Equal(3, opened[1].Length);
+
+            fresh.RefreshData();
+            Run(() => fetched == 2);
+            Assert.Equal(opened, Traces(fresh).Select(c => Enumerable.Range(0, c.Points.Count).Select(i => c.Points[i].Y).ToArray()));
+        }
+
+        [Fact]
         public void OpeningAMissingOrMalformedFile_IsFalse_AndLeavesTheTrendAsItIs()
         {
             AddTags("Reactor1.Temp");
