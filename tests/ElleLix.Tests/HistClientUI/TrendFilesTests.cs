@@ -150,7 +150,7 @@ namespace ElleLix.Tests.HistClientUI
             ITrendItemImpl temp = m_trend.Trend.Items[0];
             temp.PenColor = Color.FromArgb(10, 20, 30);
             temp.PenWidth = 3;
-            temp.TopY = 150.5;
+            temp.TopY = 190.5;
             temp.BottomY = -20.25;
             m_trend.Trend.SelectedIndex = 0;
             m_trend.Trend.Options.DecimalPlaces = 4;
