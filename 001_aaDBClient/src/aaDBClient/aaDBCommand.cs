@@ -2700,7 +2700,14 @@ namespace aaDBClient
                if ((row != null) && (ColumnNumber < this.m_QueryData.ColumnNames.Count))
                {
                   // Empty database values come back as DBNull, not null.
-                  returnValue = row[ColumnNumber];
+                  try
+                  {
+                     returnValue = row[ColumnNumber];
+                  }
+                  catch (Exception ex)
+                  {
+                     Logger.LogWarning(string.Format("aaDBCommand.GetCurrentRowColumnByIndex failed attempting to retrieve column[{0}] from DataSet: '{1}'", ColumnNumber, ex.Message));
+                  }
                }
                else
                {
@@ -3011,7 +3018,10 @@ namespace aaDBClient
                   // RejectChanges acts on the whole dataset. It undoes every pending edit,
                   // addition and deletion since the last load or accept, not only this row's
                   // partial writes.
-                  this.m_QueryData.Dataset.RejectChanges();
+                  if (this.m_QueryData != null)
+                  {
+                     this.m_QueryData.Dataset.RejectChanges();
+                  }
 
                   // The failing column's error code is returned unchanged.
                   return returnValue;
