@@ -538,7 +538,7 @@ namespace aaDBClient
 
                     // ---transaction need to dispose first----
                     // clean up transactions
-                    aaDBTransaction[] aaDBTransList = m_transactions.ToArray();
+                    aaDBTransaction[] aaDBTransList = m_transactions != null ? m_transactions.ToArray() : new aaDBTransaction[0];
 
                     // Step 1. Cancel transaction first, in case there is an active transaction.
                     foreach (aaDBTransaction transaction in aaDBTransList)
@@ -573,7 +573,7 @@ namespace aaDBClient
 
                     // -------
                     // clean up commands
-                    aaDBCommand[] aaDBCommandList = m_commands.ToArray();
+                    aaDBCommand[] aaDBCommandList = m_commands != null ? m_commands.ToArray() : new aaDBCommand[0];
 
                     // Step 1. Cancel command first, in case there is an active command.
                     foreach (aaDBCommand command in aaDBCommandList)
