@@ -84,7 +84,8 @@ namespace aaDBClient {
                                 if (e != null && e.Error != null) {
                                     myConnection.ConnectionError = e.Error.Message;
                                 }
-                                else if (m_dcmTransaction.TransactionStatus == DCMTransactionStatus.Failed) {
+                                else if (m_dcmTransaction.TransactionStatus == DCMTransactionStatus.Failed &&
+                                         m_dcmTransaction.TransactionException != null) {
                                     myConnection.ConnectionError = m_dcmTransaction.TransactionException.Message;
                                 }
                                 else if (myConnection.ConnectionError == String.Empty) {
@@ -309,22 +310,6 @@ namespace aaDBClient {
                 }
             }
 
-            try {
-
-                //
-                // queue up a transaction to the DCM.
-                //
-
-                m_dcmTransaction.ExecuteAsync();
-
-            }
-            catch (InvalidOperationException) {
-                return (int)ErrorCode.InvalidOperationRequest;
-            }
-            catch (Exception) {
-                return (int)ErrorCode.FailedInvokeMethod;
-            }
-
             //
             // Set each internal state to Queued, and save the transaction state as well...
             //
@@ -341,6 +326,22 @@ namespace aaDBClient {
             }
 
             m_transState = aaDBTransactionState.Queued;
+
+            try {
+
+                //
+                // queue up a transaction to the DCM.
+                //
+
+                m_dcmTransaction.ExecuteAsync();
+
+            }
+            catch (InvalidOperationException) {
+                return (int)ErrorCode.InvalidOperationRequest;
+            }
+            catch (Exception) {
+                return (int)ErrorCode.FailedInvokeMethod;
+            }
 
             return (int)ErrorCode.None;
         }
