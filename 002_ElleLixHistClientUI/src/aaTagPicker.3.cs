@@ -610,7 +610,7 @@ namespace ElleLix.HistClient.UI
          set
          {
             if (((value & (int)aaTagPickerTabs.AnalogSummaryTab) != 0) &&
-               ((value & (int)aaTagPickerTabs.StateSummaryTab) == 0))
+               ((value & (int)aaTagPickerTabs.StateSummaryTab) != 0))
             {
                this.tabControlTags.TabPages.Add(this.tabAnalogSummaryTagsPage);
                this.tabControlTags.TabPages.Add(this.tabStateSummaryTagsPage);
