@@ -674,7 +674,7 @@ namespace ElleLix.HistClient.UI
 
       void IUndoRedo.Dispose(object property, object value)
       {
-         base.Dispose();
+         Logger.LogTrace("Dispose");
       }
 
       #endregion
