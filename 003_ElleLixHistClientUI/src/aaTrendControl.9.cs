@@ -905,9 +905,10 @@ namespace ElleLix.HistClient.UI
 				using (aaTrendItemScaleDialog dlg = new aaTrendItemScaleDialog())
 				{
 					// The dialog starts from the current item's scale even when all items will be
-					// rescaled.
-					dlg.TopValue = CurrentTrendItemInternal.TopY;
-					dlg.BottomValue = CurrentTrendItemInternal.BottomY;
+					// rescaled, or from the first item's scale when no item is current.
+					ITrendItemImpl scaleItem = CurrentTrendItemInternal != null ? CurrentTrendItemInternal : trend.Items[0];
+					dlg.TopValue = scaleItem.TopY;
+					dlg.BottomValue = scaleItem.BottomY;
 					if (DialogResult.OK == dlg.ShowDialog (this))
 					{
 						// ScaleTags takes bottom before top, the same min, max order as
