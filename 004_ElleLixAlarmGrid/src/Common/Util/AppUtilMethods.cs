@@ -444,6 +444,14 @@ namespace ElleLix.AlarmGrid.Common.Util
             IntPtr hServer, int sessionId, WTSInfoClass wtsInfoClass, out StringBuilder ppBuffer,
             out int pBytesReturned);
 
+        [DllImport("Wtsapi32.dll", EntryPoint = "WTSQuerySessionInformation")]
+        private static extern bool WTSQuerySessionInformation(
+            IntPtr hServer, int sessionId, WTSInfoClass wtsInfoClass, out IntPtr ppBuffer,
+            out int pBytesReturned);
+
+        [DllImport("Wtsapi32.dll", EntryPoint = "WTSFreeMemory")]
+        private static extern void WTSFreeMemory(IntPtr pMemory);
+
         /// <summary>
         /// Does nothing.
         /// </summary>
@@ -537,12 +545,19 @@ namespace ElleLix.AlarmGrid.Common.Util
                 int bytesRet = 0;
                 // IntPtr.Zero is WTS_CURRENT_SERVER_HANDLE, the server this process runs on.
                 IntPtr serveHandle = IntPtr.Zero;
-                StringBuilder clientInfo = new StringBuilder();
+                IntPtr buffer;
                 bool Success = WTSQuerySessionInformation(
-                    serveHandle, sessId, wtsInfoClass, out clientInfo, out bytesRet);
+                    serveHandle, sessId, wtsInfoClass, out buffer, out bytesRet);
                 if (Success)
                 {
-                    return clientInfo.ToString().Trim();
+                    try
+                    {
+                        return (Marshal.PtrToStringAnsi(buffer) ?? "").Trim();
+                    }
+                    finally
+                    {
+                        WTSFreeMemory(buffer);
+                    }
                 }
             }
             catch
