@@ -279,7 +279,6 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                     oFilterRootNode = FilterNodeFactory.CreateInstance().GetFilterNode(this.FilterName, value, m_columns);
                     m_FilterCriteria = value;
                     m_FilterValue = oFilterRootNode.GetSQLScript();
-                    // The OData text is not reset on failure, so it keeps its earlier value.
                     m_ODATAFilterCriteria = oFilterRootNode.GetODATAScriptForSave();
                     m_FilterScript = oFilterRootNode.GetScriptForFilter();
                     // An empty tree renders as "()"; this is stored as an empty string so that no
@@ -294,6 +293,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                     Logger.GetLog().Warn(e.ToString());
                     m_FilterCriteria = "";
                     m_FilterValue = oFilterRootNode.GetSQLScript();
+                    m_ODATAFilterCriteria = oFilterRootNode.GetODATAScriptForSave();
                     m_FilterScript = oFilterRootNode.GetScriptForFilter();
                     if (m_FilterScript.Equals("()"))
                         m_FilterScript = "";
