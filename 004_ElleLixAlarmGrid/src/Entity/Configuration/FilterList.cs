@@ -411,10 +411,10 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                     filter.SetColumns(m_columns);
                     while (reader.Name.ToLower() != "filter")
                     {//fallback if cannot find the "filter"
-                        // If the structure ends before another Filter element, this returns the
-                        // empty Filter being built rather than null.
+                        // If the structure ends before another Filter element, there is no match,
+                        // so null is returned.
                         if (reader.IsEmptyElement || readSucceed == false)
-                            return filter;
+                            return null;
                         readSucceed = reader.Read();
                     }
 
