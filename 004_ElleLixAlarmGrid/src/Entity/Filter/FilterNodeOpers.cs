@@ -127,7 +127,6 @@ namespace ElleLix.AlarmGrid.Entity.Filter
                 else if (state == AlarmState.All_ALM_Records)
                 {
                     sql = "(" + base.GetScriptForFilter(column, AlarmState.ACK_ALM.ToString())
-                        + " or " + base.GetScriptForFilter(column, AlarmState.ACK.ToString())
                         + " or " + base.GetScriptForFilter(column, AlarmState.UNACK_ALM.ToString())
                         + ")";
                 }
