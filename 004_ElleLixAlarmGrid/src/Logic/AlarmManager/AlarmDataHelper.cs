@@ -43,9 +43,10 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
         static private string m_SHELVE_UNACK_RTN = AlarmState.SHELVE_UNACK_RTN.ToString();
 
         /// <summary>
-        /// Static and never reset, so once any RTN record is converted, every later UNACK_ALM
-        /// conversion in the process blanks one of its durations.
+        /// Per thread and reset around each bulk conversion, so an RTN record only makes later
+        /// UNACK_ALM conversions in the same batch blank one of their durations.
         /// </summary>
+        [ThreadStatic]
         static bool latchedAlarmsPresent = false;
 
         #endregion
@@ -410,15 +411,15 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
 
             // This round-trip through text throws for NaN or infinity; the bulk overload catches
             // that and skips the record.
-            alarm.User1 = decimal.Parse(alarmRecord.ar_UserReal1.ToString());
-            alarm.User2 = decimal.Parse(alarmRecord.ar_UserReal2.ToString());
+            alarm.User1 = decimal.Parse(alarmRecord.ar_UserReal1.ToString(), System.Globalization.NumberStyles.Float);
+            alarm.User2 = decimal.Parse(alarmRecord.ar_UserReal2.ToString(), System.Globalization.NumberStyles.Float);
             alarm.User3 = alarmRecord.UserString;
             if (alarmRecord.ar_State == AlmSTATE.ACK_RTN || alarmRecord.ar_State == AlmSTATE.UNACK_RTN)
             {
-                // RTN durations are computed as ack time minus original time, for example 90000 ms
-                // for an ack 90 s after the original time.
+                // ACK_RTN durations are computed as ack time minus original time, for example 90000 ms
+                // for an ack 90 s after the original time; UNACK_RTN keeps the provider's duration.
                 long UnAckDuration = (long)(alarmRecord.ar_AckTime - alarmRecord.ar_OrigTime).TotalMilliseconds;
-                alarm.UnAckDuration = DateUtil.ConvertMSToTimeFormat(UnAckDuration.ToString());
+                alarm.UnAckDuration = DateUtil.ConvertMSToTimeFormat(alarmRecord.ar_State == AlmSTATE.ACK_RTN ? UnAckDuration.ToString() : alarmRecord.UnAckDuration.ToString());
                 latchedAlarmsPresent = true;
             }
             else
@@ -445,6 +446,7 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
         public static List<Alarm> ConvertAlarmRecordToAlarm(AlarmMgrDataProviderCOM.AlarmRecord[] alarmRecords)
         {
             List<Alarm> alarms = new List<Alarm>();
+            latchedAlarmsPresent = false;
             foreach (AlarmMgrDataProviderCOM.AlarmRecord alarmRecord in alarmRecords)
             {
                 //Handle invalid tags here. Cannot handle it in any process before this, because when alarms
@@ -463,6 +465,7 @@ namespace ElleLix.AlarmGrid.Logic.AlarmManager
                     MessageUtil.LogErrorMessage("ConvertAlarmRecordToAlarm: Could not convert an alarm:" + e.Message);
                 }
             }
+            latchedAlarmsPresent = false;
             return alarms;
         }
         #endregion
