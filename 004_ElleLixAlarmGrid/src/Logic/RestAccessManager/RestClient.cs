@@ -694,6 +694,7 @@ namespace ElleLix.AlarmGrid.Logic.RestAccessManager
 
                 if (IsAlarm)
                 {
+                    string rawAlarmState = Convert.ToString(GetPropertyValue(newSlimEvent.header, currentEvent, "Alarm_State")).Trim().ToUpperInvariant();
                     object alarmDurationMs = GetPropertyValue(newSlimEvent.header, currentEvent, "Alarm_DurationMs");
                     if (alarmDurationMs != null)
                     {
@@ -701,9 +702,9 @@ namespace ElleLix.AlarmGrid.Logic.RestAccessManager
                         if (dur > 0)
                         {
                             // Durations are shown only in states where the condition has ended or
-                            // latched. The state compared is the localized State column, so this
-                            // match relies on GetLocalizedState returning the enum names.
-                            if (dr["State"].Equals(Common.Constants.AlarmState.UNACK_RTN.ToString()) || dr["State"].Equals(Common.Constants.AlarmState.ACK_RTN.ToString()) || dr["State"].Equals(Common.Constants.AlarmState.LATCHED.ToString()))
+                            // latched. The state compared is the raw Alarm_State value, which
+                            // holds the enum names in every language.
+                            if (rawAlarmState.Equals(Common.Constants.AlarmState.UNACK_RTN.ToString()) || rawAlarmState.Equals(Common.Constants.AlarmState.ACK_RTN.ToString()) || rawAlarmState.Equals(Common.Constants.AlarmState.LATCHED.ToString()))
                             {
                                 SetColumnValue(dr, "AlarmDuration", Common.Util.DateUtil.ConvertMSToTimeFormat(dur.ToString()));
                                 SetColumnValue(dr, "Alarm_DurationMs", alarmDurationMs.ToString());
@@ -718,14 +719,14 @@ namespace ElleLix.AlarmGrid.Logic.RestAccessManager
                         if (dur > 0)
                         {
 
-                            if (dr["State"].Equals(Common.Constants.AlarmState.ACK_ALM.ToString()) || dr["State"].Equals(Common.Constants.AlarmState.ACK_RTN.ToString()) || dr["State"].Equals(Common.Constants.AlarmState.LATCHED.ToString()))
+                            if (rawAlarmState.Equals(Common.Constants.AlarmState.ACK_ALM.ToString()) || rawAlarmState.Equals(Common.Constants.AlarmState.ACK_RTN.ToString()) || rawAlarmState.Equals(Common.Constants.AlarmState.LATCHED.ToString()))
                             {
                                 SetColumnValue(dr, "UnAckDuration", Common.Util.DateUtil.ConvertMSToTimeFormat(dur.ToString()));
                                 SetColumnValue(dr, "Alarm_UnAckDurationMs", Duration.ToString());
                             }
                             // For acknowledged states the combined time column switches to
                             // origination time; otherwise it uses the last change time.
-                            if (dr["State"].ToString().Trim().Equals(Common.Constants.AlarmState.ACK_ALM.ToString()) || dr["State"].ToString().Trim().Equals(Common.Constants.AlarmState.ACK_RTN.ToString()))
+                            if (rawAlarmState.Equals(Common.Constants.AlarmState.ACK_ALM.ToString()) || rawAlarmState.Equals(Common.Constants.AlarmState.ACK_RTN.ToString()))
                             {
                                 if (dr.Table.Columns.Contains("TimeOAT"))
                                 {
@@ -753,11 +754,11 @@ namespace ElleLix.AlarmGrid.Logic.RestAccessManager
 
                     try
                     {
-                        // A non-string silenced value becomes null here. The column is written
-                        // only in the catch block, so on the normal path the earlier write inside
-                        // the duration block is the value that stays.
+                        // A non-string silenced value becomes null here. The localized value
+                        // replaces any earlier write inside the duration block.
                         alarmIsSilenced = GetPropertyValue(newSlimEvent.header, currentEvent, "Alarm_IsSilenced") as string;
                         alarmIsSilenced = GetBooleanLocalizedField(LocHelper, provider, tagName, alarmIsSilenced);
+                        SetColumnValue(dr, "Alarm_IsSilenced", alarmIsSilenced);
                     }
                     catch
                     {
@@ -911,15 +912,15 @@ namespace ElleLix.AlarmGrid.Logic.RestAccessManager
                 ParseWebResponse(ref statusCode, newEvents, httpReq, out nextLink);
 
                 bool hasHitRetrivalLimit = true;
-                // Assume more pages are wanted unless a limit is set and the first page's header
-                // count says otherwise; with a zero or negative limit, paging follows every skip
-                // token.
+                // Assume more pages are wanted unless a limit is set and the running total of
+                // fetched records says otherwise; with a zero or negative limit, paging follows
+                // every skip token.
                 if (maxTotalRetrievalCount > 0 && newEvents != null && newEvents.Count > 0 && newEvents[0].header != null)
                 {
-                    // Only the first page's header count is compared with the limit, not a running
-                    // total, so later pages never stop the recursion by themselves. Example: limit
-                    // 5000 and a first page of 5000 gives false, so paging stops after one page.
-                    hasHitRetrivalLimit = newEvents[0].header.Count < maxTotalRetrievalCount;
+                    // The running total of all pages fetched so far is compared with the limit.
+                    // Example: limit 5000 and a first page of 5000 gives false, so paging stops
+                    // after one page.
+                    hasHitRetrivalLimit = m_CurrentAlarmCount < maxTotalRetrievalCount;
                 }
 
 
