@@ -931,9 +931,9 @@ namespace ElleLix.AlarmGrid.UI.Action
 
             if (GridControl.UIContext.GetParameter(Constants.ContextKey.LoginOperatorName.ToString()) != null)
             {
-                // The operator id is tried first. The display name is used only when the id is an
-                // empty string.
-                this.m_loginUserName = GridControl.UIContext.GetParameter(Constants.ContextKey.LoginOperator.ToString()).ToString();
+                // The operator id is tried first. The display name is used only when the id is
+                // missing or an empty string.
+                this.m_loginUserName = Convert.ToString(GridControl.UIContext.GetParameter(Constants.ContextKey.LoginOperator.ToString()));
 
                 if (string.Empty == this.m_loginUserName)
                 {
