@@ -615,15 +615,17 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 if (m_UndoService != null)
                 {
-                    // The trace reads ColumnList[2], so the column list must hold at least three
-                    // entries or this setter throws.
-                    MessageUtil.LogTraceMessage("Column Add UndoRedo, before:" + ColumnsDetailEntity.ColumnList[2].ColumnName + ColumnsDetailEntity.ColumnList[2].Width.ToString());
+                    // The trace reads ColumnList[2] only when the column list holds at least three
+                    // entries.
+                    if (ColumnsDetailEntity.ColumnList.Count > 2)
+                        MessageUtil.LogTraceMessage("Column Add UndoRedo, before:" + ColumnsDetailEntity.ColumnList[2].ColumnName + ColumnsDetailEntity.ColumnList[2].Width.ToString());
                     m_UndoService.AddUndoRedo("ColumnsDetail", this.ColumnsDetailEntity.Clone(), EAC_Description.ColumnsDetail_Undo_Descrition, this);
                 }
                 ColumnsManager.AddColumnListToContext(value.ColumnList);
                 this.SortColumn_Internal = value.SortColumn;
                 this.SortOrder = value.SortOrder;
-                MessageUtil.LogTraceMessage("Column Add UndoRedo, after:" + value.ColumnList[2].ColumnName + value.ColumnList[2].Width.ToString());
+                if (value.ColumnList.Count > 2)
+                    MessageUtil.LogTraceMessage("Column Add UndoRedo, after:" + value.ColumnList[2].ColumnName + value.ColumnList[2].Width.ToString());
             }
         }
 
