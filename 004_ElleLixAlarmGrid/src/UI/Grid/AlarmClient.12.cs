@@ -717,7 +717,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                   }
                  
                   // The conversions of all groups seen so far are accumulated, joined with " OR ".
-                  if (!string.IsNullOrEmpty(strCurAlarmGroupQyery))
+                  if (!string.IsNullOrEmpty(strCurAlarmGroupQyery) && !string.IsNullOrEmpty(strConvertQuery))
                   {
                     strCurAlarmGroupQyery += " OR ";
                   }
