@@ -934,6 +934,10 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     startpos = 0;
                     endpos = MaxDatabaseRecords;
                 }
+                if (endpos > tempTable.Rows.Count)
+                {
+                    endpos = tempTable.Rows.Count;
+                }
                 m_bindedtable.Clear();
                 for (int i = startpos; i < endpos; i++)
                 {
