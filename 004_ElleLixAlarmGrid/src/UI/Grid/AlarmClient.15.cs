@@ -252,7 +252,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                                 // The Group column is translated in its own try block, so a table
                                 // without a GroupBak column still gets AlarmComment translated for
                                 // that row.
-                                dataRow["Group"] = LocHelper.GetLocalizedTagComment(dataRow["Group"].ToString(), dataRow["GroupBak"].ToString());
+                                dataRow["Group"] = LocHelper.GetLocalizedTagComment(dataRow["GroupBak"].ToString(), dataRow["GroupBak"].ToString());
                             }
                             catch (Exception ex)
                             {
