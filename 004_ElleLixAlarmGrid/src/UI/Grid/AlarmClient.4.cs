@@ -802,9 +802,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
             set
             {   //Check if the favorites name is different from the current favorites name
                 // The comparison ignores case and surrounding spaces, so "default " does not
-                // requery when the current name is "Default". This throws if m_FavoritesName is
-                // null.
-                if (m_FavoritesName.Trim().ToLower() != value.Trim().ToLower())
+                // requery when the current name is "Default". A missing name compares as
+                // "Default".
+                if (FavoritesName.Trim().ToLower() != value.Trim().ToLower())
                 {
                     //Check if the favorites with this name exist and then change the query
                     if (QueryFilters.GetFilterByName(value) != null)
@@ -986,14 +986,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             }
             set
             {
-                // While no filters exist yet, a set creates the defaults and discards the assigned
-                // value; the value is only stored once filters exist.
-                if (m_QueryFilters == null)
-                    InitQueryFilter();
-                else
-                {
-                    m_QueryFilters = value;
-                }
+                m_QueryFilters = value;
             }
         }
 
