@@ -690,6 +690,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
             System.Xml.XmlElement UserID = doc.CreateElement("UserID");
             UserID.InnerText = DesCryptogram.Encryption(Database.UserID, DesCryptogram.DesKeyValue, false);
 
+            node.AppendChild(Authentication);
+            node.AppendChild(DB);
             node.AppendChild(SmartCard);
             node.AppendChild(Password);
             node.AppendChild(UserID);
