@@ -817,9 +817,12 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         bool columnFound = columnIsFound[columnName];
                         if (!columnFound)
                         {
-                            // When there is no Columns element, newColList is still null and this
-                            // Add throws if any column exists. With an empty manager the method
-                            // returns null.
+                            // When there is no Columns element, the list is created here. With an
+                            // empty manager the method returns null.
+                            if (newColList == null)
+                            {
+                                newColList = new List<Column>();
+                            }
                             newColList.Add(hash[columnName] as Column);
                         }
                     }
