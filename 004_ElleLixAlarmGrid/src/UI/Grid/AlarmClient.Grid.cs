@@ -133,12 +133,13 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         // A match only counts past index 0, so a leading "E-" is not taken as an
                         // exponent. Both "E-" and "e-" are checked.
                         var sciNotationChecker = "E-";
-                        if (alarm.Value.IndexOf(sciNotationChecker) > 0 || alarm.Value.IndexOf(sciNotationChecker.ToLower()) > 0)//0 or 1
+                        double dblValue;
+                        if ((alarm.Value.IndexOf(sciNotationChecker) > 0 || alarm.Value.IndexOf(sciNotationChecker.ToLower()) > 0) &&
+                            double.TryParse(alarm.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dblValue))//0 or 1
                         {
                             // The value is parsed with the invariant culture, so the decimal point
                             // is always '.'. The format keeps up to 17 decimals and drops trailing
                             // zeros, so "1.5E-05" shows as "0.000015".
-                            var dblValue = double.Parse(alarm.Value, CultureInfo.InvariantCulture);
                             var strValue = string.Format("{0:0.#################}", dblValue);
                             e.Data = strValue;
                         }
@@ -420,8 +421,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     if (m_currentposition == -1 && eventsTable.Rows.Count > 0) m_currentposition = 0;
                     UltraGrid eacGrid = this.m_AlarmControlGrid.GetGridEAC();
                     eacGrid.DataSource = bindingSource1;
-                    // The runtime and backup tables both point at this same table.
-                    m_runtimetable = m_backupTable = eventsTable;
+                    // The runtime and backup tables both point at a copy of this table.
+                    m_runtimetable = m_backupTable = eventsTable.Copy();
                     ReBindData();
                     this.UIContext.AddParameter(ContextKey.VisibleAlarm.ToString(), totalCount);
                     eacGrid.Invalidate();
