@@ -507,11 +507,12 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (hotBackupHelper.CheckHotBackupExist(queryNodeGalaxyArray[i]))
                continue;
 
-            int nodeEndIndex = queryNodeGalaxyArray[i].IndexOf(@"\\");
+            int nodeEndIndex = queryNodeGalaxyArray[i].StartsWith(@"\\", StringComparison.Ordinal)
+               ? queryNodeGalaxyArray[i].IndexOf('\\', 2) : -1;
 
             if (nodeEndIndex > 0)
             {
-               queryNodeGalaxyArray[i] = @"\\" + localNode + queryNodeGalaxyArray[i];
+               queryNodeGalaxyArray[i] = @"\\" + localNode + queryNodeGalaxyArray[i].Substring(nodeEndIndex);
             }
 
          }
