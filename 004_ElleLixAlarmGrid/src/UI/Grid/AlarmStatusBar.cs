@@ -563,7 +563,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 // When _statusBarMessages is null, the lifted comparison null > 0 is false and the
                 // default tooltip is used. The translated text is a format string taking the
                 // unacknowledged count as {0}.
-                if (bShowTrans && _statusBarMessages?.TranslatedStatusMessages[15].Length > 0)
+                if (bShowTrans && _statusBarMessages?.TranslatedStatusMessages.Count > 0 && _statusBarMessages.TranslatedStatusMessages[15].Length > 0)
                 {
                     try
                     {
@@ -592,7 +592,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (this.SuppressedAlarms > 0 && m_StatusBarType == AlarmStatusBarType.Current)
             {
                 LblSuppressed.Image = global::ElleLix.AlarmGrid.Properties.Resources.HiddenAlarm_16x16;
-                if (bShowTrans && _statusBarMessages?.TranslatedStatusMessages[14].Length > 0)
+                if (bShowTrans && _statusBarMessages?.TranslatedStatusMessages.Count > 0 && _statusBarMessages.TranslatedStatusMessages[14].Length > 0)
                 {
                     try
                     {
@@ -621,7 +621,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (this.Frozen && m_StatusBarType == AlarmStatusBarType.Current)
             {
                 LblFrozen.Image = global::ElleLix.AlarmGrid.Properties.Resources.Freeze_Display_16x16;
-                if (bShowTrans && _statusBarMessages?.TranslatedStatusMessages[4].Length > 0)
+                if (bShowTrans && _statusBarMessages?.TranslatedStatusMessages.Count > 0 && _statusBarMessages.TranslatedStatusMessages[4].Length > 0)
                 {
                     LblFrozen.ToolTipText = _statusBarMessages?.TranslatedStatusMessages[4];
                 }
