@@ -214,8 +214,12 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                         loginOperatorDomain = GridControl.UIContext.GetParameter(ContextKey.LoginOperatorDomain.ToString()).ToString();
                 }
 
-                // Unlike the other ack paths, this call does not clear the signature state. A
-                // later ack can therefore reuse the same signature operator.
+                // As in the other ack paths, the signature state is cleared before the call, so
+                // each signature covers exactly one ack request.
+                GridControl.SigLoginOperatorName = string.Empty;
+                GridControl.SigLoginOpeatorDomain = string.Empty;
+                GridControl.IsSignatureComment = false;
+                GridControl.IsSmartCardLogin = false;
                 distAlarmManager.AckVisibleAlarms(alarmList, loginOperator, 
                         loginOperatorDomain, loginOperatorName, comment, firstVisibleRow,
                                             lastVisibleRow, totalAlarmCount, isFrozen);
@@ -249,12 +253,13 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     UltraDataRow ultraDataRow = aRow.ListObject as UltraDataRow;
                     if (ultraDataRow != null)
                     {
-                        // The alarm is looked up by row index and added even when it is null.
-                        // AckAlarms would then fail when it sets the operator on that alarm in
-                        // frozen mode.
-                        Alarm alarm = GridControl.GetAlarmFromRow(aRow.Index);
+                        // The alarm is looked up by the data row's index, which stays the
+                        // provider's index when the grid is grouped. In frozen mode a null alarm
+                        // is not added, because AckAlarms sets the operator on each alarm.
+                        Alarm alarm = GridControl.GetAlarmFromRow(ultraDataRow.Index);
                         CheckAndSubstitueEmptyComment(comment, alarm);
-                        alarmList.Add(alarm);
+                        if (alarm != null || !isFrozen)
+                            alarmList.Add(alarm);
                     }
                 }
             }
