@@ -210,7 +210,8 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 Color fgclr = gridrow.Appearance.ForeColor;
 
                 //get state from status bar
-                state = StringUtil.StateMapping[state];
+                if (StringUtil.StateMapping.ContainsKey(state))
+                    state = StringUtil.StateMapping[state];
                 switch (state)
                 {
                     case @"ACK_RTN": //"ACK_RTN"
