@@ -1060,7 +1060,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                                 // Origination time copies the TimeOAT cell already written above,
                                 // so it must come after that step. If TimeOAT failed, this cell is
                                 // null.
-                                SetColumnValue(row, GridColumnName.Alarm_OriginationTime.ToString(), row[GridColumnName.TimeOAT.ToString()]);
+                                SetColumnValue(row, GridColumnName.Alarm_OriginationTime.ToString(), row.Table.Columns.Contains(GridColumnName.TimeOAT.ToString()) ? row[GridColumnName.TimeOAT.ToString()] : DBNull.Value);
                                 SetColumnValue(row, GridColumnName.Alarm_IsShelved.ToString(), alarm.Alarm_IsShelved);
                                 // Shelve start and duration are set only when a start time exists.
                                 // Otherwise those cells stay null.
