@@ -202,8 +202,12 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                         loginOperatorDomain = GridControl.UIContext.GetParameter(ContextKey.LoginOperatorDomain.ToString()).ToString();
                 }
 
-                // Unlike DismissAlarms, this path does not clear the signature state, so a later
-                // request can reuse the same signature operator.
+                // As in DismissAlarms, the signature state is cleared before the call, so each
+                // signature covers exactly one dismiss request.
+                GridControl.SigLoginOperatorName = string.Empty;
+                GridControl.SigLoginOpeatorDomain = string.Empty;
+                GridControl.IsSignatureComment = false;
+                GridControl.IsSmartCardLogin = false;
                 distAlarmManager.DismissVisibleAlarms(alarmList, loginOperator, 
                         loginOperatorDomain, loginOperatorName, comment, firstVisibleRow,
                                             lastVisibleRow, totalAlarmCount, isFrozen);
@@ -237,11 +241,12 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     // group-by and other non-data rows.
                     if (ultraDataRow != null)
                     {
-                        // The alarm is looked up by row index and added even when it is null.
-                        // DismissAlarms would then fail when it sets the operator on that alarm in
-                        // frozen mode.
-                        Alarm alarm = GridControl.GetAlarmFromRow(aRow.Index);
-                        alarmList.Add(alarm);
+                        // The alarm is looked up by the data row's index, which stays the
+                        // provider's index when the grid is grouped. In frozen mode a null alarm
+                        // is not added, because DismissAlarms sets the operator on each alarm.
+                        Alarm alarm = GridControl.GetAlarmFromRow(ultraDataRow.Index);
+                        if (alarm != null || !isFrozen)
+                            alarmList.Add(alarm);
                     }
                 }
             }
