@@ -72,7 +72,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
             string exp = expression.Expression.ExpressionString.Trim().ToLower();
             if (exp == sRef)
             {
-                return sSource.Replace("<" + exp + ">", expression.Value);
+                return Regex.Replace(singlestr, Regex.Escape("<" + exp + ">"), m => expression.Value, RegexOptions.IgnoreCase);
             }
             else
             {
@@ -121,7 +121,11 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                             skip += indexOfBig;
                             
                             refStrs.Add(str);
-                            i = 0;
+                            i--;
+                        }
+                        else
+                        {
+                            skip = 0;
                         }
                     }
 
@@ -181,7 +185,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 exp = dt.Expression.ExpressionString.Trim().ToLower();
                 if(exp == sRef)
                 {
-                    return sSource.Replace("<" + exp + ">", dt.Value);
+                    return Regex.Replace(singlestr, Regex.Escape("<" + exp + ">"), m => dt.Value, RegexOptions.IgnoreCase);
                 }
             }
 
