@@ -129,12 +129,17 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     // With selection turned off, the active row is cleared and the row it pointed
                     // to is deselected. When there is no active row, row 0 is deselected instead.
                     int rowIndex = 0;
-                    if (this.GridControl.GetGridEAC().ActiveRow != null)
+                    UltraGridRow activeRow = this.GridControl.GetGridEAC().ActiveRow;
+                    if (activeRow != null)
                     {
-                        rowIndex = this.GridControl.GetGridEAC().ActiveRow.Index;
+                        rowIndex = activeRow.Index;
                     }
                     this.GridControl.GetGridEAC().ActiveRow = null;
-                    if (rowIndex >= 0 && this.GridControl.GetGridEAC().Rows.Count > 0)
+                    if (activeRow != null)
+                    {
+                        activeRow.Selected = false;
+                    }
+                    else if (rowIndex >= 0 && this.GridControl.GetGridEAC().Rows.Count > 0)
                     {
                         this.GridControl.GetGridEAC().Rows[rowIndex].Selected = false;
                     }
