@@ -66,6 +66,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.Methods
         {
             // A missing attribute gives null, and that null is passed on to SetTimeFormat.
             Format = reader["TimeFormat"];
+            reader.Skip();
         }
 
         public void WriteXml(XmlWriter writer)
