@@ -1270,16 +1270,22 @@ namespace ElleLix.AlarmGrid.UI.Grid.Methods
             // DismissGroup on the runtime action reads its target from these fields, so they must
             // be set before the script path runs. They are cleared afterwards so a later dismiss
             // does not reuse them.
-            rtAction.AckGroupName = groupName;
-            rtAction.AckProviderName = providerName;
+            if (rtAction != null)
+            {
+                rtAction.AckGroupName = groupName;
+                rtAction.AckProviderName = providerName;
+            }
 
             if (!DismissAlarmFromScript(eDismissType, comment))
             {
                 GridMgr.DismissGroup(providerName, groupName, GetComment(comment));
             }
 
-            rtAction.AckGroupName = string.Empty;
-            rtAction.AckProviderName = string.Empty;
+            if (rtAction != null)
+            {
+                rtAction.AckGroupName = string.Empty;
+                rtAction.AckProviderName = string.Empty;
+            }
         }
 
         /// <summary>
