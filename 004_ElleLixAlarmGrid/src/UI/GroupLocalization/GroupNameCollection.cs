@@ -58,11 +58,11 @@ namespace ElleLix.AlarmGrid.UI.GroupLocalization
             await System.Threading.Tasks.Task.Run(() =>
             {
                 // Matches by substring: the first pair whose value occurs in the lowered name
-                // wins. If none matches, the result is null, not groupName.
+                // wins. If none matches, the result is groupName.
                 originalGroupName = AlarmGroupTranslations
                 .Where(pair => groupName.ToLower().Contains(pair.Value))
                 .Select(pair => pair.Key)
-                .FirstOrDefault(); ;
+                .FirstOrDefault() ?? groupName; ;
             });
 
 
@@ -73,11 +73,11 @@ namespace ElleLix.AlarmGrid.UI.GroupLocalization
             string originalGroupName = groupName;
             await System.Threading.Tasks.Task.Run(() =>
             {
-                // The same substring rule applies to keys. If none matches, the result is null.
+                // The same substring rule applies to keys. If none matches, the result is groupName.
                 originalGroupName = AlarmGroupTranslations
                .Where(pair => groupName.ToLower().Contains(pair.Key))
                .Select(pair => pair.Value)
-               .FirstOrDefault(); ;
+               .FirstOrDefault() ?? groupName; ;
             });
             
 
