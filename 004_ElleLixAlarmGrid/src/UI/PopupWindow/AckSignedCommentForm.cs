@@ -436,7 +436,7 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow {
                     if (true == IsSmartCardConfigured) {
                         // When the smart card layout is active, the domain box is disabled and
                         // m_strUserName keeps the selected certificate.
-                        if (txtbDomain.Enabled) {
+                        if (txtbDomain.Enabled || 0 == m_nReadersCount) {
                             m_strUserName = txtbUser.Text;
                         }
                         m_strDomainName = txtbDomain.Text;               
@@ -699,6 +699,13 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow {
             e.Handled = true;
         }
 
+        private void txtbPassword_KeyDown(object sender, KeyEventArgs e) {
+            if (e.KeyCode == Keys.Delete) {
+                ProcessDelete();
+                e.SuppressKeyPress = true;
+            }
+        }
+
         /// <summary>
         /// Any selection is removed first, so typing replaces it. Example: with four characters and
         /// positions 1 to 2 selected, typing "x" removes two at index 1, inserts "x" at 1, and
@@ -871,6 +878,7 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow {
             resources.ApplyResources(this.txtbPassword, "txtbPassword");
             this.txtbPassword.Name = "txtbPassword";
             this.txtbPassword.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtbPassword_KeyPress);
+            this.txtbPassword.KeyDown += new System.Windows.Forms.KeyEventHandler(this.txtbPassword_KeyDown);
             // 
             // btnOK
             // 
