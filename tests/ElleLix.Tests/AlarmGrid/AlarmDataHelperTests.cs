@@ -1,6 +1,7 @@
 // Tests of the conversion of the alarm manager's records into the grid's alarms, as the grid
 // does it for each row it shows.
 using System;
+using System.Collections.Generic;
 using AlarmMgrDataProviderCOM;
 using ElleLix.AlarmGrid.Logic.AlarmManager;
 using Xunit;
@@ -59,6 +60,22 @@ namespace ElleLix.Tests.AlarmGrid
 
             Assert.Equal("", alarm.State);
             Assert.Equal("raiser", alarm.Operator);
+        }
+
+        [Fact]
+        public void ConvertAlarmRecordToAlarm_UnackedReturnKeepsItsDuration_ExponentUserRealIsKept()
+        {
+            AlarmRecord returned = NewRecord(AlmSTATE.UNACK_RTN, "VALUE");
+            returned.ar_AckTime = default(DateTime);
+            returned.UnAckDuration = 90000;
+            AlarmRecord small = NewRecord(AlmSTATE.UNACK_ALM, "VALUE");
+            small.ar_UserReal1 = 1e-7f;
+
+            List<Alarm> alarms = AlarmDataHelper.ConvertAlarmRecordToAlarm(new[] { returned, small });
+
+            Assert.Equal(2, alarms.Count);
+            Assert.Equal("000 00:01:30 000", alarms[0].UnAckDuration);
+            Assert.Equal(0.0000001m, alarms[1].User1);
         }
     }
 }

@@ -3,11 +3,14 @@
 // its expression, the current value and quality columns show the values of the alarms' tags, and the
 // host's language (IAlarmClientConsumer and its translation file) translates alarm comments and headers.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.UI.Grid;
+using ElleLix.AlarmGrid.UI.Grid.GridManager;
+using ElleLix.AlarmGrid.UI.Grid.Properties;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.Visualization.Hosting;
 using Infragistics.Win.UltraWinGrid;
@@ -98,6 +101,21 @@ namespace ElleLix.Tests.AlarmGrid
                 hosted.Site.Expressions.SetValue("Me.Area", "Area2");
                 Assert.True(WaitFor(() => Tags(hosted.Grid).SequenceEqual(new[] { "Mixer1.Speed.Hi" })), string.Join(",", Tags(hosted.Grid)));
             }
+        }
+
+        [Fact]
+        public void RelativeReferences_EveryOneIsResolved_TheTextAroundKeepsItsCase()
+        {
+            List<ExpressionData> data = new List<ExpressionData>();
+            foreach (string name in new[] { "Me.Tag", "MyArea.Name" })
+            {
+                IExpression expression = new ExpressionService().CreateExpression();
+                expression.ExpressionString = name;
+                data.Add(new ExpressionData(expression, data.Count + 1) { Value = "V" + data.Count });
+            }
+
+            Assert.Equal("Name = 'V0' OR Group = 'V1'", ReferenceManager.ResolveRelativeReferences("Name = '<Me.Tag>' OR Group = '<MyArea.Name>'", data));
+            Assert.Equal("Pump_V0", ReferenceManager.ReplaceSingleRefString("Pump_<Me.Tag>", data[0]));
         }
 
         [Fact]

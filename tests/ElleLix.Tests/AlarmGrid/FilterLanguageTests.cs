@@ -62,6 +62,10 @@ namespace ElleLix.Tests.AlarmGrid
             Assert.Equal("(State = 'UNACK_ALM' or State = 'UNACK' or State = 'UNACK_RTN')", root.GetScriptForFilter());
             Assert.Equal("(Alarm_State eq 'UNACK_ALM' or Alarm_State eq 'UNACK' or Alarm_State eq 'UNACK_RTN')", root.GetODATAScriptForSave());
             Assert.Equal("State = 'All UNACK Records'", root.GetScriptForSave());
+
+            FilterRootNode alarms = Parse("State = 'All ALM Records'");
+            Assert.Equal("(State = 'ACK_ALM' or State = 'UNACK_ALM')", alarms.GetSQLScript());
+            Assert.Equal("(State = 'ACK_ALM' or State = 'UNACK_ALM')", alarms.GetScriptForFilter());
         }
 
         [Fact]

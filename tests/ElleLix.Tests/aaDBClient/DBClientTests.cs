@@ -140,6 +140,7 @@ namespace ElleLix.Tests.DBClient
             Assert.Equal(0, edit.SetCurrentRowColumnByName("name", "d"));
             Assert.Equal(0, edit.SelectRow(0));
             Assert.Equal(0, edit.DeleteCurrentRow());
+            Assert.Null(edit.GetCurrentRowColumnByIndex(1));
             Assert.Equal(0, edit.SelectRow(1));
             Assert.Equal(0, edit.SetCurrentRow(new aaDBRow(new ArrayList { "name" }, new ArrayList { "B" })));
             Assert.Equal(0, edit.SaveChangesSync());
@@ -180,6 +181,11 @@ namespace ElleLix.Tests.DBClient
             Assert.Equal(aaDBCommandState.Failed, failing.ExecutionState);
             Assert.Equal((int)ErrorCode.StatementFailed, failing.SelectTable(0));
             Assert.Contains("no_such_table", failing.LastExecutionError);
+
+            aaDBConnection unparsed = aaDBAccess.CreateConnection("no key or value");
+            Assert.Null(unparsed.CreateCommand("SELECT 1", aaDBCommandType.SqlStatement, true));
+            unparsed.Dispose();
+            Assert.True(unparsed.Disposed);
         }
     }
 }
