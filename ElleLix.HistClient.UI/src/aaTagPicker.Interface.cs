@@ -1226,7 +1226,7 @@ namespace ElleLix.HistClient.UI
                return;
             }
             TreeNode tvNode = null;
-            IServerInterface servr = null;
+            IServerInterface server = null;
             int pathNodeIndex = 0;
 
             // The server name is upper-cased before lookup. Group names below are matched
@@ -1234,7 +1234,7 @@ namespace ElleLix.HistClient.UI
             TreeNode tvServerNode = GetServerNodeFromName(pathNodes[0].Trim().ToUpperInvariant());
             if (tvServerNode != null && (tvServerNode.Tag as IServerInterface).LoggedOn)
             {
-               servr = tvServerNode.Tag as IServerInterface;
+               server = tvServerNode.Tag as IServerInterface;
                tvNode = tvServerNode;
 
                this.tvServers.CollapseAll();
@@ -1250,7 +1250,7 @@ namespace ElleLix.HistClient.UI
                   }
                   tvNode.Expand();
                   pathNodeIndex = i;
-                  tvNode = FindSpecifiedNode(tvNode.Nodes, groupNodeName, !servr.IsCaseSensitive);
+                  tvNode = FindSpecifiedNode(tvNode.Nodes, groupNodeName, !server.IsCaseSensitive);
                }
                // Selects the tva-node with the specified path
                if (tvNode != null)

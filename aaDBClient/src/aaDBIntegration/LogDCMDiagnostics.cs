@@ -152,8 +152,8 @@ namespace aaDBIntegration
                     // 02:05:09:042 PM", instead of the culture-dependent default.
                     if (item is System.DateTime)
                     {
-                        DateTime dtu = (DateTime)item;
-                        strBuilder.Append(dtu.ToString("MM/dd/yyyy hh:mm:ss:fff tt"));
+                        DateTime dateTime = (DateTime)item;
+                        strBuilder.Append(dateTime.ToString("MM/dd/yyyy hh:mm:ss:fff tt"));
                         strBuilder.Append(", ");
                     }
                     else
