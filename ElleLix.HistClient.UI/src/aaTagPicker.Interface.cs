@@ -57,8 +57,7 @@ namespace ElleLix.HistClient.UI
          }
          try
          {
-            aaTag tag = ((aaRequest)lvTags.Tag).GetTag(lvTags.SelectedIndices[index]);
-            return tag;
+            return ((aaRequest)lvTags.Tag).GetTag(lvTags.SelectedIndices[index]);
          }
          catch (System.Exception exception)
          {

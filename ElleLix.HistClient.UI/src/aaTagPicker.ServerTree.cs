@@ -377,12 +377,12 @@ namespace ElleLix.HistClient.UI
             if (String.Compare(group.Name, gName, caseInsensitive) == 0)
             {
                 server.RestrGroupFound = true;
-                server.SetRestrictedGrpNode((IGroup)group);
+                server.SetRestrictedGrpNode(group);
                 return;
             }
 
             // Search in the sub-groups
-            IGroup[] groups = ((IGroup)group).GetGroups();
+            IGroup[] groups = group.GetGroups();
             foreach (IGroupManage grp in groups)
             {
                 FindGroup(grp, gName, ref server);

@@ -416,7 +416,7 @@ namespace ElleLix.HistClient.UI
          }
          catch (InvalidOperationException e2) 
          {
-            Logger.LogInfo("Exception in QueryHistorianCallBack:" + e2.Message.ToString());
+            Logger.LogInfo("Exception in QueryHistorianCallBack:" + e2.Message);
          }
       }
 

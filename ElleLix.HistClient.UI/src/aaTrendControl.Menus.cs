@@ -53,12 +53,12 @@ namespace ElleLix.HistClient.UI
 				if (m_UpdateToCurrentTimeButtonState == aaUpdateToCurrentTimeState.On)
 				{
 					menuItemUpdateToCurrentTime.Checked = true;
-					(this.timeRangePicker as aaTimeRangePicker).UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
+					this.timeRangePicker.UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
 				}
 				else
 				{
 					menuItemUpdateToCurrentTime.Checked = false;
-					(this.timeRangePicker as aaTimeRangePicker).UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
+					this.timeRangePicker.UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
 				}
 
 			}
@@ -608,7 +608,7 @@ namespace ElleLix.HistClient.UI
 			// the picker. Otherwise the existing range is simply requeried.
 			if (m_UpdateToCurrentTimeButtonState == aaUpdateToCurrentTimeState.On)
 			{
-				(this.timeRangePicker as aaTimeRangePicker).RefreshTimes(true);
+				this.timeRangePicker.RefreshTimes(true);
 			}
 			else
 			{
@@ -624,7 +624,7 @@ namespace ElleLix.HistClient.UI
 			if (m_UpdateToCurrentTimeButtonState == aaUpdateToCurrentTimeState.On)
 			{
 				m_UpdateToCurrentTimeButtonState = aaUpdateToCurrentTimeState.Off;
-				(this.timeRangePicker as aaTimeRangePicker).UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
+				this.timeRangePicker.UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
 				menuItemUpdateToCurrentTime.Checked = false;
 				trend.UpdateToCurrentTimeButtonState = (int)m_UpdateToCurrentTimeButtonState;
 
@@ -638,7 +638,7 @@ namespace ElleLix.HistClient.UI
 			else
 			{
 				m_UpdateToCurrentTimeButtonState = aaUpdateToCurrentTimeState.On;
-				(this.timeRangePicker as aaTimeRangePicker).UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
+				this.timeRangePicker.UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
 				menuItemUpdateToCurrentTime.Checked = true;
 				trend.UpdateToCurrentTimeButtonState = (int)m_UpdateToCurrentTimeButtonState;
 
@@ -657,7 +657,7 @@ namespace ElleLix.HistClient.UI
 						if (trend.UpdateToCurrentTimeButtonState == 0)
 						{
 							m_UpdateToCurrentTimeButtonState = aaUpdateToCurrentTimeState.On;
-							(this.timeRangePicker as aaTimeRangePicker).UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
+							this.timeRangePicker.UpdateToCurrentTimeState = m_UpdateToCurrentTimeButtonState;
 							menuItemUpdateToCurrentTime.Checked = true;
 							trend.UpdateToCurrentTimeButtonState = (int)m_UpdateToCurrentTimeButtonState;
 						}
@@ -666,12 +666,12 @@ namespace ElleLix.HistClient.UI
 					}
 					else
 					{
-						(this.timeRangePicker as aaTimeRangePicker).RefreshTimes(true);
+						this.timeRangePicker.RefreshTimes(true);
 					}
 				}
 				else
 				{
-					(this.timeRangePicker as aaTimeRangePicker).RefreshTimes(true);
+					this.timeRangePicker.RefreshTimes(true);
 				}
 			}
 		}

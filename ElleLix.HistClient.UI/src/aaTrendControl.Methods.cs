@@ -178,7 +178,7 @@ namespace ElleLix.HistClient.UI
 					{
 						// Always index 0, because each removal shifts the remaining servers down.
 						// Count is taken once before the loop.
-						IServerInterface server = (IServerInterface)Servers.Items[0];
+						IServerInterface server = Servers.Items[0];
 						Servers.Remove ( server );
 					}
 					// The result reports whether the list really ended up empty, not whether each
@@ -633,10 +633,9 @@ namespace ElleLix.HistClient.UI
 				ITrendItemImpl item = GetTrendItem (serverName, tagName);
 				if (item != null)
 				{
-					TimeSpan t = item.TimeOffset;
 					// The offset is truncated to whole milliseconds in an int. Negative values
 					// shift the line left and positive values shift it right.
-					return (int)t.TotalMilliseconds;
+					return (int)item.TimeOffset.TotalMilliseconds;
 				}
 				else
 					Logger.LogWarning ("Specified tag doesn't exist in the trend items list. Please check the tag details.");
@@ -1246,7 +1245,7 @@ namespace ElleLix.HistClient.UI
 			ImageList il = new ImageList();
 			for (int i = 0; i < li.Images.Count; i++)
 			{
-				il.Images.Add((System.Drawing.Image)GetTransparentBitmap((Bitmap)li.Images[i], true, "White"));
+				il.Images.Add(GetTransparentBitmap((Bitmap)li.Images[i], true, "White"));
 			} 
 			return il;
 		}

@@ -889,7 +889,7 @@ namespace ElleLix.HistClient.UI
         {
           if (item.IsNumeric)
           {
-              ((ITrendItemInterface)item).TrendType = tt ;
+              item.TrendType = tt ;
               // The item's trend type is set through the interface first and then applied by the
               // trend; reversing these two calls would apply the old type.
               trend.SetTrendType(item) ;
@@ -1011,7 +1011,7 @@ namespace ElleLix.HistClient.UI
           // Any failure while reading is logged and 0 is returned, so callers never see an
           // exception from this getter.
           if (CurrentTrendItemInternal != null)
-            return (short)(CurrentTrendItemInternal as ITrendItemInterface).ValueFormat ;
+            return (short)CurrentTrendItemInternal.ValueFormat ;
           else
             Logger.LogTrace("aaTrendControl.get_CurrentTagFormat -- CurrentTrendItemInternal is null");
         }
@@ -1029,7 +1029,7 @@ namespace ElleLix.HistClient.UI
           // rebuilds the value axis grid and labels, which depend on the format.
           if (Enum.IsDefined(typeof(aaTrendValueFormat) , (int)value))
           {
-            (CurrentTrendItemInternal as ITrendItemInterface).ValueFormat = (aaTrendValueFormat)(int)value ;
+            CurrentTrendItemInternal.ValueFormat = (aaTrendValueFormat)(int)value ;
             trend.SetValueAxisGridAndLabels() ;
           }
         }
@@ -1068,9 +1068,8 @@ namespace ElleLix.HistClient.UI
         {
           if (CurrentTrendItemInternal != null)
           {
-            TimeSpan t = CurrentTrendItemInternal.TimeOffset ;
             // The cast to int truncates fractions of a millisecond.
-            return (int)t.TotalMilliseconds ;
+            return (int)CurrentTrendItemInternal.TimeOffset.TotalMilliseconds ;
           }
           else
             Logger.LogTrace("aaTrendControl.get_CurrentTagOffsetMS -- CurrentTrendItemInternal is null");

@@ -137,7 +137,7 @@ namespace ElleLix.HistClient.UI
                     {
                         // An exception from the Tag or Server chain is logged, and an empty string
                         // is returned instead of the name.
-                        return ((ITrendItemInterface)xTag.XAxisTrendItem).Tag.Server.Name;
+                        return xTag.XAxisTrendItem.Tag.Server.Name;
                     }
                 }
                 catch (Exception exc)
@@ -158,7 +158,7 @@ namespace ElleLix.HistClient.UI
                     ITrendItemImpl xTag = CurrentTrendItemInternal;
                     if (xTag != null && xTag.HasXAxisTrendItem)
                     {
-                        return ((ITrendItemInterface)xTag.XAxisTrendItem).Tag.Name;
+                        return xTag.XAxisTrendItem.Tag.Name;
                     }
                 }
                 catch (Exception exc)
@@ -868,7 +868,7 @@ namespace ElleLix.HistClient.UI
                 ITrendItemImpl currentTrendItem = CurrentTrendItemInternal;
                 if (currentTrendItem != null)
                 {
-                    IServerBase server = ((ITrendItemInterface)currentTrendItem).Tag.Server;
+                    IServerBase server = currentTrendItem.Tag.Server;
                     // With no server to ask, the style check treats the server as version 9 or
                     // higher. The style list is then checked without any version restriction.
                     bool isVersion9OrHigher = server != null ? server.IsVersion9OrHigher : true;
@@ -1416,7 +1416,7 @@ namespace ElleLix.HistClient.UI
                 ITrendItemImpl currentTrendItem = CurrentTrendItemInternal;
                 if (currentTrendItem != null)
                 {
-                    return ((ITrendItemInterface)currentTrendItem).TrendType;
+                    return currentTrendItem.TrendType;
                 }
                 // With no current trace the trend type is reported as BarChartRaw.
                 return aaTrendType.BarChartRaw;
@@ -1429,7 +1429,7 @@ namespace ElleLix.HistClient.UI
                     bool valid = false;
                     // Which trend types are allowed depends on the tag's data type. A tag type not
                     // listed here leaves valid false, so every assignment is ignored for it.
-                    switch (((ITrendItemInterface)currentTrendItem).Tag.TypeAsTagType)
+                    switch (currentTrendItem.Tag.TypeAsTagType)
                     {
                         case aaTagType.aaTagTypeAnalog:
                             // Analog tags accept any trend type numerically from Raw through
@@ -1462,7 +1462,7 @@ namespace ElleLix.HistClient.UI
                         // Same pattern as the retrieval setters: read back after assigning, and
                         // refresh only on a real change.
                         aaTrendType saveValue = CurrentTagTrendType;
-                        ((ITrendItemInterface)currentTrendItem).TrendType = value;
+                        currentTrendItem.TrendType = value;
                         aaTrendType retrievedValue = CurrentTagTrendType;
                         if (saveValue != retrievedValue)
                         {
@@ -1499,7 +1499,7 @@ namespace ElleLix.HistClient.UI
             // Modal and owned by this control. The dialog is disposed when it closes.
             using (HCAboutDialog dialog = new HCAboutDialog(ApplicationType.aaTrendControl))
             {
-                ((Form)dialog).ShowDialog(this);
+                dialog.ShowDialog(this);
             }
         }
 

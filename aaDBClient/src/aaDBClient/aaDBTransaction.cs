@@ -552,12 +552,12 @@ namespace aaDBClient {
                             DateTime startTime = DateTime.Now;
                             DateTime currentTime = DateTime.Now;
 
-                            TimeSpan MaxExecTime = new TimeSpan(0, 0, (int)(15));   // 15 seconds
+                            TimeSpan MaxExecTime = new TimeSpan(0, 0, 15);   // 15 seconds
                             // The wait checks this wrapper's state, not DCM's. A completion that
                             // never arrives, or an unknown status, costs the full 15 s.
                             while (m_transState == aaDBTransactionState.Queued &&
                                         (currentTime - startTime) < MaxExecTime) {
-                                System.Threading.Thread.Sleep((int)(1));
+                                System.Threading.Thread.Sleep(1);
                                 currentTime = DateTime.Now;
                             }
                         }
