@@ -853,11 +853,11 @@ namespace ElleLix.HistClient.UI
                  {
                      if (tabControlTags.SelectedTab.ToString().Contains(tabAnalogSummaryTagsPage.Text))
                      {
-                         aaFilter.SummaryTagType = 1;
+                         aaFilter.SummaryTagType = AnalogSummaryTagType;
                      }
                      else if (tabControlTags.SelectedTab.ToString().Contains(tabStateSummaryTagsPage.Text))
                      {
-                         aaFilter.SummaryTagType = 2;
+                         aaFilter.SummaryTagType = StateSummaryTagType;
                      }
                  }
 

@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using ElleLix.HistClient.Database;
 using ElleLix.HistClient;
 using ElleLix.HistClient.Util;
+using ElleLix.HistClient.Util.ObjectSafety;
 using ElleLix.CommonUI;
 using ElleLix.Diagnostics;
 
@@ -333,8 +334,10 @@ namespace ElleLix.HistClient.UI
       /// <returns>0 indicating success as COM requires the function to return an error value.</returns>
       public int GetInterfaceSafetyOptions(ref System.Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
       {
-         pdwSupportedOptions = 3;
-         pdwEnabledOptions = 3;
+         pdwSupportedOptions = COM_SECURITY.INTERFACESAFE_FOR_UNTRUSTED_CALLER |
+                               COM_SECURITY.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+         pdwEnabledOptions = COM_SECURITY.INTERFACESAFE_FOR_UNTRUSTED_CALLER |
+                             COM_SECURITY.INTERFACESAFE_FOR_UNTRUSTED_DATA;
          return 0;
       }
 
