@@ -405,7 +405,7 @@ namespace ElleLix.HistClient.UI
 				{
 					effect |= DragDropEffects.Move;
 				}
-                    IGroup oGroup = (IGroup)node.Tag; // see HQ123129
+                    IGroup oGroup = (IGroup)node.Tag;
 				DoDragDrop(GetIGroupTags(oGroup), effect);
 			}
 		}
@@ -1026,7 +1026,7 @@ namespace ElleLix.HistClient.UI
 					SelectServersTreeNode( GetServerNode(tvServers.SelectedNode) );
 				}
 
-				// IIS 823232, Sometimes, the wrong handlers were running on the control, and we 
+				// Sometimes, the wrong handlers were running on the control, and we 
 				// lost the the FilterVisible property, which was being used to conditionally refresh
 				// the tag list upon becoming visible...
 				if (bFilterChanged)

@@ -100,7 +100,7 @@ namespace ElleLix.HistClient.UI
 			menuItemRubberBandScaling.Checked = RubberBandScaling;
 			menuItemApplyRubberBandToAllTags.Enabled = IsTrendChartType;
 			// In XY scatter mode this item always shows checked, whatever ApplyRubberBandToAllTags
-			// holds, and line 104 disables it there.
+			// holds, and the line above disables it there.
 			menuItemApplyRubberBandToAllTags.Checked = IsXYScatterPlotChartType || ApplyRubberBandToAllTags;
 			menuItemViewAbsoluteTime.Checked = trend.IsAbsoluteDateMode;
 			menuItemViewRelativeTime.Checked = trend.IsRelativeDateMode;
