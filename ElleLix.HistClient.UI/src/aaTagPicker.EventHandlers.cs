@@ -62,7 +62,7 @@ namespace ElleLix.HistClient.UI
 			catch (Exception ex)
 			{
 				aaSandBox.MessageBox(this.Parent, Localizer.Format("Error_Msg_Renaming", e.Label.Trim()) + ex.Message,
-					Localizer.Format("aaTagPicker_ErrorRenaming", e.Label.Trim()), MessageBoxButtons.OK, MessageBoxIcon.Asterisk); ;
+					Localizer.Format("aaTagPicker_ErrorRenaming", e.Label.Trim()), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				Logger.LogError(Localizer.Format("Error_Msg_Renaming", e.Label.Trim()) + ex);
 				// Cancelling the edit puts the node text back to the old name after a failed
 				// rename.

@@ -418,7 +418,7 @@ namespace ElleLix.HistClient.UI
 		{
 			// The round trip through a string and Enum.Parse gives the same value as
 			// aaValueAxisLabelEnumeration.Single.
-			ValueAxisLabel = (aaValueAxisLabelEnumeration)Enum.Parse(typeof(aaValueAxisLabelEnumeration), aaValueAxisLabelEnumeration.Single.ToString());;
+			ValueAxisLabel = aaValueAxisLabelEnumeration.Single;
 		}
 
 		private void menuItemViewMultipleScales_Click(object sender, System.EventArgs e)

@@ -60,7 +60,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 string strDataDictionary = ElleLix.AlarmGrid.Properties.DataDictionary.DataDictionaryFile;
 
-                StreamWriter newTask = new StreamWriter(filePath, false, Encoding.Unicode); ;
+                StreamWriter newTask = new StreamWriter(filePath, false, Encoding.Unicode);
                 newTask.Write(strDataDictionary);
                 newTask.Close();
             }

@@ -412,7 +412,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (progressOverridenInitialzed)
                 return progressOverriden;
 
-            var defTemplate = StringUtil.GetLocalizationString("StatusBar_Progress", null); ;
+            var defTemplate = StringUtil.GetLocalizationString("StatusBar_Progress", null);
             var translatedTemplate = _statusBarMessages?.TranslatedStatusMessages[10]; 
             progressOverriden = string.Compare(defTemplate, translatedTemplate, StringComparison.CurrentCulture) != 0;
             progressOverridenInitialzed = true;
@@ -424,7 +424,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (queryOverridenInitialzed)
                 return queryOverriden;
 
-            var defTemplate = StringUtil.GetLocalizationString("StatusBar_Query", null); ;
+            var defTemplate = StringUtil.GetLocalizationString("StatusBar_Query", null);
             var translatedTemplate = _statusBarMessages?.TranslatedStatusMessages[11]; 
             queryOverriden = string.Compare(defTemplate, translatedTemplate, StringComparison.CurrentCulture) != 0;
             queryOverridenInitialzed = true;
@@ -436,7 +436,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (filterOverridenInitialzed)
                 return filterOverriden;
 
-            var defTemplate = StringUtil.GetLocalizationString("StatusBar_Filter", null); ;
+            var defTemplate = StringUtil.GetLocalizationString("StatusBar_Filter", null);
             var translatedTemplate = _statusBarMessages?.TranslatedStatusMessages[3]; 
             filterOverriden = string.Compare(defTemplate,  translatedTemplate, StringComparison.CurrentCulture) != 0;
             filterOverridenInitialzed = true;
@@ -453,7 +453,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (displayStatusOverridenInitialzed)
                 return displayStatusOverriden;
 
-            var defTemplate = StringUtil.GetLocalizationString("StatusBar_DisplayStatus", null); ;
+            var defTemplate = StringUtil.GetLocalizationString("StatusBar_DisplayStatus", null);
             var translatedTemplate = _statusBarMessages?.TranslatedStatusMessages[2]; 
             displayStatusOverriden = string.Compare(defTemplate, translatedTemplate, StringComparison.CurrentCulture) != 0;
             displayStatusOverridenInitialzed = true;

@@ -62,7 +62,7 @@ namespace ElleLix.AlarmGrid.UI.GroupLocalization
                 originalGroupName = AlarmGroupTranslations
                 .Where(pair => groupName.ToLower().Contains(pair.Value))
                 .Select(pair => pair.Key)
-                .FirstOrDefault() ?? groupName; ;
+                .FirstOrDefault() ?? groupName;
             });
 
 
@@ -77,7 +77,7 @@ namespace ElleLix.AlarmGrid.UI.GroupLocalization
                 originalGroupName = AlarmGroupTranslations
                .Where(pair => groupName.ToLower().Contains(pair.Key))
                .Select(pair => pair.Value)
-               .FirstOrDefault() ?? groupName; ;
+               .FirstOrDefault() ?? groupName;
             });
             
 

@@ -277,7 +277,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     if (this.GridControl.IsDistributeAlarm())
                     {
                         this.m_statusBar.DisplayItemFrom = GetIndexOfFirstVisibleRow();
-                        this.m_statusBar.DisplayItemTo = GetIndexOfLastVisibleRow();;
+                        this.m_statusBar.DisplayItemTo = GetIndexOfLastVisibleRow();
                     }
                     else
                     {
