@@ -164,7 +164,7 @@ namespace ElleLix.AlarmGrid.Common.Util
             flg = wwGetProfileInt("InTouch", "ViewNADCopyApplicationOnStartup", flg);
 
             // To check is network path?
-            Boolean Bnetwork = PathIsNetworkPath(returnString.ToString());
+            Boolean isNetworkPath = PathIsNetworkPath(returnString.ToString());
 
             AlmgrpPath = returnString.ToString();
 
@@ -172,7 +172,7 @@ namespace ElleLix.AlarmGrid.Common.Util
             // InTouchAppPath replaces the configured directory only when the
             // ViewNADCopyApplicationOnStartup flag is non-zero and the directory is a network
             // path. Either condition alone keeps the configured directory.
-            if (flg != 0 & Bnetwork == true)
+            if (flg != 0 & isNetworkPath == true)
             {
                 AlmgrpPath = ElleLix.AlarmGrid.Common.Localization.AlmCmtLocalization.InTouchAppPath;
             }
@@ -455,8 +455,8 @@ namespace ElleLix.AlarmGrid.Common.Util
         /// <summary>
         /// Does nothing.
         /// </summary>
-        /// <param name="caozuo"></param>
-        public static void WriteLog(string caozuo)
+        /// <param name="message"></param>
+        public static void WriteLog(string message)
         {
         }
 

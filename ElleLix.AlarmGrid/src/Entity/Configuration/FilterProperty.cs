@@ -474,12 +474,12 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
                                 {
                                     if (gridcontrol.IsDistributeAlarm())
                                     {
-                                        ElleLix.AlarmGrid.Entity.Filter.QueryFilterConverter convereter = new ElleLix.AlarmGrid.Entity.Filter.QueryFilterConverter(gridcontrol.ColumnsManager.GetColumnList(),
+                                        ElleLix.AlarmGrid.Entity.Filter.QueryFilterConverter converter = new ElleLix.AlarmGrid.Entity.Filter.QueryFilterConverter(gridcontrol.ColumnsManager.GetColumnList(),
                                             gridcontrol, true);
                                         // For distributed alarms, a restored query that fails
                                         // validation is deselected and the default is used
                                         // instead.
-                                        if (!convereter.ValidateFilter(tempFilter))
+                                        if (!converter.ValidateFilter(tempFilter))
                                         {
                                             tempFilter.IsSelected = false;
                                             tempFilter = gridcontrol.QueryFilters.DefaultFilter;

@@ -196,36 +196,36 @@ namespace ElleLix.AlarmGrid.Entity.Filter
            
             // The resulting node is built with no operator set here. Its children are added in the
             // fixed order node, provider, group, name, with blank parts omitted.
-            FilterAndOrNode filteratorn = new FilterAndOrNode();
+            FilterAndOrNode andOrNode = new FilterAndOrNode();
             if (querynode.Trim() != "")
             {
                 FilterCompareNode filternode = new FilterCompareNode(GetColumnByname("Node"));
                 filternode.NodeValue = querynode.Trim();
                 filternode.Oper = new Oper(Constants.FilterOperator.EqualTo);
-                filteratorn.AddChild(filternode);
+                andOrNode.AddChild(filternode);
             }
             if (queryprovider.Trim() != "")
             {
                 FilterCompareNode filternode = new FilterCompareNode(GetColumnByname("Provider"));
                 filternode.NodeValue = queryprovider.Trim();
                 filternode.Oper = new Oper(Constants.FilterOperator.EqualTo);
-                filteratorn.AddChild(filternode);
+                andOrNode.AddChild(filternode);
             }
             if (querygroup.Trim() != "")
             {
                 FilterCompareNode filternode = new FilterCompareNode(GetColumnByname("Group"));
                 filternode.NodeValue = querygroup.Trim();
                 filternode.Oper = new Oper(Constants.FilterOperator.EqualTo);
-                filteratorn.AddChild(filternode);
+                andOrNode.AddChild(filternode);
             }
             if (queryname.Trim() != "")
             {
                 FilterCompareNode filternode = new FilterCompareNode(GetColumnByname("Name"));
                 filternode.NodeValue = queryname.Trim();
                 filternode.Oper = new Oper(Constants.FilterOperator.EqualTo);
-                filteratorn.AddChild(filternode);
+                andOrNode.AddChild(filternode);
             }
-            return filteratorn;
+            return andOrNode;
         }
 
         /// <summary>

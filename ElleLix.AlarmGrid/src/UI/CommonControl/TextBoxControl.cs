@@ -39,7 +39,7 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
         public TextBoxControl()
         {
             InitializeComponent();
-            m_branged = false;
+            m_hasRange = false;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
         {
             InitializeComponent();
             m_InputType = type;
-            m_branged = false;
+            m_hasRange = false;
         }
 
 
@@ -59,13 +59,13 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
         /// Stays false until SetRange is called; while false, Validating checks nothing and only
         /// digits and backspace can be typed in INT mode.
         /// </summary>
-        private bool m_branged;
+        private bool m_hasRange;
         /// <summary>
         /// Set the input range
         /// </summary>
         public void SetRange(int min, int max)
         {
-            m_branged = true;
+            m_hasRange = true;
             m_Max = max;
             m_Min = min;
         }
@@ -88,7 +88,7 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
             // Char.IsNumber also accepts non-ASCII digits, which Int32.Parse may reject, so
             // Validating still reports a format error for them.
             bool bHandle = (Char.IsNumber(keyChar) || keyChar == (char)8);//8 is backspace
-            if (m_branged && m_InputType == Input_Type.INT)
+            if (m_hasRange && m_InputType == Input_Type.INT)
             {
                 // A sign key is allowed only when the range permits it: '+' for an all-positive
                 // range, '-' for an all-negative one, both when zero lies strictly inside. With
@@ -106,7 +106,7 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
         {
             // For TEXT the range bounds the string length, e.g. SetRange(2, 5) rejects "a" and
             // "abcdef".
-            if (m_InputType == Input_Type.TEXT && m_branged)
+            if (m_InputType == Input_Type.TEXT && m_hasRange)
             {
                 int len = this.Text.Length;
                 if (len < m_Min)
@@ -123,7 +123,7 @@ namespace ElleLix.AlarmGrid.UI.CommonControl
                     e.Cancel = true;
                 }
             }
-            else if (m_InputType == Input_Type.INT && m_branged)
+            else if (m_InputType == Input_Type.INT && m_hasRange)
             {
                 try
                 {

@@ -190,7 +190,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 if (this.grdEAC.Created)
                 {
-                    WatcherChangedEventHandler2 handler = new WatcherChangedEventHandler2(this.OnAlarmActive);
+                    ActiveAlarmsHandler handler = new ActiveAlarmsHandler(this.OnAlarmActive);
                     this.grdEAC.Invoke(handler, new object[] { e.almRec, e.percentQuery });
                 }
             }

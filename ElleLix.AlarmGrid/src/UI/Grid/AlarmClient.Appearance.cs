@@ -782,11 +782,11 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
             config.ColumnList = BuildDefaultColumnList();
 
-            // Copies the first m_columns entries of the previous column list over the freshly
+            // Copies the first KeptColumnCount entries of the previous column list over the freshly
             // built defaults, so those leading columns keep their earlier settings. prevList holds
             // the old list because config.ColumnList is replaced, not edited in place. Both lists
-            // must hold at least m_columns entries, or the indexer throws.
-            for (int col = 0; col < m_columns; col++)
+            // must hold at least KeptColumnCount entries, or the indexer throws.
+            for (int col = 0; col < KeptColumnCount; col++)
             {
                 config.ColumnList[col] = prevList[col];
             }

@@ -789,13 +789,13 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
         private void InitAlarmChangesAsyncCall(AlarmRecord[] alarms, int percentQuery)
         {
-            CurrentAlarmsListDelegate wkc = new CurrentAlarmsListDelegate(ApplyAlarmChangesAsync);
+            CurrentAlarmsListDelegate applyChanges = new CurrentAlarmsListDelegate(ApplyAlarmChangesAsync);
             AsyncCallback callback = new AsyncCallback(AlarmChangesListCallback);
             try
             {
                 // The delegate itself is passed as the async state so the callback can call
                 // EndInvoke on it. The async result is handed to the context menu.
-                IAsyncResult arInner = wkc.BeginInvoke(alarms, percentQuery, callback, wkc);
+                IAsyncResult arInner = applyChanges.BeginInvoke(alarms, percentQuery, callback, applyChanges);
                 contextMenu.SetAsyncResult(arInner);
             }
             catch (Exception ex)
@@ -897,8 +897,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
             try
             {
-                CurrentAlarmsListDelegate wkc = (CurrentAlarmsListDelegate)ar.AsyncState;
-                List<Alarm> alarmList = wkc.EndInvoke(ar);
+                CurrentAlarmsListDelegate applyChanges = (CurrentAlarmsListDelegate)ar.AsyncState;
+                List<Alarm> alarmList = applyChanges.EndInvoke(ar);
 
                 if (grdEAC != null && this.grdEAC.InvokeRequired)
                 {

@@ -154,15 +154,15 @@ namespace ElleLix.AlarmGrid.UI.Grid
                      (string.Compare(alarm.Provider, "Application Server", StringComparison.OrdinalIgnoreCase) == 0 ||
                       string.Compare(alarm.Provider, "Galaxy", StringComparison.OrdinalIgnoreCase) == 0))
                             {
-                                bool outBoll;
+                                bool boolValue;
                                 // Parsing uses the lower-cased text. A boolean maps to the ON or
                                 // OFF default message, and any other text goes through the default
                                 // string translation.
-                                if (!bool.TryParse(valueString.ToLower(), out outBoll))
+                                if (!bool.TryParse(valueString.ToLower(), out boolValue))
                                     valueString = m_LocHelper.GetAlarmDefaultStringTranslation(valueString, alarm.Provider,
                                         alarmRecord.GroupName.Trim(), valueString ?? string.Empty);
                                 else
-                                    valueString = m_LocHelper.GetLocalizedAlarmComment("[SYS] BOOLEAN_DEFAULT_" + (outBoll ? "ONMSG" : "OFFMSG"),
+                                    valueString = m_LocHelper.GetLocalizedAlarmComment("[SYS] BOOLEAN_DEFAULT_" + (boolValue ? "ONMSG" : "OFFMSG"),
                                         alarm.Provider, alarmRecord.GroupName.Trim(), valueString ?? string.Empty);
                             }
                             e.Data = valueString;

@@ -344,9 +344,9 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         {
                             string filepath = "";
                             int count = 0;
-                            bool gblTrue = Util.IsAlrmgrpFileExist(ref filepath);
+                            bool alarmGroupFileExists = Util.IsAlrmgrpFileExist(ref filepath);
 
-                                if (gblTrue)
+                                if (alarmGroupFileExists)
                                 {   // Get InTouch Provided Group Count
                                     count = GetInTouchAlmGroupCount(filepath);
 
@@ -361,7 +361,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                             // This if has no braces, so it guards only the if/else that follows
                             // it. When InTouch groups rewrote the default filter above, that
                             // conversion is skipped and the group-based criteria stay in place.
-                            if (!gblTrue || count == 0)
+                            if (!alarmGroupFileExists || count == 0)
                             if (filterToUpdate == null || filterToUpdate.DisplayName.Equals(ElleLix.AlarmGrid.Common.Util.StringUtil.GetLocalizationString("DefaultFilter_DisplayName"), StringComparison.CurrentCultureIgnoreCase))//for alarm queuery, the default filter is selected
                             {
                                 QueryFilters.DefaultFilter.FilterCriteria = queryFilterConverter.ConvertQuery(m_AlarmQuery).GetScriptForSave();

@@ -852,8 +852,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 //build filters based on the m_FavoritesFilterName
 
                 // if the m_FavoritesFilterName is not empty, load this series of values in the savedquery
-                string[] tems = m_FavoritesFilterName.Split(',');
-                foreach (string temp in tems)
+                string[] favoriteNames = m_FavoritesFilterName.Split(',');
+                foreach (string temp in favoriteNames)
                 {
                     if (filters == null) filters = new List<Filter>();
                     Filter filter = QueryFilters.GetFilterByName(temp.Trim());

@@ -664,10 +664,10 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     {
                         m_UndoService.AddUndoRedo(XMLQueryFilter, m_QueryFilters.Clone(), EAC_Description.QueryFilter_Undo_Descrition, this);                        
                     }
-                    catch (Exception xxx)
+                    catch (Exception ex)
                     {
-                        MessageUtil.LogTraceMessage(ElleLix.AlarmGrid.Common.Util.DateUtil.GetLocalCurrentTime().ToString() + " " + xxx.Message);
-                        MessageUtil.LogTraceMessage(ElleLix.AlarmGrid.Common.Util.DateUtil.GetLocalCurrentTime().ToString() + " " + xxx.StackTrace.ToString());
+                        MessageUtil.LogTraceMessage(ElleLix.AlarmGrid.Common.Util.DateUtil.GetLocalCurrentTime().ToString() + " " + ex.Message);
+                        MessageUtil.LogTraceMessage(ElleLix.AlarmGrid.Common.Util.DateUtil.GetLocalCurrentTime().ToString() + " " + ex.StackTrace.ToString());
                     }
                     MessageUtil.LogTraceMessage(ElleLix.AlarmGrid.Common.Util.DateUtil.GetLocalCurrentTime().ToString() + " " + "after this.m_UndoService.AddUndoRedo(ConstValues.PROPERTY_NAME_QUERYFILTERS");                    
                 }

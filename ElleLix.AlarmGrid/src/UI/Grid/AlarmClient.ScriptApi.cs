@@ -889,17 +889,17 @@ namespace ElleLix.AlarmGrid.UI.Grid
         private void SaveTimeRangerPickerXML(XmlDocument doc, XmlElement node)
         {
             XmlElement Duration = doc.CreateElement(m_xmlElm_Duration);
-            Properties.TimeRangePicker m_trp = TimeSelector;
+            Properties.TimeRangePicker timeRangePicker = TimeSelector;
 
-            if (m_trp.TimeDuration == 0)
+            if (timeRangePicker.TimeDuration == 0)
             {
                 Duration = doc.CreateElement(m_xmlElm_CustomDuration);
-                TimeSpan duration = TimeSpan.FromMilliseconds(m_trp.DurationMS);
+                TimeSpan duration = TimeSpan.FromMilliseconds(timeRangePicker.DurationMS);
                 Duration.InnerText = XmlConvert.ToString(duration);
             }
             else
             {
-                var range = (aaTimeRangeEnumeration)m_trp.TimeDuration;
+                var range = (aaTimeRangeEnumeration)timeRangePicker.TimeDuration;
                 Duration.InnerText = range.ToString();
             }
 

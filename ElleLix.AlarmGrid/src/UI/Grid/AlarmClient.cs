@@ -299,7 +299,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
         // ColumnsManager CSC
         // According to the design, the size of internal CSC is 27.
-        private const int m_columns = 27;
+        private const int KeptColumnCount = 27;
 
         internal EACContextMenu contextMenu;
 

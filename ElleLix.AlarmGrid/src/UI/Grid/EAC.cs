@@ -273,7 +273,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <summary>
         /// Delegate for watcher changed event
         /// </summary>
-        private delegate void WatcherChangedEventHandler2(AlarmMgrDataProviderCOM.AlarmRecord[] alarms, int percent);
+        private delegate void ActiveAlarmsHandler(AlarmMgrDataProviderCOM.AlarmRecord[] alarms, int percent);
 
         /// <summary>
         /// Delegate to retrieve alarm using REST

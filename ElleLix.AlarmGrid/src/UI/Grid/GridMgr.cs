@@ -55,8 +55,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// </summary>
 		public void AckAll(string comment)
 		{
-			AckAlarmManager gridManG = new AckAlarmManager(m_AlarmControlGrid);
-			gridManG.AckAll(comment);
+			AckAlarmManager ackManager = new AckAlarmManager(m_AlarmControlGrid);
+			ackManager.AckAll(comment);
 		}
 
 		/// <summary>
@@ -64,8 +64,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// </summary>
 		public void AckVisible(string comment)
 		{
-			AckAlarmManager gridManG = new AckAlarmManager(m_AlarmControlGrid);
-			gridManG.AckVisible(comment);
+			AckAlarmManager ackManager = new AckAlarmManager(m_AlarmControlGrid);
+			ackManager.AckVisible(comment);
 		}
 
 		/// <summary>
@@ -73,8 +73,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// </summary>
 		public void AckSelected(string comment)
 		{
-			AckAlarmManager gridManG = new AckAlarmManager(m_AlarmControlGrid);
-			gridManG.AckSelected(comment);
+			AckAlarmManager ackManager = new AckAlarmManager(m_AlarmControlGrid);
+			ackManager.AckSelected(comment);
 		}
 
 		/// <summary>
@@ -82,8 +82,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// </summary>
 		public void AckSelectedGroup(string comment)
 		{
-			AckAlarmManager gridManG = new AckAlarmManager(m_AlarmControlGrid);
-			gridManG.AckSelectedGroup(comment);
+			AckAlarmManager ackManager = new AckAlarmManager(m_AlarmControlGrid);
+			ackManager.AckSelectedGroup(comment);
 		}
 
 		/// <summary>
@@ -91,8 +91,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// </summary>
 		public void AckSelectedPriority(string comment)
 		{
-			AckAlarmManager gridManG = new AckAlarmManager(m_AlarmControlGrid);
-			gridManG.AckSelectedPriority(comment);
+			AckAlarmManager ackManager = new AckAlarmManager(m_AlarmControlGrid);
+			ackManager.AckSelectedPriority(comment);
 		}
 
 		/// <summary>
@@ -100,8 +100,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// </summary>
 		public void AckSelectedTag(string comment)
 		{
-			AckAlarmManager gridManG = new AckAlarmManager(m_AlarmControlGrid);
-			gridManG.AckSelectedTag(comment);
+			AckAlarmManager ackManager = new AckAlarmManager(m_AlarmControlGrid);
+			ackManager.AckSelectedTag(comment);
 		}
 
 
@@ -176,8 +176,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void DismissAll(string comment)
 		{
 			{
-				DismissAlarmManager gridManG = new DismissAlarmManager(m_AlarmControlGrid);
-				gridManG.DismissAll(comment);
+				DismissAlarmManager dismissManager = new DismissAlarmManager(m_AlarmControlGrid);
+				dismissManager.DismissAll(comment);
 			}
 		}
 
@@ -187,8 +187,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void DismissVisible(string comment)
 		{
 			{
-				DismissAlarmManager gridManG = new DismissAlarmManager(m_AlarmControlGrid);
-				gridManG.DismissVisible(comment);
+				DismissAlarmManager dismissManager = new DismissAlarmManager(m_AlarmControlGrid);
+				dismissManager.DismissVisible(comment);
 			}
 		}
 
@@ -198,8 +198,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void DismissSelected(string comment)
 		{
 			{
-				DismissAlarmManager gridManG = new DismissAlarmManager(m_AlarmControlGrid);
-				gridManG.DismissSelected(comment);
+				DismissAlarmManager dismissManager = new DismissAlarmManager(m_AlarmControlGrid);
+				dismissManager.DismissSelected(comment);
 			}
 		}
 
@@ -209,8 +209,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void DismissSelectedGroup(string comment)
 		{
 			{
-				DismissAlarmManager gridManG = new DismissAlarmManager(m_AlarmControlGrid);
-				gridManG.DismissSelectedGroup(comment);
+				DismissAlarmManager dismissManager = new DismissAlarmManager(m_AlarmControlGrid);
+				dismissManager.DismissSelectedGroup(comment);
 			}
 		}
 
@@ -220,8 +220,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void DismissSelectedPriority(string comment)
 		{
 			{
-				DismissAlarmManager gridManG = new DismissAlarmManager(m_AlarmControlGrid);
-				gridManG.DismissSelectedPriority(comment);
+				DismissAlarmManager dismissManager = new DismissAlarmManager(m_AlarmControlGrid);
+				dismissManager.DismissSelectedPriority(comment);
 			}
 		}
 
@@ -231,8 +231,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void DismissSelectedTag(string comment)
 		{
 			{
-				DismissAlarmManager gridManG = new DismissAlarmManager(m_AlarmControlGrid);
-				gridManG.DismissSelectedTag(comment);
+				DismissAlarmManager dismissManager = new DismissAlarmManager(m_AlarmControlGrid);
+				dismissManager.DismissSelectedTag(comment);
 			}
 		}
 
@@ -278,8 +278,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void ShelveAll(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveAll(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveAll(comment, duration, reason);
 			}
 
 		}
@@ -290,8 +290,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void ShelveVisible(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveVisible(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveVisible(comment, duration, reason);
 			}
 		}
 
@@ -301,8 +301,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void ShelveSelected(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelected(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelected(comment, duration, reason);
 			}
 		}
 
@@ -312,8 +312,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void ShelveSelectedGroup(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedGroup(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedGroup(comment, duration, reason);
 			}
 		}
 
@@ -323,8 +323,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void ShelveSelectedPriority(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedPriority(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedPriority(comment, duration, reason);
 			}
 		}
 
@@ -348,8 +348,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void ShelveSelectedTag(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedTag(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedTag(comment, duration, reason);
 			}
 		}
 
@@ -417,8 +417,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveAll(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveAll(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveAll(comment, duration, reason);
 			}
 
 		}
@@ -429,8 +429,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveVisible(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveVisible(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveVisible(comment, duration, reason);
 			}
 		}
 
@@ -440,8 +440,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveSelected(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelected(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelected(comment, duration, reason);
 			}
 		}
 
@@ -451,8 +451,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveSelectedGroup(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedGroup(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedGroup(comment, duration, reason);
 			}
 		}
 
@@ -462,8 +462,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveSelectedPriority(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedPriority(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedPriority(comment, duration, reason);
 			}
 		}
 
@@ -478,8 +478,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveSelectedSeverity(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedSeverity(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedSeverity(comment, duration, reason);
 			}
 		}
 
@@ -489,8 +489,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnshelveSelectedTag(string comment, string duration, string reason)
 		{
 			{
-				ShelveManager gridManG = new ShelveManager(m_AlarmControlGrid);
-				gridManG.ShelveSelectedTag(comment, duration, reason);
+				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
+				shelveManager.ShelveSelectedTag(comment, duration, reason);
 			}
 		}
 
@@ -581,8 +581,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 				return;
 
 			{
-				HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-				HACMgr.HideAll();
+				HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+				hideManager.HideAll();
 			}
 		}
 
@@ -595,8 +595,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 return;
 
             {
-                HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-                HACMgr.HideVisible();
+                HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+                hideManager.HideVisible();
             }
         }
 
@@ -609,8 +609,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 				return;
 
 			{
-				HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-				HACMgr.HideSelected();
+				HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+				hideManager.HideSelected();
 			}
 		}
 
@@ -623,8 +623,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 				return;
 
 			{
-				HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-				HACMgr.HideSelectedGroups();
+				HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+				hideManager.HideSelectedGroups();
 			}
 		}
 
@@ -637,8 +637,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 				return;
 
 			{
-				HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-				HACMgr.HideSelectedPriorities();
+				HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+				hideManager.HideSelectedPriorities();
 			}
 		}
 
@@ -651,8 +651,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 				return;
 
 			{
-				HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-				HACMgr.HideSelectedTags();
+				HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+				hideManager.HideSelectedTags();
 			}
 		}
 
@@ -662,8 +662,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public void UnHideAll()
 		{
 			{
-				HideAlarmManager HACMgr = new HideAlarmManager(m_AlarmControlGrid);
-				HACMgr.UnhideAll();
+				HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+				hideManager.UnhideAll();
 			}
 
 		}
@@ -674,8 +674,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		public async void HideGroup(string providerName, string groupName)
 		{
 			string originalGroupName = await GetLocalizedGroupName(groupName);
-			HideAlarmManager hrMgr = new HideAlarmManager(m_AlarmControlGrid);
-			hrMgr.HideGroup(providerName, originalGroupName);
+			HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+			hideManager.HideGroup(providerName, originalGroupName);
 		}
 
 		/// <summary>
@@ -686,8 +686,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
             if (!ValidatePriority(fromPiority, toPiority))
                 return;
             string originalGroupName = await GetLocalizedGroupName(groupName);
-			HideAlarmManager hrMgr = new HideAlarmManager(m_AlarmControlGrid);
-            hrMgr.HidePriority(providerName, originalGroupName, fromPiority, toPiority);
+			HideAlarmManager hideManager = new HideAlarmManager(m_AlarmControlGrid);
+            hideManager.HidePriority(providerName, originalGroupName, fromPiority, toPiority);
 		}
 
 		/// <summary>
@@ -699,8 +699,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 			if (!ValidatePriority(fromPiority, toPiority))
 				return;
 			string origianlGroupName = await GetLocalizedGroupName(groupName);
-			HideAlarmManager hrMgr= new HideAlarmManager(m_AlarmControlGrid);
-			hrMgr.HideTag(providerName, origianlGroupName, tag, fromPiority, toPiority);
+			HideAlarmManager hideManager= new HideAlarmManager(m_AlarmControlGrid);
+			hideManager.HideTag(providerName, origianlGroupName, tag, fromPiority, toPiority);
 		}
 
 
@@ -739,10 +739,10 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
 			m_AlarmControlGrid.AlarmStatusManager.SetStatusBarData();
 
-			RuntimeBehaviorManager rmanG = new RuntimeBehaviorManager(m_AlarmControlGrid);
+			RuntimeBehaviorManager runtimeBehaviorManager = new RuntimeBehaviorManager(m_AlarmControlGrid);
 			if (!isFreeze)
 			{
-				rmanG.UnFreezeAlarms();
+				runtimeBehaviorManager.UnFreezeAlarms();
 			}
 			else
 			{
@@ -750,8 +750,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
 				// duration of 0 or less leaves the display frozen until it is unfrozen explicitly.
 				if (isFreeze && m_AlarmControlGrid.AutoResumeDuration > 0)
 				{
-					TimerManager tmanG = new TimerManager(m_AlarmControlGrid);
-					tmanG.StartAutoResumeTimer(m_AlarmControlGrid.AutoResumeDuration);
+					TimerManager timerManager = new TimerManager(m_AlarmControlGrid);
+					timerManager.StartAutoResumeTimer(m_AlarmControlGrid.AutoResumeDuration);
 				}
 			}
 		}

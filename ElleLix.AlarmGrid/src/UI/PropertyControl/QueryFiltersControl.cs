@@ -424,23 +424,23 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
       {
          if (this.dgQueries.CurrentCell != null)
          {
-            Filter casttoQuery;
+            Filter queryToDelete;
             DataGridViewRow DVR = dgQueries.Rows[this.dgQueries.CurrentCell.RowIndex];
-            casttoQuery = (Filter)DVR.DataBoundItem;
+            queryToDelete = (Filter)DVR.DataBoundItem;
             // Default cannot be deleted, whatever its letter case.
-            if (casttoQuery.FilterName.ToLower() == "Default".ToLower())
+            if (queryToDelete.FilterName.ToLower() == "Default".ToLower())
             {
                MessageUtil.DisplaySimpleMessage(StringUtil.GetErrorMessage("Warning_DefaultQueryCantDelete"), StringUtil.GetErrorMessage("Message_ConfirmDeleteQueryCaption"));
             }
             else
             {
-               if (MessageUtil.DisplayYesNoMessage(StringUtil.GetErrorMessage("Message_ConfirmDeleteQuery", casttoQuery.FilterName), StringUtil.GetErrorMessage("Message_ConfirmDeleteQueryCaption")) == DialogResult.Yes)
+               if (MessageUtil.DisplayYesNoMessage(StringUtil.GetErrorMessage("Message_ConfirmDeleteQuery", queryToDelete.FilterName), StringUtil.GetErrorMessage("Message_ConfirmDeleteQueryCaption")) == DialogResult.Yes)
                {
                   // Removing through the binding source removes the item from m_Queries, its data
                   // source.
-                  this.queryListBindingSource.Remove(casttoQuery);
+                  this.queryListBindingSource.Remove(queryToDelete);
 
-                  if (casttoQuery.IsSelected)
+                  if (queryToDelete.IsSelected)
                   {
                      this.selectedQuery.Text = string.Empty;
                      if (GridControl.m_LastRunningFilterName.Equals(this.selectedQuery.Text))
@@ -538,7 +538,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             // The import option and the file name are read before the dialog is disposed below.
             ElleLix.AlarmGrid.Common.Constants.FilterImportType optn = selectfile.ImportOption;
             string str_selectedfilename = "";
-            bool defaultQunExist = false;
+            bool defaultQueryReplaced = false;
 
             if (dr == DialogResult.OK)
                str_selectedfilename = selectfile.OpenDialog.FileName;
@@ -594,7 +594,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
                                  // case-sensitively. A match marks the default query as replaced.
                                  if (temp.FilterName.Contains("Default"))
                                  {
-                                    defaultQunExist = true;
+                                    defaultQueryReplaced = true;
                                  }
                                  this.m_Queries.Remove(temp);
                                  this.m_Queries.AddFilter(importfilter);
@@ -643,7 +643,7 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
                            UpdateQueryFilters(selectedfilename,selectedfiltername,temp, importfilter);
                            if (!importfilter.IsFilter && temp.FilterName.Contains("Default"))
                            {
-                              defaultQunExist = true;
+                              defaultQueryReplaced = true;
                            }
                         }
                         else if (dr == DialogResult.Cancel)
@@ -669,13 +669,13 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
                   this.OnOverwrite(selectedfilename,favoritefilters);
                   if (favoritefilters.GetDefaultFilter() != null)
                   {
-                     defaultQunExist = true;
+                     defaultQueryReplaced = true;
                   }
                }
                // The current Default query is published as the temporary default, which
                // GetTempFilter and SaveData read back in design mode.
                this.GridControl.UIContext.AddParameter(ContextKey.TempDefaultFilter.ToString(), this.m_Queries.GetDefaultFilter());
-               if (defaultQunExist)
+               if (defaultQueryReplaced)
                {
                   // Flags a design-time change of the alarm query whenever the import touched the
                   // Default query.
@@ -1552,10 +1552,10 @@ namespace ElleLix.AlarmGrid.UI.PropertyControl
             int clientmode = this.GridControl.ClientMode - 1;
             if (this.GridControl.DesignTimeMode && this.GridControl.UIContext.GetParameter(ContextKey.TempClientModeEntity.ToString()) != null)
             {
-                AlarmModeEntity mdent = ((AlarmModeEntity)this.GridControl.UIContext.GetParameter(ContextKey.TempClientModeEntity.ToString()));
-                if (mdent != null)
+                AlarmModeEntity alarmModeEntity = ((AlarmModeEntity)this.GridControl.UIContext.GetParameter(ContextKey.TempClientModeEntity.ToString()));
+                if (alarmModeEntity != null)
                 {
-                    clientmode = mdent.ClientMode;
+                    clientmode = alarmModeEntity.ClientMode;
                 }
             }
             if ((this.GridControl.isHistoricalMode || clientmode >= 2)) // client mode is collector.

@@ -103,8 +103,8 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
         {
             // Assumes ActiveRowScrollRegion is not null, because VisibleRows is read on it
             // directly.
-            VisibleRowsCollection vsr = this.GridControl.GetGridEAC().ActiveRowScrollRegion.VisibleRows;
-            return vsr;
+            VisibleRowsCollection visibleRows = this.GridControl.GetGridEAC().ActiveRowScrollRegion.VisibleRows;
+            return visibleRows;
         }
 
         /// <summary>
@@ -205,8 +205,8 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
             int returnRowCt;
             int maxRowToSub = 0;
             Infragistics.Win.UltraWinGrid.UltraGrid UG = this.GridControl.GetGridEAC();
-            Infragistics.Win.UltraWinGrid.VisibleRowsCollection vsr = GetVisibleRows();
-            if (vsr == null)
+            Infragistics.Win.UltraWinGrid.VisibleRowsCollection visibleRows = GetVisibleRows();
+            if (visibleRows == null)
                 return 0;
             else if (UG.ActiveRowScrollRegion.FirstRow == null)
                 return 0;
@@ -220,7 +220,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 case ((int)ElleLix.AlarmGrid.Common.Constants.AlarmControlType.TOOLKITPTVIEWER):
                     // Toolkit viewers use the real visible-row count. For example, a first row
                     // index of 4 (position 5) with 10 visible rows gives 14.
-                    returnRowCt = totalRowCount +vsr.Count - 1;
+                    returnRowCt = totalRowCount +visibleRows.Count - 1;
                     break;
                 default:
                     // Estimates how many rows fit in the visible area. The scroll region height,

@@ -67,15 +67,15 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 if (colorProp == ColorProperties.GridColor || colorProp == ColorProperties.All)
                 {
                     //get cell override appearace
-                    Appearance rowOverride = (Appearance)m_GridEAC.DisplayLayout.Override.CellAppearance;
+                    Appearance cellAppearance = (Appearance)m_GridEAC.DisplayLayout.Override.CellAppearance;
                     //set border color
-                    rowOverride.BorderColor = GridControl.GridColor;
+                    cellAppearance.BorderColor = GridControl.GridColor;
                     //get row override appearace
-                    Appearance cellOverride = (Appearance)m_GridEAC.DisplayLayout.Override.RowAppearance;
+                    Appearance rowAppearance = (Appearance)m_GridEAC.DisplayLayout.Override.RowAppearance;
                     //set border color
-                    cellOverride.BorderColor = GridControl.GridColor;
+                    rowAppearance.BorderColor = GridControl.GridColor;
                     //set background color
-                    cellOverride.BackColor = GridControl.WindowColor;
+                    rowAppearance.BackColor = GridControl.WindowColor;
                 }
 
                 // Header and row colouring need band 0 with columns. Without them, only the window

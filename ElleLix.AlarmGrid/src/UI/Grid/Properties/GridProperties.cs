@@ -572,12 +572,12 @@ namespace ElleLix.AlarmGrid.UI.Grid.Properties
         {
             // The clone has no grid, so copying the values skips validation and re-sorting.
             // ControlGrid must be set on the clone before changes to it take effect on screen.
-            SortColumn coloneClass = new SortColumn();
-            coloneClass.First = this.First;
-            coloneClass.Second = this.Second;
-            coloneClass.Third = this.Third;
-            coloneClass.Fourth = this.Fourth;            
-            return coloneClass;
+            SortColumn copy = new SortColumn();
+            copy.First = this.First;
+            copy.Second = this.Second;
+            copy.Third = this.Third;
+            copy.Fourth = this.Fourth;            
+            return copy;
         }
 
         #endregion
@@ -694,12 +694,12 @@ namespace ElleLix.AlarmGrid.UI.Grid.Properties
         {
             // The clone has no grid, so later changes to it do not re-sort anything until
             // ControlGrid is set.
-            SortOrder coloneClass = new SortOrder();
-            coloneClass.First = this.First;
-            coloneClass.Second = this.Second;
-            coloneClass.Third = this.Third;
-            coloneClass.Fourth = this.Fourth;
-            return coloneClass;
+            SortOrder copy = new SortOrder();
+            copy.First = this.First;
+            copy.Second = this.Second;
+            copy.Third = this.Third;
+            copy.Fourth = this.Fourth;
+            return copy;
         }
 
         #endregion
