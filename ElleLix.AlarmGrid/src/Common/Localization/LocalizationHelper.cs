@@ -181,7 +181,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
         {
             string localizedAlarmComment = StringUtil.CheckNull(defaultComment);
 
-            // #15569:  Do not attempt to localize this
+            // Do not attempt to localize this
             // message since this is a CommLost message
             // being returned by the Galaxy provider that will
             // have extra details appended to it
@@ -193,7 +193,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
                 return localizedAlarmComment;
             }
 
-            // Issue#15601: Add support for Cross Localization 
+            // Add support for Cross Localization 
             string ackPlaceHolder = string.Empty;
 
             // The "Std ACK - " or "Signed ACK - " prefix is removed before lookup and put back at
@@ -368,7 +368,7 @@ namespace ElleLix.AlarmGrid.Common.Localization
         {
             string localizedAlarmComment = StringUtil.CheckNull(defaultComment);
 
-            // #15569:  Do not attempt to localize this
+            // Do not attempt to localize this
             // message since this is a CommLost message
             // being returned by the Galaxy provider that will
             // have extra details appended to it

@@ -185,7 +185,7 @@ namespace ElleLix.AlarmGrid.UI.Action
         private string m_standardAckComment = string.Empty;
 
 
-        //bug #54018 acknowledge by ack group regardless of "Alarm Runtime Behavior" settings
+        // Acknowledge by ack group regardless of "Alarm Runtime Behavior" settings
         private string m_strAckGroup = string.Empty;
         private string m_strAckProvider = string.Empty;
 
@@ -234,11 +234,8 @@ namespace ElleLix.AlarmGrid.UI.Action
             this.m_bIsSmartCardEnable = this.IsSmartCardAuthenticationConfigured();
             m_bIsSignedACKEnable = IsSignedAckEnable();            
             
-            //bug#32594 -Case 3
-            //Bug #35130: New Approach to the ACK/D Signature Fix - 2.8.0 PF01
             Grid.AlarmClient.m_eIntouchSecMode = GetConfiguredInTouchSecurity();
 
-            //bug#32594 -Case 1& 2
             if (String.IsNullOrEmpty(Localization.AlmCmtLocalization.InTouchAppPath) ||
                 Grid.AlarmClient.m_eIntouchSecMode == INTOUCHSECMODE.eElleLix)
             {
@@ -247,14 +244,14 @@ namespace ElleLix.AlarmGrid.UI.Action
                 // conditions evaluate to false.
                 this.GetGalaxyAuthenticationMode();
 
-                //bug 23875 changes to determine if we need to ask for signed Ack comments or not
+                // Determine if we need to ask for signed Ack comments or not
                 //again we need to do this only for new galaxy
                 m_bAreSmartConditionsMeet = AreSmartConditionsMet();
             }
             else if (Grid.AlarmClient.m_eIntouchSecMode == INTOUCHSECMODE.eNone ||
                 Grid.AlarmClient.m_eIntouchSecMode == INTOUCHSECMODE.eInTouch)
             {
-                //bug#32594 Case 4,5 & 6 : Suppress Digital Signature when:
+                // Suppress Digital Signature when:
                 //1. SecurityConfiguration tag is not configured in SecConfig.xml 
                 //2. AuthenticationType is configured as InTouch_Security in SecConfig.xml 
                 m_bAreSmartConditionsMeet = false;
@@ -334,7 +331,6 @@ namespace ElleLix.AlarmGrid.UI.Action
 
         public void AckSelected(bool bFiredFromScript = false)
         {
-            //#70427
             if (!HasUnackedAlarm())
                 return;
 
@@ -357,7 +353,7 @@ namespace ElleLix.AlarmGrid.UI.Action
 
             // acknowledge the selected rows (represents alarms) with the comment
             DialogResult dialogResult = DialogResult.OK;
-            //bug#20775 We need not look at what the dispay term is.
+            // We need not look at what the dispay term is.
             string comment = GetComment(ref dialogResult, bFiredFromScript);            
             if (dialogResult == DialogResult.Cancel)
             {
@@ -371,7 +367,7 @@ namespace ElleLix.AlarmGrid.UI.Action
         {
             // acknowledge the selected rows (represents alarms) with the comment
             DialogResult dialogResult = DialogResult.OK;
-            //bug#20775 We need not look at what the dispay term is.
+            // We need not look at what the dispay term is.
             eAckType = Constants.AlarmACKType.AckGroup;
             string comment = GetComment(ref dialogResult, bFiredFromScript);
             if (dialogResult == DialogResult.Cancel)
@@ -379,7 +375,6 @@ namespace ElleLix.AlarmGrid.UI.Action
                 // no need to exit, just dont ack the alarms.
                 return;
             }
-            //bug 54018
             gridMgr.AckGroup(m_strAckProvider, m_strAckGroup, comment);
         }
 
@@ -445,7 +440,6 @@ namespace ElleLix.AlarmGrid.UI.Action
 
         internal void DismissSelected(bool bFiredFromScript = false)
         {
-            //#70427
             if (!HasUnackedAlarm())
                 return;
 
@@ -491,7 +485,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                 // no need to exit, just dont ack the alarms.
                 return;
             }
-            //54018 dismiss by group
+            // Dismiss by group
             gridMgr.DismissGroup(m_strAckProvider, m_strAckGroup, comment);
         }
 
@@ -792,7 +786,7 @@ namespace ElleLix.AlarmGrid.UI.Action
             }
 
 
-            //bug 31564, 32162 this will be configured only if a smart card is configured in the system
+            // This will be configured only if a smart card is configured in the system
             //this is checked by reading the menu.bin file
             try
             {
@@ -841,7 +835,7 @@ namespace ElleLix.AlarmGrid.UI.Action
 
                 //now as this system is deemed to be configured for a smart card, we check
                 //the AuthenticationType tag in SecConfig.xml.
-                //bug 31564, 32162 It is confirmed that it is okay to check for an OS security only system by going
+                // It is confirmed that it is okay to check for an OS security only system by going
                 //through the SecConfig.xml and checking the AuthenticationType tag.
 
                 string configFilePath = InTouchAppPath + "\\SecConfig.xml";
@@ -1164,7 +1158,6 @@ namespace ElleLix.AlarmGrid.UI.Action
             return bFlag;
         }
 
-        //bug094029
         private bool ValidateSignedPriority(int iPriorityVal)
         {
             // Both bounds are inclusive. For example, with MinPriority 1 and MaxPriority 500,
@@ -1263,7 +1256,6 @@ namespace ElleLix.AlarmGrid.UI.Action
             {
                 m_IsMultipleAlarms = false;
             }
-            //Bug 26668
             foreach (Infragistics.Win.UltraWinGrid.VisibleRow row in this.GridControl.GetGridEAC().ActiveRowScrollRegion.VisibleRows)
             {                
                     UltraDataRow objBase = row.Row.ListObject as UltraDataRow;
@@ -1317,13 +1309,13 @@ namespace ElleLix.AlarmGrid.UI.Action
                 // it.
                 bool bIsSignedAlarmspresent = bDismiss ? IsAlarmsInSignedAckPriorityRange(eDismissType) : IsAlarmsInSignedAckPriorityRange(eAckType);
 
-                //bug 23-em-147- when Administration is awailable then login/logout not applicable
+                // When Administration is awailable then login/logout not applicable
                 //so in this case we do not have to check the SmartCard configuration
-                //bug#32594 -Case 2-Sccript checks
+                // Script checks
                 //in OS_Security without scripts check, if the comment dialog is suppressed, then the login failed bacause of invalid username/password 
                 bool bIsAdministrationAvailable = String.IsNullOrEmpty(Localization.AlmCmtLocalization.InTouchAppPath);
 
-                //bug#32594 -Case 7: Suppress Digital Signature when both conditions are false					
+                // Suppress Digital Signature when both conditions are false					
                 if ((m_bIsSignedACKEnable && Grid.AlarmClient.m_eIntouchSecMode != INTOUCHSECMODE.eNone)||
                     (m_bIsSignedACKEnable && bIsAdministrationAvailable &&
                     (int)m_eAuthenticateMode != (int)Security.EAUTHMODE.EOS_AUTH))
@@ -1343,7 +1335,6 @@ namespace ElleLix.AlarmGrid.UI.Action
                             {
                                 using (PopupWindow.AckCommentFrom commentForm = new PopupWindow.AckCommentFrom(bDismiss))
                                 {
-                                    //RFE 2014, EM-730
                                     if (bFiredFromScript && GridControl.ParentForm == null)
                                         SendMessageToView();
 
@@ -1396,7 +1387,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                     GridControl.IsSignatureComment = true;
 
 
-                    //bug 34287 Passing the comments in case of standard acknowledgment
+                    // Passing the comments in case of standard acknowledgment
                     //updating the comments if the standard acknowledgment is being used.
                     if (this.m_standardAckStatus)
                     {
@@ -1404,7 +1395,6 @@ namespace ElleLix.AlarmGrid.UI.Action
                     }
                     
 
-                    //RFE 2014, EM-730
                     if (bFiredFromScript && GridControl.ParentForm == null)
                         SendMessageToView();
 
@@ -1424,7 +1414,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                     else
                         comment = ackSigCommentForm.Comment;
                 }
-                //bug#32594 -Case 8: Suppress Digital Signature when there is no active security. 
+                // Suppress Digital Signature when there is no active security. 
                 //Just show the comment dialog for Ack/Dismissal
                 else
                 {
@@ -1436,7 +1426,6 @@ namespace ElleLix.AlarmGrid.UI.Action
                     }
                     else
                     {
-                        //RFE 2014, EM-730
                         if (bFiredFromScript && GridControl.ParentForm == null)
                             SendMessageToView();
 
@@ -1530,7 +1519,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                 }
                 else
                 {
-                    //bug#32594 -Case 7: Suppress Digital Signature when there is no active security. 
+                    // Suppress Digital Signature when there is no active security. 
                     //Just show the comment dialog for Shelve/Unshelve
                     using (PopupWindow.ShelveCommentForm commentForm = new PopupWindow.ShelveCommentForm())
                     {
@@ -1604,7 +1593,6 @@ namespace ElleLix.AlarmGrid.UI.Action
             }
             return exceedLimit;
         }
-        //RFE 2014 EM-730
         private void SendMessageToView()
         {
             //SendMessge to View process

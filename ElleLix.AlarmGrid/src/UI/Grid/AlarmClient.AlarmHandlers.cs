@@ -63,7 +63,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             AlarmMgrDataProviderCOM.eSortFlags sortFlag = eSortFlags.eSORT_NODES_ACTIVE_AREAS;
             AlarmMgrDataProviderCOM.eAlarmFilterState alarmState = eAlarmFilterState.eNORMAL;
 
-            // Bug 673753: In case of Favorites-> Hidden alarms, subscribe with as hidden state instead of getting all and filtering
+            // In case of Favorites-> Hidden alarms, subscribe with as hidden state instead of getting all and filtering
             if (QueryFilters.IsShelveFilter(m_FavoritesName))
             {
                 // The shelve favorite asks the provider for shelved alarms directly, so the grid
@@ -135,7 +135,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 queryType = eQueryType.eCURRENTALARMS;
             }
             AlarmMgrDataProviderCOM.eAlarmFilterState alarmState = eAlarmFilterState.eNORMAL;
-            // Bug 673753: In case of Favorites-> Hidden alarms, subscribe with as hidden state instead of getting all and filtering
+            // In case of Favorites-> Hidden alarms, subscribe with as hidden state instead of getting all and filtering
             if (QueryFilters.IsShelveFilter(m_FavoritesName))
             {
                 alarmState = eAlarmFilterState.eIGN_SHELVED;
@@ -699,7 +699,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
             // Cleared after every attempt, success or failure, so the next requery is allowed and
             // the button is enabled again.
-            isRetrieve = false; // Bug #701665 & Bug #711103
+            isRetrieve = false;
             staAlarmStatusBar.BtnRequery.Enabled = true;
         }
 
@@ -964,7 +964,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 String ColumnName = table.Columns[i].ColumnName;
 
                 if (!(ColumnName == "InAlarm" || ColumnName == "AckState"))
-                    //Bug 804071:discard the two columns.
                     newrow[i] = row[ColumnName];
             }
             table.Rows.Add(newrow);

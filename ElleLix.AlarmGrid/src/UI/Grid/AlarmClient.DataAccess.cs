@@ -191,7 +191,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
         private string GetTagName(string tagName, string type, bool isBoolean = false)
         {
-            // Only for System alarms. SOI-36628
+            // Only for System alarms.
             if (type.Equals("System", StringComparison.InvariantCultureIgnoreCase) &&
                 (tagName.IndexOf('.') != -1))
             {
@@ -226,7 +226,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 return tagName;
             else 
             {
-                ///Case 123358: Avoid parsing when there is no . in tag To increase performance
+                // Avoid parsing when there is no . in tag To increase performance
                 if (type != "DSC" && Regex.Matches(tagName, @"\.").Count >= 1)
                 {
                     int index = 0;

@@ -46,7 +46,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
         {
 
             string strQueryScript = "select * from v_NewAlarmEventHistoryInternal";
-            // Bug: 373559    
             bool bOverREST = ((IsQueryOverREST() == true) && (IsSQLInteraceEnabled() == true));
             if (this.MaxTotalRetrievalCount > 0)
             {
@@ -127,7 +126,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     }
                     else
                     {
-                        //Bug: 378983-If the filter value is a string dont wrap it again in a single Quotation
+                        // If the filter value is a string dont wrap it again in a single Quotation
                         if (i > 0 && (daysplit[i - 1].Contains("=") || daysplit[i - 1].Contains("<") || daysplit[i - 1].Contains(">") || daysplit[i - 1].Contains("Like")))
                             whereClauseValue = whereClauseValue + "'" + daysplit[i] + "'";
                         else
@@ -279,7 +278,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         }
                         else
                         {
-                            //Bug: 378983-If the filter value is a string dont wrap it again in a single Quotation
+                            // If the filter value is a string dont wrap it again in a single Quotation
                             if (i > 0 && (daysplit[i - 1].Contains("=") || daysplit[i - 1].Contains("<") || daysplit[i - 1].Contains(">") || daysplit[i - 1].Contains("Like")))
                                 strFilter = strFilter + "'" + daysplit[i] + "'";
                             else
@@ -728,7 +727,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         internal void SetConnectionParameter()
         {
             int queryTimeoutReg = GetQueryTimeoutPeriod();
-            // Bug: 373559 // Check whether SQL interface requried for the OData
+            // Check whether SQL interface requried for the OData
             bool bOverREST = ((IsQueryOverREST() == true) && (IsSQLInteraceEnabled() == true));
 
             if (queryTimeoutReg <= 0)

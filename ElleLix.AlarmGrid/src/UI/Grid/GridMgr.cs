@@ -1151,7 +1151,6 @@ namespace ElleLix.AlarmGrid.UI.Grid
 						 // User has requested a replace or append.    
 						 if(ftype != FilterImportType.Overwrite)
 						 {
-							// QTV 14459
 							// If the default query is an empty string then we need to set the flag at design time
 							// since the alarm provider wont be connected
 							m_AlarmControlGrid.AlaramQueryChangeAtDesignTime = true;
@@ -1654,11 +1653,10 @@ namespace ElleLix.AlarmGrid.UI.Grid
 			// Current data is cleared and the group-by view restored before columns are rebound,
 			// so row attributes apply to the new data.
 			m_AlarmControlGrid.ClearCurrentData();
-			// DE330	Row attributes do not follow when connect back to the query
+			// Row attributes must follow when connecting back to the query
 			m_gridEAC.DisplayLayout.ViewStyleBand = ViewStyleBand.OutlookGroupBy;
 			m_AlarmControlGrid.ColumnsManager.BindColumns();
 
-			// QTV 30712
 			if (m_AlarmControlGrid.IsQueryOverREST())
 			{
 				if (!m_AlarmControlGrid.IsSQLInteraceEnabled())
@@ -1702,7 +1700,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 			m_AlarmControlGrid.AlarmStatusManager.SetDisconnectInfo();
 
     		m_AlarmControlGrid.ClearCurrentData();
-			// DE330	Row attributes do not follow when connect back to the query
+			// Row attributes must follow when connecting back to the query
 			m_gridEAC.DisplayLayout.ViewStyleBand = ViewStyleBand.OutlookGroupBy;
 
 			// The status text is set last, after the data is cleared.

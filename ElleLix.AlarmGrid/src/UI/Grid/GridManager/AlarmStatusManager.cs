@@ -313,7 +313,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     queriesFilter.IsSelected = true;
                     m_statusBar.QueryName = queriesFilter.DisplayName;
 
-                    // Issue 238-01975: just using the selected filters in stead of the chosen query filter to show
+                    // Just using the selected filters in stead of the chosen query filter to show
                     // what is fetching.
                     /*QA provides a scenario:
                     1. Delete filter: grid could still show a filter that is not there any more!

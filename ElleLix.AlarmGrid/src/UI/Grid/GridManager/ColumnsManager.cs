@@ -678,7 +678,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
 
             GridControl.RuntimeBehaviorManager.ChangeGridBasic(RuntimeBehaviorProperties.All);
 
-            //In order to fix bug dev-286, Columns in GridControl need to be sorted also when the header row is refreshed.
+            // Columns in GridControl need to be sorted also when the header row is refreshed.
             GridControl.SortingManager.SortColumns();
 
 
@@ -938,7 +938,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     }
                     else
                     {
-                        // Bug Fix for issue #62511 - Updating the datetime appendded with 999 milliseconds
+                        // Updating the datetime appended with 999 milliseconds
                         TimeSpan span = new TimeSpan(0, 0, 0, 1, 0);
                         // A timestamp ending in .999 is moved back one whole second before
                         // conversion. For example 10:00:05.999 becomes 10:00:04.999.
@@ -949,7 +949,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                         }
                         else
                         {
-                            //Issue 3109343 - In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
+                            // In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
                             if (!IsHistoryBlocksDataByLikeOpr)
                             {
                                 SetColumnValue(row, GridColumnName.TimeLCT.ToString(),
@@ -973,7 +973,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                             // rest of the row continue.
                             try
                             {
-                                //Issue 3109343 - In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
+                                // In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
                                 if (!IsHistoryBlocksDataByLikeOpr)
                                 {
 
@@ -1001,7 +1001,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                         }
                         else
                         {
-                            //Issue 3109343 - In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
+                            // In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
                             if (!IsHistoryBlocksDataByLikeOpr)
                             {
                                 SetColumnValue(row, GridColumnName.TimeLCTOAT.ToString(),
@@ -1068,7 +1068,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                                 {
                                     SetColumnValue(row, GridColumnName.Alarm_ShelveStartTime.ToString(),
                                     GridControl.TimeFormatManager.GetTimeFromUTCByZone(alarm.Alarm_ShelveStartTimeUTC));
-                                    //Issue 3109343 - In querydefinition.cs and sqlexecution.cs(in InSQL folder) we are storing ShelveDuration and using it insted of an always empty value Alarm_ShelveDurationMs
+                                    // In querydefinition.cs and sqlexecution.cs(in InSQL folder) we are storing ShelveDuration and using it insted of an always empty value Alarm_ShelveDurationMs
                                     SetColumnValue(row, GridColumnName.ShelveDuration.ToString(), alarm.ShelveDuration);
                                 }
                                 SetColumnValue(row, GridColumnName.Alarm_ShelveDurationMs.ToString(), alarm.Alarm_ShelveDurationMs);
@@ -1103,7 +1103,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                                 SetColumnValue(row, GridColumnName.Comment.ToString(), alarm.Comment);
                                 try
                                 {
-                                    //Issue 3109343 - In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
+                                    // In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
                                     if (!IsHistoryBlocksDataByLikeOpr)
                                     {
                                         SetColumnValue(row, GridColumnName.EventTime.ToString(), GridControl.TimeFormatManager.GetTimeFromUTCByZone(alarm.EventTime));
@@ -1117,12 +1117,12 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                                 {
                                     //To avoid sending invalid datetime time to remote history block
                                 }
-                                //Issue 3109343 - In querydefinition.cs and sqlexecution.cs(in InSQL folder) we are storing the value in this column and removing the unwanted column on EventTime(above column)
+                                // In querydefinition.cs and sqlexecution.cs(in InSQL folder) we are storing the value in this column and removing the unwanted column on EventTime(above column)
                                 SetColumnValue(row, GridColumnName.InTouchType.ToString(), alarm.IntouchType);
                                 SetColumnValue(row, GridColumnName.ID.ToString(), alarm.ID);
                                 try
                                 {
-                                    //Issue 3109343 - In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
+                                    // In remote history blocks RetrieveHistoryDataAllByLikeOp function we are formatting the time before sending back to history block.
                                     if (!IsHistoryBlocksDataByLikeOpr)
                                     {
                                         SetColumnValue(row, GridColumnName.ReceivedTime.ToString(), GridControl.TimeFormatManager.GetTimeFromUTCByZone(alarm.ReceivedTime));
