@@ -62,7 +62,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                             // is absent. The cast to uint turns a negative entry into a large
                             // nonzero value, so -1 becomes 4294967295 and still counts as
                             // "suppress".
-                            m_SuppressRequireAckSignature = (uint)Localization.NativeMethods.GetPrivateProfileInt("InTouch", "SuppressRequireAckSignature", 0, strIniPath);
+                            m_SuppressRequireAckSignature = Localization.NativeMethods.GetPrivateProfileInt("InTouch", "SuppressRequireAckSignature", 0, strIniPath);
                         }
                         else
                         {
@@ -1318,7 +1318,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                 // Suppress Digital Signature when both conditions are false					
                 if ((m_bIsSignedACKEnable && Grid.AlarmClient.m_eIntouchSecMode != INTOUCHSECMODE.eNone)||
                     (m_bIsSignedACKEnable && bIsAdministrationAvailable &&
-                    (int)m_eAuthenticateMode != (int)Security.EAUTHMODE.EOS_AUTH))
+                    m_eAuthenticateMode != Security.EAUTHMODE.EOS_AUTH))
                 {
                     //below is for digital signature = true and not that case. 
                     if (!bIsSignedAlarmspresent)
@@ -1476,7 +1476,7 @@ namespace ElleLix.AlarmGrid.UI.Action
                 // share this method and are told apart only by ShelveMode.
                 if ((ShelveSignatureRequired && Grid.AlarmClient.m_eIntouchSecMode != INTOUCHSECMODE.eNone)||
                     (ShelveSignatureRequired && bIsAdministrationAvailable &&
-                    (int)m_eAuthenticateMode != (int)Security.EAUTHMODE.EOS_AUTH))
+                    m_eAuthenticateMode != Security.EAUTHMODE.EOS_AUTH))
                 {
                     
                     //the same in script if it's comment then we need to return

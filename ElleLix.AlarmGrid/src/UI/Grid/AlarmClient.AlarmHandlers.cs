@@ -523,7 +523,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 // In continuous mode every batch with a new alarm raises the event; in once mode
                 // only the first does until isNewAlarmTriggered is reset elsewhere.
-                if (NewAlarmEventMode == int.Parse(((int)Constants.NewAlarmEventMode.ContinueTiger).ToString("d")))
+                if (NewAlarmEventMode == (int)Constants.NewAlarmEventMode.ContinueTiger)
                 {
                     NewAlarm();
                 }

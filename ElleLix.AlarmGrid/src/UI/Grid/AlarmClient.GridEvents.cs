@@ -347,7 +347,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             out int portNumber,
             out int errorCode)
         {
-            IGetSQLPort portBridge = (IGetSQLPort)new SQLPortBridge();
+            IGetSQLPort portBridge = new SQLPortBridge();
             errorCode = 0;
             portNumber = useIni ? portBridge.ReadPortFromINI(server) : portBridge.GetSQLPort(server);
             if (portNumber > 0)
@@ -428,7 +428,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 }
                 if (updateSQLPortIniFile && !serverContainsPort)
                 {
-                    IGetSQLPort portBridge = (IGetSQLPort)new SQLPortBridge();
+                    IGetSQLPort portBridge = new SQLPortBridge();
                     portBridge.WritePortToINI(server);
                 }      
             }

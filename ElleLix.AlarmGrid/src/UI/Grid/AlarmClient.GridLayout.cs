@@ -613,7 +613,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                   {
                      if (c.IsVisible)
                      {
-                        c.Width = (int)column.Width;
+                        c.Width = column.Width;
                      }
 
                      c.Order = column.Header.VisiblePosition + 1;

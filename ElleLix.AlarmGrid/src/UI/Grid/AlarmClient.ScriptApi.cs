@@ -506,7 +506,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
         public void Requery()
         {
-            if ((int)ClientMode <= 2)
+            if (ClientMode <= (int)Common.Constants.AlarmControlType.RecentAlarmsAndEvents)
             {
                 gridMgr.Requery();
             }

@@ -117,7 +117,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 // So the result will be
                 // -1 if it is new serialization format
                 // 0 - 6 if it is old serialization format ( as of 1.5 there were not more than 7 label. )
-                binWriterEAC.Write((int)-1);
+                binWriterEAC.Write(-1);
 
                 // the current serialization version
                 binWriterEAC.Write(LATEST_SERIALIZATION_VERSION);
@@ -369,7 +369,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 // The visible alarms go into the context even while the grid is frozen. Only the
                 // rebinding below is skipped.
-                this.m_UIContext.AddParameter(ContextKey.VisibleAlarm.ToString(), (List<Alarm>)alarmList);
+                this.m_UIContext.AddParameter(ContextKey.VisibleAlarm.ToString(), alarmList);
 
                 // A frozen grid keeps its current table. The freshly built m_backupTable is not
                 // shown until a later, unfrozen pass replaces it.

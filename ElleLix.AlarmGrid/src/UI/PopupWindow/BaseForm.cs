@@ -7,7 +7,7 @@ namespace ElleLix.AlarmGrid.UI.PopupWindow
 {
   public class BaseForm : Form
   {
-    private AlarmClient m_gridControl = (AlarmClient) null;
+    private AlarmClient m_gridControl = null;
 
     protected AlarmClient GridControl
     {

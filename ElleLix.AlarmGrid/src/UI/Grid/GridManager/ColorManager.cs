@@ -67,11 +67,11 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 if (colorProp == ColorProperties.GridColor || colorProp == ColorProperties.All)
                 {
                     //get cell override appearace
-                    Appearance cellAppearance = (Appearance)m_GridEAC.DisplayLayout.Override.CellAppearance;
+                    Appearance cellAppearance = m_GridEAC.DisplayLayout.Override.CellAppearance;
                     //set border color
                     cellAppearance.BorderColor = GridControl.GridColor;
                     //get row override appearace
-                    Appearance rowAppearance = (Appearance)m_GridEAC.DisplayLayout.Override.RowAppearance;
+                    Appearance rowAppearance = m_GridEAC.DisplayLayout.Override.RowAppearance;
                     //set border color
                     rowAppearance.BorderColor = GridControl.GridColor;
                     //set background color

@@ -317,7 +317,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
         public static string GetDetaultNetFormat()
         {
             string netdate = DateTimeFormatInfo.CurrentInfo.ShortDatePattern + " " + DateTimeFormatInfo.CurrentInfo.LongTimePattern;
-            return netdate.ToString();
+            return netdate;
         }
 
 
