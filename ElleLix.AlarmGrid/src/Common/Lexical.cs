@@ -379,9 +379,7 @@ namespace ElleLix.AlarmGrid.Common.Util
             }
             else
             {
-                char ch = (char)m_inputReader.Read();
-
-                return ch;
+                return (char)m_inputReader.Read();
             }
         }
         void Install(TokenType tType, string aValue, int rpos, int rnum)

@@ -477,8 +477,7 @@ namespace ElleLix.AlarmGrid.Common.Util
                 //Console application
                 if (sessId == 0)
                 {
-                    string name = Environment.UserDomainName;
-                    return name;
+                    return Environment.UserDomainName;
 
                 }
                 //WinForms application
@@ -515,8 +514,7 @@ namespace ElleLix.AlarmGrid.Common.Util
                 //Console application
                 if (sessId == sessConn)
                 {
-                    string name = Environment.MachineName;
-                    return name;
+                    return Environment.MachineName;
                 }
                 //WinForms application
                 else

@@ -363,8 +363,7 @@ namespace ElleLix.AlarmGrid.Entity.Configuration
             // selected.
             m_favoritefilters.RemoveMultipleQueryFilterSelection(ref m_favoritefilters);
 
-            bool changed = true;
-            return changed;
+            return true;
         }
 
         public void Save(IBinaryWriter writer)

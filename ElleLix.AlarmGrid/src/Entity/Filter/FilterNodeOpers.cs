@@ -961,8 +961,7 @@ namespace ElleLix.AlarmGrid.Entity.Filter
                 }
             }
 
-            ParseNode rootNode = GetNode(parsenodeStack);
-            return rootNode;
+            return GetNode(parsenodeStack);
         }
 
         private ParseNode GetLeafNode(ArrayList symbolTable, int pos)

@@ -72,8 +72,7 @@ namespace ElleLix.AlarmGrid.Logic.RestAccessManager
                     return null;
                 }
 
-                object value = ellelixEvent[propertyName];
-                return value;
+                return ellelixEvent[propertyName];
             }
             catch
             {

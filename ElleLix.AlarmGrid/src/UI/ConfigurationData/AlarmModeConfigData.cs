@@ -23,8 +23,7 @@ namespace ElleLix.AlarmGrid.UI.ConfigurationData
             get 
             {
                 // Each read of Control creates a new page control that is bound to this grid.
-                AlarmModeControl alarmModeControl = new AlarmModeControl(m_gridcontrol);
-                return alarmModeControl;
+                return new AlarmModeControl(m_gridcontrol);
             }
         }
 

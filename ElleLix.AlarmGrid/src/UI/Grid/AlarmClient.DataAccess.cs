@@ -852,8 +852,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
           if (rowIndex >= 0)
           {
               AlarmMgrDataProviderCOM.AlarmRecord alarmRec = this.alarmProvider.GetAlarm(rowIndex);
-              Entity.Alarm.Alarm alarm = ElleLix.AlarmGrid.Logic.AlarmManager.AlarmDataHelper.ConvertAlarmRecordToAlarm(alarmRec);
-              return alarm;
+              return ElleLix.AlarmGrid.Logic.AlarmManager.AlarmDataHelper.ConvertAlarmRecordToAlarm(alarmRec);
           }
           else
               return null;

@@ -813,8 +813,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 
         private string GetTableFilter4Reference()
         {
-            string result = HideRuleManager.GetRowFilter();
-            return result;
+            return HideRuleManager.GetRowFilter();
         }
 
         internal Filter GetRuntimeQuery()

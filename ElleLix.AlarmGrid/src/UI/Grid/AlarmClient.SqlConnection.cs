@@ -657,8 +657,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         private DateTime AlarmAddMilliSeconds(DateTime alarmTimeField, double millisecFrac)
         {
             var d1 = alarmTimeField - new System.TimeSpan(0, 0, 0, 0, alarmTimeField.Millisecond);
-            var d2 = d1.AddMilliseconds(millisecFrac);
-            return d2;
+            return d1.AddMilliseconds(millisecFrac);
         }
 
         /// <summary>

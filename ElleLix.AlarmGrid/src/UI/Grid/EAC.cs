@@ -1057,9 +1057,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         /// <returns>File path</returns>
         private string GetDatPathWithFileName(string path)
         {
-            string fullPersistPath = System.IO.Path.Combine(path, "EACServer.xml");
-            
-            return fullPersistPath;
+            return System.IO.Path.Combine(path, "EACServer.xml");
         }
 
         /// <summary>

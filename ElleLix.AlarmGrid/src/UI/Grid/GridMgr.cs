@@ -1713,8 +1713,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		/// <returns></returns>
 		public string GetLastError()
 		{
-			string err = m_AlarmControlGrid.UIContext.GetLastError();
-			return err;
+			return m_AlarmControlGrid.UIContext.GetLastError();
 		}
 		/// <summary>
 		/// Returns the selected alarm information from the control.

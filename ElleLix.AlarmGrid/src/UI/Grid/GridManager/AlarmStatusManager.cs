@@ -103,8 +103,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
         {
             // Assumes ActiveRowScrollRegion is not null, because VisibleRows is read on it
             // directly.
-            VisibleRowsCollection visibleRows = this.GridControl.GetGridEAC().ActiveRowScrollRegion.VisibleRows;
-            return visibleRows;
+            return this.GridControl.GetGridEAC().ActiveRowScrollRegion.VisibleRows;
         }
 
         /// <summary>

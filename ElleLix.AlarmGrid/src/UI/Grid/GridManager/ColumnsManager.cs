@@ -1237,8 +1237,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
         public DataTable ConvertVisibleAlarmTable()
         {
             List<Alarm> visibleAlarm = GridControl.UIContext.GetParameter(ContextKey.VisibleAlarm.ToString()) as List<Alarm>;
-            DataTable alarmTable = ConvertAlarmTable(visibleAlarm);
-            return alarmTable;
+            return ConvertAlarmTable(visibleAlarm);
         }
 
         /// <summary>
