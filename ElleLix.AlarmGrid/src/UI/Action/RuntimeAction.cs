@@ -286,7 +286,7 @@ namespace ElleLix.AlarmGrid.UI.Action
         {
             // Client modes up to 2 rerun the query on the existing connection, and higher modes
             // reconnect.
-            if (GridControl.ClientMode <= 2)
+            if (GridControl.ClientMode <= (int)Common.Constants.AlarmControlType.RecentAlarmsAndEvents)
                 gridMgr.Requery();
             else
                 gridMgr.Connect();

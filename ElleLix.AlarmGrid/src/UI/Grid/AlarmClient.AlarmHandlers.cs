@@ -52,7 +52,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             AlarmMgrDataProviderCOM.eQueryType queryType;
             // Client mode 2 subscribes to current events; every other mode subscribes to current
             // alarms. UpdateAlarmQuery makes the same choice and the two must stay in step.
-            if (ClientMode == 2)
+            if (ClientMode == (int)Common.Constants.AlarmControlType.RecentAlarmsAndEvents)
             {
                 queryType = eQueryType.eCURRENTEVENTS;
             }
@@ -126,7 +126,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         private bool UpdateAlarmQuery(string query, int mNFromPriority, int mNToPriority)
         {
             AlarmMgrDataProviderCOM.eQueryType queryType;
-            if (ClientMode == 2)
+            if (ClientMode == (int)Common.Constants.AlarmControlType.RecentAlarmsAndEvents)
             {
                 queryType = eQueryType.eCURRENTEVENTS;
             }
@@ -477,7 +477,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                         System.Data.DataView dv = new System.Data.DataView(unfilteredTable);
                         string filterScript = GetRuntimeQuery().FilterScript;
                         // It seems the row filter can't support string with length more than 8000, it raise an error.
-                        if (filterScript == null || filterScript.Length <= 8000)
+                        if (filterScript == null || filterScript.Length <= Common.Constants.ConstValues.LIMIT_MAX_LEN_FILTER)
                         {
                             dv.RowFilter = filterScript;
                         }

@@ -692,7 +692,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
         internal bool IsDistributeAlarm()
         {
             // Only ClientMode 1 and 2 count as distribute mode.
-            if (this.ClientMode == 1 || this.ClientMode == 2)
+            if (this.ClientMode == (int)Common.Constants.AlarmControlType.CurrentAlarms || this.ClientMode == (int)Common.Constants.AlarmControlType.RecentAlarmsAndEvents)
             {
                 return true;
             }

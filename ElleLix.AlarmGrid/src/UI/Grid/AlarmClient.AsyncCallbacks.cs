@@ -759,7 +759,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     string filter = GetRuntimeQuery().FilterScript;
                     // Row filters longer than 8000 characters are not applied. In that case every
                     // new alarm counts, and m_newAlarm is the last one added.
-                    if (filter == null || filter.Length <= 8000)
+                    if (filter == null || filter.Length <= Common.Constants.ConstValues.LIMIT_MAX_LEN_FILTER)
                         tempView.RowFilter = filter;
                     changedRows = tempView.ToTable();
                     if (changedRows.Rows.Count > 0)
@@ -835,7 +835,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     // The filter is applied only while the runtime query's script is within 8000
                     // characters. Otherwise a warning is logged and the grid shows unfiltered
                     // rows.
-                    if (filterScript == null || GetRuntimeQuery().FilterScript.Length <= 8000)
+                    if (filterScript == null || GetRuntimeQuery().FilterScript.Length <= Common.Constants.ConstValues.LIMIT_MAX_LEN_FILTER)
                     {
                         bindingSource1.Filter = filterScript;
                     }

@@ -413,7 +413,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     // tcp port disabled . sql error code 5  from TestConnection.
                     // avoid this by trying with different ports.
 
-                    if ((errorCode == 5 || errorCode == AlarmClient.ERROR_LOGON_FAILURE) && !serverContainsPort)
+                    if ((errorCode == AlarmClient.ERROR_ACCESS_DENIED || errorCode == AlarmClient.ERROR_LOGON_FAILURE) && !serverContainsPort)
                     {
                         connectionSucceeded = TestConnectionWithPort(domain, server, dbName, userName, password, authenticationMode, 0, false, out serverPort, out errorCode);
                         if (connectionSucceeded)

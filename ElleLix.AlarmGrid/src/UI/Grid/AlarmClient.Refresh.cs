@@ -61,7 +61,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                     // When the runtime query's filter script is longer than 8000 characters, the
                     // binding filter is not applied and only a warning is logged. The grid then
                     // shows the rows without the hide-rule or query filter.
-                    if (filter != null && GetRuntimeQuery().FilterScript.Length > 8000)
+                    if (filter != null && GetRuntimeQuery().FilterScript.Length > Common.Constants.ConstValues.LIMIT_MAX_LEN_FILTER)
                     {
                         Shared.Util.MessageUtil.LogWarningMessage(EAC_Error.Warning_FilterLimitExceed);
                     }

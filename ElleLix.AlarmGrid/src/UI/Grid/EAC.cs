@@ -414,7 +414,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                             // When the runtime filter script is longer than 8000 characters, the
                             // filter is not applied at all. Only a warning is logged, and every
                             // row is shown unfiltered.
-                            if (strFilter != null && GetRuntimeQuery().FilterScript.Length > 8000)
+                            if (strFilter != null && GetRuntimeQuery().FilterScript.Length > Common.Constants.ConstValues.LIMIT_MAX_LEN_FILTER)
                             {
                                 MessageUtil.LogWarningMessage(EAC_Error.Warning_FilterLimitExceed);
                             }

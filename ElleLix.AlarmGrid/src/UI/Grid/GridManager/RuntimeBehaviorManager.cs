@@ -306,7 +306,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                 return false;
             }
 
-            if(filterScript.Length > 8000)
+            if(filterScript.Length > Common.Constants.ConstValues.LIMIT_MAX_LEN_FILTER)
             {
                 return true;
             }

@@ -1388,10 +1388,10 @@ namespace ElleLix.AlarmGrid.UI.Grid.Methods
                 string resultComment = comment;
                 // The length limit is 131, measured in double-byte units. Longer comments are cut
                 // to that length with a logged warning rather than rejected.
-                if (StringUtil.GetDoubleByteLength(comment) > 131)
+                if (StringUtil.GetDoubleByteLength(comment) > Common.Constants.ConstValues.MAX_LENGTH_COMMENT)
                 {
                     Logger.GetLog().Warn(StringUtil.GetErrorMessage("Warning_DismissCommentExceedLimitation"));
-                    resultComment = StringUtil.GetDoubleByteStringLeft(comment, 131);
+                    resultComment = StringUtil.GetDoubleByteStringLeft(comment, Common.Constants.ConstValues.MAX_LENGTH_COMMENT);
                 }
                 return resultComment;
             }
