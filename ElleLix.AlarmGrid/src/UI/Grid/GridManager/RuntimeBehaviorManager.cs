@@ -130,10 +130,6 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     // to is deselected. When there is no active row, row 0 is deselected instead.
                     int rowIndex = 0;
                     UltraGridRow activeRow = this.GridControl.GetGridEAC().ActiveRow;
-                    if (activeRow != null)
-                    {
-                        rowIndex = activeRow.Index;
-                    }
                     this.GridControl.GetGridEAC().ActiveRow = null;
                     if (activeRow != null)
                     {
