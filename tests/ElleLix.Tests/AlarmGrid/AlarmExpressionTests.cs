@@ -116,6 +116,10 @@ namespace ElleLix.Tests.AlarmGrid
 
             Assert.Equal("Name = 'V0' OR Group = 'V1'", ReferenceManager.ResolveRelativeReferences("Name = '<Me.Tag>' OR Group = '<MyArea.Name>'", data));
             Assert.Equal("Pump_V0", ReferenceManager.ReplaceSingleRefString("Pump_<Me.Tag>", data[0]));
+
+            // A value stays one literal of the query.
+            data[0].Value = "Operator's $0 tank";
+            Assert.Equal("Name = 'Operator''s $0 tank'", ReferenceManager.ResolveRelativeReferences("Name = '<Me.Tag>'", data));
         }
 
         [Fact]

@@ -132,7 +132,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                     foreach(UIProperties.ExpressionData dt in expressDataList)
                     {
                         string exp = dt.Expression.ExpressionString.Trim();
-                        string value = dt.Value;
+                        string value = dt.Value == null ? null : dt.Value.Replace("'", "''");
 
                         // A Group reference whose value holds '!' is split into group name and service name
                         foreach (string strref in refStrs)
@@ -152,7 +152,7 @@ namespace ElleLix.AlarmGrid.UI.Grid.GridManager
                                         value = string.Format("{0}' AND {1} = '{2}", values[0]/* Group Name*/, "Name", values[1]/* Service Name*/);
                                     }
                                 }
-                                queryStr = regex.Replace(queryStr, value, 1);
+                                queryStr = regex.Replace(queryStr, m => value, 1);
                                 break;
                             }
                         }
