@@ -178,7 +178,8 @@ namespace ElleLix.AlarmGrid.UI.Grid
             //</localHost>_<aaHistory>
             m_HistInstDataDictName = Path.Combine(folderPath, machineName + "_" + dataDictionaryFileName);
 
-            string restCall = string.Format("http://{0}:{1}/Historian/v1/Datadictionary/{2}", machineName, portNumber, "Event");
+            string restCall = string.Format("{0}://{1}:{2}/Historian/v1/Datadictionary/{3}",
+                OidcClientWrapper.Utils.IsConnectedExperienceEnabled() ? "https" : "http", machineName, portNumber, "Event");
             try
             {
                 WebRequest request = WebRequest.Create(restCall);
