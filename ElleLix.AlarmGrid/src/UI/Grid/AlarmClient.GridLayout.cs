@@ -56,6 +56,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
          else
          {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SavedTypesBinder();
             obj = bf.Deserialize(stream);
          }
          
@@ -66,6 +67,23 @@ namespace ElleLix.AlarmGrid.UI.Grid
             this.TimeSelector = CreateTimeRangePicker(timeRangePicker1);
          }
       }//*** LoadTimeRangePicker
+
+      /// <summary>
+      /// Lets the binary formatter make only the types of this assembly, which the saved time
+      /// range and column list are made of.
+      /// </summary>
+      private sealed class SavedTypesBinder : System.Runtime.Serialization.SerializationBinder
+      {
+         public override Type BindToType(string assemblyName, string typeName)
+         {
+            if (new System.Reflection.AssemblyName(assemblyName).Name != typeof(AlarmClient).Assembly.GetName().Name)
+            {
+               throw new System.Runtime.Serialization.SerializationException("A saved display may not hold the type " + typeName);
+            }
+            // null leaves the binding to the formatter.
+            return null;
+         }
+      }
 
       // *** TimeRangePicker
       /// <summary>
@@ -197,6 +215,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
          else
          {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SavedTypesBinder();
             obj = bf.Deserialize(stream);
          }
 
@@ -303,7 +322,13 @@ namespace ElleLix.AlarmGrid.UI.Grid
             }
             else {
                // *** Now Deserialize using a version-friendly format
-               XmlSerializer xmlSer = new XmlSerializer(Type.GetType(child.Attributes[AlarmControlGridStr.AttributeType].Value));
+               Type type = Type.GetType(child.Attributes[AlarmControlGridStr.AttributeType].Value);
+               // Only plain values and the types of this assembly are read from a file.
+               if (type.Assembly != typeof(AlarmClient).Assembly && !type.IsPrimitive && type != typeof(string))
+               {
+                  throw new InvalidOperationException("A saved property may not be of type " + type.FullName);
+               }
+               XmlSerializer xmlSer = new XmlSerializer(type);
 
                string header = "";
                if (node.Attributes["XMLHeader"] != null)
