@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ElleLix.AlarmGrid.Common.Constants;
 using ElleLix.AlarmGrid.UI.Grid;
+using ElleLix.AlarmGrid.UI.UnredoEntity;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.Visualization.Hosting;
 using Xunit;
@@ -127,6 +128,26 @@ namespace ElleLix.Tests.AlarmGrid
                 grid.SetSort(1);
                 Pump(1);
                 Assert.Equal(new[] { "GroupA", "GroupA", "GroupB", "GroupB" }, Column(grid, "Group"));
+            });
+        }
+
+        [Fact]
+        public void MovedColumn_TheColumnsKeepTheOrderShown()
+        {
+            Run(@"\Area!GroupA", 1, 999, grid =>
+            {
+                ColumnsDetailEntity columns = (ColumnsDetailEntity)grid.ColumnsDetailEntity.Clone();
+                columns.ColumnList.Single(c => c.ColumnName == "InAlarm").IsVisible = true;
+                grid.ColumnsDetailEntity = columns;
+                grid.ColumnsManager.BindColumns();
+                Pump(1);
+
+                // The user drags a column to another place.
+                DataGridView view = grid.GetGridEAC();
+                view.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Last().DisplayIndex = 0;
+                Pump(1);
+                Assert.Equal(view.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Select(c => c.Name),
+                    grid.ColumnsManager.GetColumnList().Where(c => c.IsVisible).OrderBy(c => c.Order).Select(c => c.ColumnName));
             });
         }
 

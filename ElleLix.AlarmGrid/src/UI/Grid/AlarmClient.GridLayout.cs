@@ -654,7 +654,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             # region Verify the visibility of InALarm and AckStateColumn
 
             // For some reason, the elment in list passed was not displayed on grid.
-            if (key.Equals(ConstStrings.INALARM, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible)
+            if (key.Equals(ConstStrings.INALARM, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible && !columnsMap.Contains(c.ColumnName))
             {
                c.Order = visiblePosition;
                
@@ -662,7 +662,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                columnsMap.Add(c.ColumnName);
                visiblePosition = visiblePosition + 1;
             }
-            else if (key.Equals(ConstStrings.ACKSTATE, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible)
+            else if (key.Equals(ConstStrings.ACKSTATE, StringComparison.InvariantCultureIgnoreCase) && c.IsVisible && !columnsMap.Contains(c.ColumnName))
             {
                c.Order = visiblePosition;
                
