@@ -165,6 +165,12 @@ namespace ElleLix.Tests.AlarmGrid
 
                 h.Grid.Unshelve.Visible("");
                 Assert.Equal("UNACK", h.StateOf(h.Wait(x => h.StateOf(x, "T1.LevelHi") == "UNACK"), "T1.LevelHi"));
+
+                // Unshelving all with a duration given still unshelves.
+                h.Grid.Shelve.Tag(@"\Plant", "Tanks", "T1.LevelHi", 1, 999, "Duration=30; Reason=maintenance");
+                h.Wait(x => h.StateOf(x, "T1.LevelHi") == "SHELVE_UNACK");
+                new GridMgr(h.Grid).UnshelveAll("", "30", "");
+                Assert.Equal("UNACK", h.StateOf(h.Wait(x => h.StateOf(x, "T1.LevelHi") == "UNACK"), "T1.LevelHi"));
             }
         }
 

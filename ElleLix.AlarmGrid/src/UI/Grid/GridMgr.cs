@@ -418,7 +418,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveAll(comment, duration, reason);
+				shelveManager.ShelveAll(comment, string.Empty, reason);
 			}
 
 		}
@@ -430,7 +430,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveVisible(comment, duration, reason);
+				shelveManager.ShelveVisible(comment, string.Empty, reason);
 			}
 		}
 
@@ -441,7 +441,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveSelected(comment, duration, reason);
+				shelveManager.ShelveSelected(comment, string.Empty, reason);
 			}
 		}
 
@@ -452,7 +452,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveSelectedGroup(comment, duration, reason);
+				shelveManager.ShelveSelectedGroup(comment, string.Empty, reason);
 			}
 		}
 
@@ -463,7 +463,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveSelectedPriority(comment, duration, reason);
+				shelveManager.ShelveSelectedPriority(comment, string.Empty, reason);
 			}
 		}
 
@@ -479,7 +479,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveSelectedSeverity(comment, duration, reason);
+				shelveManager.ShelveSelectedSeverity(comment, string.Empty, reason);
 			}
 		}
 
@@ -490,7 +490,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
 			{
 				ShelveManager shelveManager = new ShelveManager(m_AlarmControlGrid);
-				shelveManager.ShelveSelectedTag(comment, duration, reason);
+				shelveManager.ShelveSelectedTag(comment, string.Empty, reason);
 			}
 		}
 
@@ -503,7 +503,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             string originalGroupName = await GetLocalizedGroupName(groupName);
 			ShelveManager shelveMgr = new ShelveManager(m_AlarmControlGrid);
 
-            shelveMgr.ShelveGroup(providerName, originalGroupName, comment, duration, reason);
+            shelveMgr.ShelveGroup(providerName, originalGroupName, comment, string.Empty, reason);
 		}
 
 		/// <summary>
@@ -517,7 +517,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             string originalGroupName = await GetLocalizedGroupName(groupName);
             ShelveManager shelveMgr = new ShelveManager(m_AlarmControlGrid);
 			shelveMgr.ShelvePriority(providerName, originalGroupName, comment,
-				fromPiority, toPiority, duration, reason);
+				fromPiority, toPiority, string.Empty, reason);
 		}
 
 		/// <summary>
@@ -536,7 +536,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
 		{
             string originalGroupName = await GetLocalizedGroupName(groupName);
 			ShelveManager shelveMgr = new ShelveManager(m_AlarmControlGrid);
-			shelveMgr.ShelveSeverity(providerName, originalGroupName, comment, duration, reason, severity);
+			shelveMgr.ShelveSeverity(providerName, originalGroupName, comment, string.Empty, reason, severity);
 		}
 
 		/// <summary>
@@ -549,7 +549,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                 return;
             string originalGroupName = await GetLocalizedGroupName(groupName);
             ShelveManager shelveMgr = new ShelveManager(m_AlarmControlGrid);
-			shelveMgr.ShelveTag(providerName, originalGroupName, tag, fromPriority, toPriority, comment, duration, reason);
+			shelveMgr.ShelveTag(providerName, originalGroupName, tag, fromPriority, toPriority, comment, string.Empty, reason);
 		}
 
 		#endregion Shelve
