@@ -11,10 +11,12 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using ElleLix.AlarmGrid.Common.Constants;
+using ElleLix.AlarmGrid.Entity.Configuration;
 using ElleLix.AlarmGrid.UI.Grid;
 using ElleLix.HistClient.Database;
 using ElleLix.Visualization.GraphicLibraryPublic;
 using ElleLix.Visualization.Hosting;
+using Infragistics.Win.UltraWinGrid;
 using Xunit;
 using Alarm = ElleLix.AlarmGrid.Entity.Alarm.Alarm;
 
@@ -26,7 +28,7 @@ namespace ElleLix.Tests.AlarmGrid
         // The grids show the last day.
         private const int Hours = 24;
 
-        private static byte[] SaveInEditor(AlarmControlType mode, string server, string password, string filter)
+        private static byte[] SaveInEditor(AlarmControlType mode, string server, string password, string filter, string runtimeFilter = null)
         {
             DbConnectionStringBuilder login = new DbConnectionStringBuilder();
             login.ConnectionString = Environment.GetEnvironmentVariable("ELLELIX_PG");
@@ -45,17 +47,23 @@ namespace ElleLix.Tests.AlarmGrid
                 design.UpdateToCurrentTime = true;
                 design.TimeSelector.DurationMS = Hours * 3600000;
                 design.QueryFilters.DefaultFilter.FilterCriteria = filter ?? "";
+                if (runtimeFilter != null)
+                {
+                    design.QueryFilters.FavoriteFilters.Add(new Filter("Runtime", runtimeFilter, design.ColumnsManager.GetColumnList(), true));
+                }
                 ((IWellKnownClientControl)design).Save(new BinaryWriterAdapter(writer));
                 writer.Flush();
                 return stream.ToArray();
             }
         }
 
-        // Loads the saved grid into a shown form (reading at most top rows, 0 for all), starts it and
-        // waits until its query has ended.
-        private static AlarmClient Show(Form form, byte[] saved, int top = 0)
+        // Loads the saved grid into a shown form (reading at most top rows, 0 for all, and keeping at
+        // most cap alarms, as the HMI's MaxHistAlarmsCount sets it), starts it and waits until its
+        // query has ended.
+        private static AlarmClient Show(Form form, byte[] saved, int top = 0, int cap = -1)
         {
             AlarmClient grid = new AlarmClient();
+            typeof(AlarmClient).GetField("m_MaxHistoricalAlarmsCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, cap);
             ((IWellKnownClientControl)grid).Initialize(new GraphicSite(false, "Tests.AlarmHistory"));
             ((IWellKnownClientControl)grid).Load(new BinaryReaderAdapter(new BinaryReader(new MemoryStream(saved))));
             grid.MaxTotalRetrievalCount = top;
@@ -104,6 +112,66 @@ namespace ElleLix.Tests.AlarmGrid
                 Assert.NotEmpty(shown);
                 Assert.Subset(HistoryRows(before.AddHours(-Hours).AddSeconds(-1), after, "AreaName = 'Area2' AND Class <> 'EVENT'"), shown);
                 Assert.Superset(HistoryRows(after.AddHours(-Hours), before, "AreaName = 'Area2' AND Class <> 'EVENT'"), shown);
+                ((IRuntimeEvents)grid).OnShutDown();
+            }
+        }
+
+        [Fact]
+        public void HistoricalAlarmsPastTheCap_TheAlarmsKeptAreTheRowsShown()
+        {
+            using (Form form = new Form())
+            {
+                AlarmClient grid = Show(form, SaveInEditor(AlarmControlType.HistoricalAlarms, "HISTORIAN1", null, null), 0, 3);
+                List<string> rows = grid.GetGridEAC().Rows.Cast<UltraGridRow>().Select(r => ((DataRowView)r.ListObject)["AlarmID"].ToString()).ToList();
+
+                Assert.Equal(3, rows.Count);
+                Assert.Equal(rows.OrderBy(id => id), Retrieved(grid).Select(a => a.AlarmID).OrderBy(id => id));
+                ((IRuntimeEvents)grid).OnShutDown();
+            }
+        }
+
+        [Fact]
+        public void GroupedByName_GetItemCountsTheDataRows()
+        {
+            using (Form form = new Form())
+            {
+                AlarmClient grid = Show(form, SaveInEditor(AlarmControlType.HistoricalAlarms, "HISTORIAN1", null, null));
+                grid.HideErrors = true;
+                grid.ShowGroupByHeader = true;
+                // The user's part: the Name column dropped on the group-by box.
+                UltraGridBand band = grid.GetGridEAC().DisplayLayout.Bands[0];
+                typeof(SortedColumnsCollection).GetMethod("Set", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(band.SortedColumns, new object[] { band.Columns["Name"], false, true });
+                UltraGridRow[] dataRows = grid.GetGridEAC().Rows.GetFilteredInNonGroupByRows();
+
+                Assert.True(grid.GetGridEAC().Rows.IsGroupByRows);
+                Assert.True(dataRows.Length > grid.GetGridEAC().Rows.Count);
+                Assert.Equal(dataRows.Select(r => r.Cells["Name"].Value.ToString()), Enumerable.Range(0, dataRows.Length).Select(i => grid.GetItem(i, "Name")));
+                ((IRuntimeEvents)grid).OnShutDown();
+            }
+        }
+
+        [Fact]
+        public void QueryAndSelectedFilter_BothApply()
+        {
+            using (Form form = new Form())
+            {
+                AlarmClient grid = Show(form, SaveInEditor(AlarmControlType.HistoricalAlarms, "HISTORIAN1", null, "Group = 'Area2' OR (Priority > 200)", "Name = 'Reactor2.Pressure'"));
+                Func<Func<bool>, bool> wait = done =>
+                {
+                    DateTime until = DateTime.Now.AddSeconds(10);
+                    while (DateTime.Now < until && !done())
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                    return done();
+                };
+                grid.RunQuery("Default", false);
+                Assert.True(wait(() => grid.ConnectStatus == ConnectStatus.Connected.ToString()));
+                grid.SelectFilters("Runtime");
+
+                Assert.True(wait(() => Retrieved(grid).Count > 0 && Retrieved(grid).All(a => a.TagName == "Reactor2.Pressure")));
                 ((IRuntimeEvents)grid).OnShutDown();
             }
         }

@@ -695,7 +695,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
             {
                 // remove the external () in query string before concatenate
                 int indexofCloseBracket = query.IndexOf('(');
-                if (indexofCloseBracket > -1)
+                if (indexofCloseBracket == 0 && query.EndsWith(")"))
                 {
                     query = query.Substring(indexofCloseBracket + 1, query.Length - 2);
                 }

@@ -617,7 +617,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                                     // remaining alarms are not copied and the loop stops.
                                     if (GetMaxHistoricalAlarmsCount() >= 0 && table.Rows.Count >= GetMaxHistoricalAlarmsCount())
                                     {
-                                        alarmList.RemoveRange(table.Rows.Count - 1, alarmList.Count - table.Rows.Count);
+                                        alarmList.RemoveRange(table.Rows.Count, alarmList.Count - table.Rows.Count);
                                         break;
                                     }
                                     DataRow dataRow = table.NewRow();
@@ -631,7 +631,7 @@ namespace ElleLix.AlarmGrid.UI.Grid
                             {
                                 if (GetMaxHistoricalAlarmsCount() >= 0 && table.Rows.Count >= GetMaxHistoricalAlarmsCount())
                                 {
-                                    alarmList.RemoveRange(table.Rows.Count - 1, alarmList.Count - table.Rows.Count);
+                                    alarmList.RemoveRange(table.Rows.Count, alarmList.Count - table.Rows.Count);
                                     break;
                                 }
                                 DataRow dataRow = table.NewRow();

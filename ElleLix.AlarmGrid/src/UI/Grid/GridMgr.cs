@@ -779,14 +779,18 @@ namespace ElleLix.AlarmGrid.UI.Grid
 					if (column == null) 
 						return "";
 
+					// In a grouped grid the row number counts the data rows, as ValidateRowNumber does.
+					UltraGridRow row = m_gridEAC.Rows.IsGroupByRows ?
+						m_gridEAC.Rows.GetFilteredInNonGroupByRows()[rowNumber] : m_gridEAC.Rows[rowNumber];
+
 					// DateTime cells return their display text so the configured time format is
 					// used; all other values use ToString.
-					if (m_gridEAC.Rows[rowNumber].Cells[column.ColumnName].Value.GetType() == typeof(DateTime))
+					if (row.Cells[column.ColumnName].Value.GetType() == typeof(DateTime))
 					{
-						return m_gridEAC.Rows[rowNumber].Cells[column.ColumnName].Text;
+						return row.Cells[column.ColumnName].Text;
 					}
 
-					return m_gridEAC.Rows[rowNumber].Cells[column.ColumnName].Value.ToString();
+					return row.Cells[column.ColumnName].Value.ToString();
 
 				}
 				else
